@@ -3,6 +3,7 @@ using TELSAZO.Logging;
 using Eto.Forms;
 using Rhino;
 using Rhino.Commands;
+using Command = Rhino.Commands.Command;
 using Rhino.UI;
 using System;
 

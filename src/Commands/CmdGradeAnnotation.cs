@@ -11,7 +11,6 @@ using Rhino.Input;
 using Rhino.Input.Custom;
 using Rhino.Runtime;
 using Rhino.UI;
-using TELSAZO.Grade.TerrainMethods;
 using TELSAZO.Grade.Common;
 using TELSAZO.Grade.Extensions;
 using System.Linq;

@@ -3,6 +3,7 @@ using TELSAZO.Grade.Views;
 using Eto.Forms;
 using Rhino;
 using Rhino.Commands;
+using Command = Rhino.Commands.Command;
 using Rhino.UI;
 
 namespace TELSAZO.Grade.Commands;

@@ -16,7 +16,6 @@ using Rhino.UI;
 using TELSAZO.Grade.Extensions;
 using TELSAZO.Grade.Common;
 using TELSAZO.Grade.Language;
-using TELSAZO.Geometry;
 using TELSAZO.Logging;
 using TELSAZO.Licensing;
 

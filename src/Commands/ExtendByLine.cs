@@ -13,7 +13,6 @@ using TELSAZO.Grade.Extensions;
 using TELSAZO.Grade.Common;
 using TELSAZO.Grade.Language;
 using TELSAZO.Logging;
-using TELSAZO.Geometry;
 using TELSAZO.Licensing;
 
 namespace TELSAZO.Grade.Commands

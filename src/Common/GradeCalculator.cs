@@ -1,7 +1,5 @@
-using TELSAZO.Grade.Algorithms;
 using TELSAZO.Grade.Extensions;
 using TELSAZO.Grade.Language;
-using TELSAZO.Grade.Settings;
 using Rhino;
 using Rhino.Geometry;
 using System;

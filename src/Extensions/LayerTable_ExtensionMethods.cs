@@ -1,7 +1,6 @@
 using TELSAZO.Grade.Data;
 using Rhino;
 using Rhino.DocObjects;
-using Rhino.DocObjects.Custom;
 using Rhino.DocObjects.Tables;
 using Rhino.Geometry;
 using Rhino.Render;

@@ -1,4 +1,3 @@
-using TELSAZO.Grade.Settings;
 using Rhino;
 using Rhino.UI;
 using System;

@@ -1,0 +1,12 @@
+// Part of the stand-in for the Rhino host.
+namespace Rhino.Display
+{
+    public enum PointStyle
+    {
+        Simple,
+        ControlPoint,
+        ActivePoint,
+        X,
+        Triangle
+    }
+}

@@ -1,0 +1,9 @@
+// Part of the stand-in for the Rhino host.
+namespace Rhino.Display
+{
+    public class ViewEventArgs : System.EventArgs
+    {
+        public ViewEventArgs(RhinoView view) { View = view; }
+        public RhinoView View { get; }
+    }
+}

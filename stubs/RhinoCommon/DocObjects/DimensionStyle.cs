@@ -1,0 +1,64 @@
+// Part of the stand-in for the Rhino host.
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Reflection;
+using Rhino.Collections;
+using Rhino.Commands;
+using Rhino.Display;
+using Rhino.DocObjects;
+using Rhino.DocObjects.Tables;
+using Rhino.FileIO;
+using Rhino.Geometry;
+using Rhino.Geometry.Collections;
+using Rhino.Geometry.Intersect;
+using Rhino.Input;
+using Rhino.Input.Custom;
+using Rhino.PlugIns;
+using Rhino.Render;
+using Rhino.Runtime;
+using Rhino.UI;
+
+namespace Rhino.DocObjects
+{
+    public class DimensionStyle : ModelComponent
+    {
+        public enum ArrowType
+        {
+            Dot,
+            None,
+            OpenArrow
+        }
+        public enum MaskType
+        {
+            MaskColor
+        }
+        public enum TextLocation
+        {
+            InDimLine
+        }
+        public Color MaskColor { get; set; }
+        public DimensionStyle Duplicate() => throw new NotImplementedException();
+        public DimensionStyle.ArrowType ArrowType1 { get; set; }
+        public DimensionStyle.ArrowType ArrowType2 { get; set; }
+        public DimensionStyle.ArrowType LeaderArrowType { get; set; }
+        public DimensionStyle() { }
+        public DimensionStyle.MaskType MaskColorSource { get; set; }
+        public DimensionStyle.TextLocation DimTextLocation { get; set; }
+        public TextHorizontalAlignment TextHorizontalAlignment { get; set; }
+        public TextVerticalAlignment TextVerticalAlignment { get; set; }
+        public bool DrawTextMask { get; set; }
+        public bool IsDeleted { get; set; }
+        public bool IsReference { get; set; }
+        public bool LeaderHasLanding { get; set; }
+        public double DimensionScale { get; set; }
+        public double LeaderArrowLength { get; set; }
+        public double LeaderLandingLength { get; set; }
+        public double MaskOffset { get; set; }
+        public double Roundoff { get; set; }
+        public double TextHeight { get; set; }
+        public int LengthResolution { get; set; }
+        public string Prefix { get; set; }
+        public string Suffix { get; set; }
+    }
+}

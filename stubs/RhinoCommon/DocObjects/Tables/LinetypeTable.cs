@@ -1,0 +1,31 @@
+// Part of the stand-in for the Rhino host.
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Reflection;
+using Rhino.Collections;
+using Rhino.Commands;
+using Rhino.Display;
+using Rhino.DocObjects;
+using Rhino.DocObjects.Tables;
+using Rhino.FileIO;
+using Rhino.Geometry;
+using Rhino.Geometry.Collections;
+using Rhino.Geometry.Intersect;
+using Rhino.Input;
+using Rhino.Input.Custom;
+using Rhino.PlugIns;
+using Rhino.Render;
+using Rhino.Runtime;
+using Rhino.UI;
+
+namespace Rhino.DocObjects.Tables
+{
+    public class LinetypeTable : CommonComponentTable<Linetype>
+    {
+        public Linetype FindName(string p0) => throw new NotImplementedException();
+        public Linetype this[int index] { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
+        public int Add(Linetype p0) => throw new NotImplementedException();
+        public int Add(string p0, IEnumerable<double> p1) => throw new NotImplementedException();
+    }
+}

@@ -1,0 +1,32 @@
+// Part of the stand-in for the Rhino host.
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Reflection;
+using Rhino.Collections;
+using Rhino.Commands;
+using Rhino.Display;
+using Rhino.DocObjects;
+using Rhino.DocObjects.Tables;
+using Rhino.FileIO;
+using Rhino.Geometry;
+using Rhino.Geometry.Collections;
+using Rhino.Geometry.Intersect;
+using Rhino.Input;
+using Rhino.Input.Custom;
+using Rhino.PlugIns;
+using Rhino.Render;
+using Rhino.Runtime;
+using Rhino.UI;
+
+namespace Rhino.FileIO
+{
+    public class File3dm
+    {
+        public static File3dm Read(string p0) => throw new NotImplementedException();
+        public File3dmDimStyleTable AllDimStyles { get; set; }
+        public File3dmHatchPatternTable AllHatchPatterns { get; set; }
+        public File3dmLayerTable AllLayers { get; set; }
+        public File3dmLinetypeTable AllLinetypes { get; set; }
+    }
+}

@@ -1,0 +1,54 @@
+// Part of the stand-in for the Rhino host.
+namespace Rhino.Geometry
+{
+    public enum AnnotationType
+    {
+        Aligned
+    }
+
+    public enum Continuity
+    {
+        Gsmooth_continuous
+    }
+
+    public enum MeshingParameterStyle
+    {
+        None,
+        Fast,
+        Quality,
+        Custom,
+        PerObject
+    }
+
+    public enum MeshType
+    {
+        Default,
+        Render,
+        Analysis,
+        Preview,
+        Any
+    }
+
+    public enum PointContainment
+    {
+        Unset,
+        Inside,
+        Outside,
+        Coincident
+    }
+
+    public enum RegionContainment
+    {
+        Disjoint,
+        MutualIntersection,
+        AInsideB,
+        BInsideA
+    }
+
+    public enum SmoothingCoordinateSystem
+    {
+        World,
+        CPlane,
+        Object
+    }
+}

@@ -1,0 +1,30 @@
+// Part of the stand-in for the Rhino host.
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Reflection;
+using Rhino.Collections;
+using Rhino.Commands;
+using Rhino.Display;
+using Rhino.DocObjects;
+using Rhino.DocObjects.Tables;
+using Rhino.FileIO;
+using Rhino.Geometry;
+using Rhino.Geometry.Collections;
+using Rhino.Geometry.Intersect;
+using Rhino.Input;
+using Rhino.Input.Custom;
+using Rhino.PlugIns;
+using Rhino.Render;
+using Rhino.Runtime;
+using Rhino.UI;
+
+namespace Rhino.Geometry
+{
+    public class Leader : AnnotationBase
+    {
+        public DimensionStyle.ArrowType LeaderArrowType { get; set; }
+        public static Leader Create(string p0, Plane p1, DimensionStyle p2, Point3d[] p3) => throw new NotImplementedException();
+        public Point3d[] Points3D { get; set; }
+    }
+}
