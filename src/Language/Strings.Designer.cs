@@ -581,6 +581,12 @@ namespace TELSAZO.Grade.Language {
             }
         }
         
+        internal static string Docs {
+            get {
+                return ResourceManager.GetString("Docs", resourceCulture);
+            }
+        }
+        
         internal static string DocumentContourSettings {
             get {
                 return ResourceManager.GetString("DocumentContourSettings", resourceCulture);
@@ -635,6 +641,12 @@ namespace TELSAZO.Grade.Language {
             }
         }
         
+        internal static string ElevationTargetUnitSystemPrompt {
+            get {
+                return ResourceManager.GetString("ElevationTargetUnitSystemPrompt", resourceCulture);
+            }
+        }
+        
         internal static string Email {
             get {
                 return ResourceManager.GetString("Email", resourceCulture);
@@ -683,9 +695,27 @@ namespace TELSAZO.Grade.Language {
             }
         }
         
+        internal static string EvaluateLevelDotPrompt {
+            get {
+                return ResourceManager.GetString("EvaluateLevelDotPrompt", resourceCulture);
+            }
+        }
+        
         internal static string ExistingTIN {
             get {
                 return ResourceManager.GetString("ExistingTIN", resourceCulture);
+            }
+        }
+        
+        internal static string Export2D {
+            get {
+                return ResourceManager.GetString("Export2D", resourceCulture);
+            }
+        }
+        
+        internal static string Export2dPrompt {
+            get {
+                return ResourceManager.GetString("Export2dPrompt", resourceCulture);
             }
         }
         
@@ -1628,6 +1658,12 @@ namespace TELSAZO.Grade.Language {
         internal static string TrueGradeHint {
             get {
                 return ResourceManager.GetString("TrueGradeHint", resourceCulture);
+            }
+        }
+        
+        internal static string UnitSystem {
+            get {
+                return ResourceManager.GetString("UnitSystem", resourceCulture);
             }
         }
         
