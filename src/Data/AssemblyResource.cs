@@ -77,6 +77,11 @@ namespace TELSAZO.Grade.Data
             get { return LoadAssemblyResourceEtoImage("icons_64x64_measure_height.pdf"); }
         }
 
+        internal static Eto.Drawing.Image panel_banner
+        {
+            get { return LoadAssemblyResourceEtoImage("panel_banner.png"); }
+        }
+
         internal static Eto.Drawing.Image plugin_logo_64x64_eto
         {
             get { return LoadAssemblyResourceEtoImage("plugin_logo_64x64.png"); }
