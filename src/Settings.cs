@@ -88,6 +88,8 @@ namespace TELSAZO.Grade
     {
         Information = 0,
         Warning,
+        Pass,
+        Recommended,
     }
 
     public enum TELSAZOSlopeFormat

@@ -245,7 +245,7 @@ namespace TELSAZO.Grade.Commands
                 go.SetCommandPrompt(Language.Strings.SelectObjectsToAnalyse);
                 go.GeometryFilter = ObjectType.Mesh | ObjectType.Surface | ObjectType.Brep | ObjectType.PolysrfFilter | ObjectType.Extrusion;
                 go.SubObjectSelect = false;
-                go.EnablePreSelect(allowPreSelected: true, deselectAllBeforePostSelect: true);
+                go.EnablePreSelect(true, true);
                 // Minimum 1 with maximum 0 means any number of objects, at least one.
                 go.GetMultiple(1, 0);
                 if (go.CommandResult() != Result.Success)

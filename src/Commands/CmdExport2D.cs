@@ -145,7 +145,7 @@ public class CmdExport2D : Command
         // Only the listed layers are exported. Each layer's full path goes through the mapping,
         // and a path missing from the map is exported under its own name.
         return HeadlessExportService.ExportLayersTo3dm_Headless(doc, exportPath, exportLayerPaths,
-            layerMappingFunction: GetMappedLayerName
+            layerPathTranslator: GetMappedLayerName
         );
     }
 }

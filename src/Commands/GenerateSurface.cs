@@ -173,15 +173,15 @@ namespace TELSAZO.Grade.Commands
             var spot_level_style = doc.DimStyles.GetSpotLevelStyle();
             var contour_label_style = doc.DimStyles.GetContourStyle();
 
-            var generated_tin_layer_attributes = doc.CreateDefaultAttributes(generated_tin_layer, resetRenderMaterial: true);
-            var generated_contourn_minor_layer_attributes = doc.CreateDefaultAttributes(generated_contourn_minor_layer, resetRenderMaterial: true);
-            var generated_contourn_minor_2d_layer_attributes = doc.CreateDefaultAttributes(generated_contourn_minor_2d_layer, resetRenderMaterial: true);
-            var generated_contourn_minor_2d_label_layer_attributes = doc.CreateDefaultAttributes(generated_contourn_minor_2d_label_layer, resetRenderMaterial: true);
-            var generated_contourn_major_layer_attributes = doc.CreateDefaultAttributes(generated_contourn_major_layer, resetRenderMaterial: true);
-            var generated_contourn_major_2d_layer_attributes = doc.CreateDefaultAttributes(generated_contourn_major_2d_layer, resetRenderMaterial: true);
-            var generated_contourn_major_2d_label_layer_attributes = doc.CreateDefaultAttributes(generated_contourn_major_2d_label_layer, resetRenderMaterial: true);
-            var generated_batter_top_2d_layer_attributes = doc.CreateDefaultAttributes(generated_batter_top_2d_layer, resetRenderMaterial: true);
-            var generated_batter_toe_2d_layer_attributes = doc.CreateDefaultAttributes(generated_batter_toe_2d_layer, resetRenderMaterial: true);
+            var generated_tin_layer_attributes = doc.CreateDefaultAttributes(generated_tin_layer, set_generated: true);
+            var generated_contourn_minor_layer_attributes = doc.CreateDefaultAttributes(generated_contourn_minor_layer, set_generated: true);
+            var generated_contourn_minor_2d_layer_attributes = doc.CreateDefaultAttributes(generated_contourn_minor_2d_layer, set_generated: true);
+            var generated_contourn_minor_2d_label_layer_attributes = doc.CreateDefaultAttributes(generated_contourn_minor_2d_label_layer, set_generated: true);
+            var generated_contourn_major_layer_attributes = doc.CreateDefaultAttributes(generated_contourn_major_layer, set_generated: true);
+            var generated_contourn_major_2d_layer_attributes = doc.CreateDefaultAttributes(generated_contourn_major_2d_layer, set_generated: true);
+            var generated_contourn_major_2d_label_layer_attributes = doc.CreateDefaultAttributes(generated_contourn_major_2d_label_layer, set_generated: true);
+            var generated_batter_top_2d_layer_attributes = doc.CreateDefaultAttributes(generated_batter_top_2d_layer, set_generated: true);
+            var generated_batter_toe_2d_layer_attributes = doc.CreateDefaultAttributes(generated_batter_toe_2d_layer, set_generated: true);
 
             BoundingBox target_bounding_box = BoundingBox.Empty;
 

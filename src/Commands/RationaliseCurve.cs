@@ -67,7 +67,7 @@ namespace TELSAZO.Grade.Commands
             var go = new Rhino.Input.Custom.GetObject();
             go.GeometryFilter = Rhino.DocObjects.ObjectType.Curve;
             go.SetCommandPrompt(Strings.SelectCurveToRationalise);
-            go.EnablePreSelect(preSelect: true, allowSelectionInPostSelectionLoop: true);
+            go.EnablePreSelect(true, true);
             go.EnableUnselectObjectsOnExit(true);
             go.AcceptNothing(true);
 

@@ -8,6 +8,6 @@ namespace TELSAZO.Grade.Common
     interface IAdvice
     {
         string Title { get; }
-        (CalviViaAdviceType, string)[] Rows { get; }
+        (CalviViaAdviceType type, string text)[] Rows { get; }
     }
 }

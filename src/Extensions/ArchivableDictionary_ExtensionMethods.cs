@@ -1076,5 +1076,44 @@ namespace TELSAZO.Grade.Extensions
         {
             dict.Set("PaintLayer", value);
         }
+
+        /// <summary>
+        /// Null when no export path is stored; setting null removes the key.
+        /// </summary>
+        public static string GetExport2dFilePath(this ArchivableDictionary dict)
+        {
+            return dict.TryGetString("Export2dFilePath", out string value) ? value : null;
+        }
+
+        public static void SetExport2dFilePath(this ArchivableDictionary dict, string value)
+        {
+            if (value == null)
+                dict.Remove("Export2dFilePath");
+            else
+                dict.Set("Export2dFilePath", value);
+        }
+
+        /// <summary>
+        /// The definition is stored as its Serialize() text; null when none is stored.
+        /// </summary>
+        public static TINMappingDefinition GetTINMappingDefinition(this ArchivableDictionary dict)
+        {
+            return dict.TryGetString("TINMappingDefinition", out string value) ? TINMappingDefinition.Deserialize(value) : null;
+        }
+
+        public static void SetTINMappingDefinition(this ArchivableDictionary dict, TINMappingDefinition value)
+        {
+            dict.Set("TINMappingDefinition", value.Serialize());
+        }
+
+        public static bool GetApplyTINTextureMapping(this ArchivableDictionary dict)
+        {
+            return dict.GetBool("ApplyTINTextureMapping", false);
+        }
+
+        public static void SetApplyTINTextureMapping(this ArchivableDictionary dict, bool value)
+        {
+            dict.Set("ApplyTINTextureMapping", value);
+        }
     }
 }

@@ -93,15 +93,15 @@ namespace TELSAZO.Grade.Extensions
                 // untagged ones are skipped. Each tagged object is cast to AnnotationObjectBase.
                 switch (rhinoObject.Attributes.UserDictionary.GetTELSAZOObjectType())
                 {
-                    case Extensions.TELSAZOObjectType.SpotLevel:
+                    case TELSAZOObjectType.SpotLevel:
                         result.Add((Rhino.DocObjects.AnnotationObjectBase)rhinoObject);
                         continue;
 
-                    case Extensions.TELSAZOObjectType.SpotGrade:
+                    case TELSAZOObjectType.SpotGrade:
                         result.Add((Rhino.DocObjects.AnnotationObjectBase)rhinoObject);
                         continue;
 
-                    case Extensions.TELSAZOObjectType.PointToPointGrade:
+                    case TELSAZOObjectType.PointToPointGrade:
                         result.Add((Rhino.DocObjects.AnnotationObjectBase)rhinoObject);
                         continue;
                 }

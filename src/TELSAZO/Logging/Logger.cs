@@ -51,7 +51,7 @@ namespace TELSAZO.Logging
             Log.Error(obj, info);
         }
 
-        public static void ManageErrorWithUserFeedbackOpportunity(System.Exception ex, Rhino.RhinoDoc doc)
+        public static void ManageErrorWithUserFeedbackOpportunity(this System.Exception ex, Rhino.RhinoDoc doc)
         {
             // Opens the support dialog modally over the main window, holding the exception, rather
             // than sending it straight to Rollbar.

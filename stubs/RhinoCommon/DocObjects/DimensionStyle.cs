@@ -25,9 +25,15 @@ namespace Rhino.DocObjects
     {
         public enum ArrowType
         {
-            Dot,
-            None,
-            OpenArrow
+            None, UserBlock, SolidTriangle, Dot, Tick, ShortTriangle, Arrow, Rectangle, LongTriangle, LongerTriangle, OpenArrow
+        }
+        public enum ArrowFit
+        {
+            Auto, ArrowsInside, ArrowsOutside
+        }
+        public enum MaskFrame
+        {
+            NoFrame, RectFrame, CapsuleFrame
         }
         public enum MaskType
         {
@@ -48,6 +54,7 @@ namespace Rhino.DocObjects
         public TextHorizontalAlignment TextHorizontalAlignment { get; set; }
         public TextVerticalAlignment TextVerticalAlignment { get; set; }
         public bool DrawTextMask { get; set; }
+        public DimensionStyle.MaskFrame MaskFrameType { get; set; }
         public bool IsDeleted { get; set; }
         public bool IsReference { get; set; }
         public bool LeaderHasLanding { get; set; }

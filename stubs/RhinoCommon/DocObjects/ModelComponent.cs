@@ -23,6 +23,7 @@ namespace Rhino.DocObjects
 {
     public abstract class ModelComponent : CommonObject
     {
+        public static string NamePathSeparator => "::";
         public Guid Id { get; set; }
         public int Index { get; set; }
         public string Name { get; set; }

@@ -29,6 +29,7 @@ namespace Rhino.DocObjects
         public bool SetDisplayModeOverride(DisplayModeDescription p0) => throw new NotImplementedException();
         public int LayerIndex { get; set; }
         public int MaterialIndex { get; set; }
+        public RenderMaterial RenderMaterial { get; set; }
         public void RemoveDisplayModeOverride() => throw new NotImplementedException();
     }
 }

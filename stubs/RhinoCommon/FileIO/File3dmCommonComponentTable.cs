@@ -21,8 +21,11 @@ using Rhino.UI;
 
 namespace Rhino.FileIO
 {
-    public class File3dmCommonComponentTable<T>
+    public class File3dmCommonComponentTable<T> : IEnumerable<T>
     {
+        public int Count => throw new NotImplementedException();
+        public IEnumerator<T> GetEnumerator() => throw new NotImplementedException();
+        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
         public void Add(T p0) => throw new NotImplementedException();
     }
 }

@@ -141,6 +141,7 @@ namespace Rhino.Geometry
         public bool FrameAt(double p0, out Plane p1) => throw new NotImplementedException();
         public bool GetNextDiscontinuity(Continuity p0, double p1, double p2, out double p3) => throw new NotImplementedException();
         public bool PerpendicularFrameAt(double p0, out Plane p1) => throw new NotImplementedException();
+        public bool CombineShortSegments(double p0) => throw new NotImplementedException();
         public bool RemoveShortSegments(double p0) => throw new NotImplementedException();
         public double[] DivideByCount(int p0, bool p1) => throw new NotImplementedException();
         public double[] DivideByLength(double p0, bool p1) => throw new NotImplementedException();

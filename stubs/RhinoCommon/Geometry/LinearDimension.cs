@@ -23,6 +23,7 @@ namespace Rhino.Geometry
 {
     public class LinearDimension : Dimension
     {
+        public DimensionStyle.ArrowFit ArrowFit { get; set; }
         public static LinearDimension Create(AnnotationType p0, DimensionStyle p1, Plane p2, Vector3d p3, Point3d p4, Point3d p5, Point3d p6, double p7) => throw new NotImplementedException();
         public bool Get3dPoints(out Point3d p0, out Point3d p1, out Point3d p2, out Point3d p3, out Point3d p4, out Point3d p5) => throw new NotImplementedException();
     }

@@ -24,6 +24,7 @@ namespace Rhino.Geometry
     public class Mesh : GeometryBase
     {
         public static Curve[] CreateContourCurves(Mesh p0, Plane p1) => throw new NotImplementedException();
+        public static Curve[] CreateContourCurves(Mesh p0, Point3d p1, Point3d p2, double p3, double p4) => throw new NotImplementedException();
         public static Curve[] CreateContourCurves(Mesh p0, Point3d p1, Point3d p2, double p3) => throw new NotImplementedException();
         public static Mesh CreateFromPlane(Plane p0, Interval p1, Interval p2, int p3, int p4) => throw new NotImplementedException();
         public static Mesh CreatePatch(Polyline p0, double p1, Surface p2, IEnumerable<Curve> p3, IEnumerable<Curve> p4, IEnumerable<Point3d> p5, bool p6, int p7) => throw new NotImplementedException();

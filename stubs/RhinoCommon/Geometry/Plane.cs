@@ -33,7 +33,7 @@ namespace Rhino.Geometry
         public Vector3d Normal => ZAxis;
         public double OriginX => Origin.X;
         public double OriginY => Origin.Y;
-        public double OriginZ => Origin.Z;
+        public double OriginZ { get => Origin.Z; set => Origin = new Point3d(Origin.X, Origin.Y, value); }
 
         public static Plane WorldXY => new Plane { Origin = Point3d.Origin, XAxis = Vector3d.XAxis, YAxis = Vector3d.YAxis, ZAxis = Vector3d.ZAxis };
         public static Plane Unset => new Plane { Origin = Point3d.Unset, XAxis = Vector3d.Unset, YAxis = Vector3d.Unset, ZAxis = Vector3d.Unset };

@@ -21,8 +21,11 @@ using Rhino.UI;
 
 namespace Rhino
 {
-    public class RhinoDoc
+    public class RhinoDoc : IDisposable
     {
+        public static RhinoDoc CreateHeadless(string templateFileName) => throw new NotImplementedException();
+        public void Dispose() { }
+        public bool Write3dmFile(string path, FileWriteOptions options) => throw new NotImplementedException();
         public DimStyleTable DimStyles { get; set; }
         public static event EventHandler<DocumentEventArgs> CloseDocument;
         public static event EventHandler<DocumentEventArgs> NewDocument;

@@ -23,5 +23,6 @@ namespace Rhino.UI
 {
     public static class RhinoEtoApp
     {
+        public static Eto.Forms.Window MainWindow => throw new NotImplementedException();
     }
 }

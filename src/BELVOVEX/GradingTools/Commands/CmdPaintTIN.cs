@@ -75,7 +75,7 @@ namespace BELVOVEX.GradingTools.Commands
             // Each entry's Materialindex is read by position, so the array is taken to hold one
             // mapping per face of the compacted mesh, in face order. A null or empty result adds
             // nothing and leaves the input meshes in place.
-            MeshFaceMaterialMapping[] FaceMaterialColors = mesh.PaintTINMeshByHatchLayer(hatchObjects, percentIncrement: 10);
+            MeshFaceMaterialMapping[] FaceMaterialColors = mesh.PaintTINMeshByHatchLayer(hatchObjects, tolerance: 10);
             if (FaceMaterialColors == null)
             {
                 return Result.Nothing;

@@ -21,8 +21,10 @@ using Rhino.UI;
 
 namespace Rhino.DocObjects.Tables
 {
-    public abstract class CommonComponentTable<T>
+    public abstract class CommonComponentTable<T> : IEnumerable<T> where T : ModelComponent
     {
+        public IEnumerator<T> GetEnumerator() => throw new NotImplementedException();
+        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
         public T FindId(Guid p0) => throw new NotImplementedException();
         public int Count { get; set; }
     }

@@ -43,7 +43,7 @@ namespace Rhino.DocObjects.Tables
         public RhinoObject[] FindByFilter(ObjectEnumeratorSettings p0) => throw new NotImplementedException();
         public RhinoObject[] FindByLayer(Layer p0) => throw new NotImplementedException();
         public RhinoObject[] FindByObjectType(ObjectType p0) => throw new NotImplementedException();
-        public bool Delete(ObjRef p0, bool p1) => throw new NotImplementedException();
+        public bool Delete(ObjRef objref, bool quiet) => throw new NotImplementedException();
         public bool Delete(RhinoObject p0) => throw new NotImplementedException();
         public bool Delete(RhinoObject p0, bool p1) => throw new NotImplementedException();
         public bool Delete(RhinoObject p0, bool p1, bool p2) => throw new NotImplementedException();

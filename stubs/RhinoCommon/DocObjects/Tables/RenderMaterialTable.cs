@@ -21,8 +21,9 @@ using Rhino.UI;
 
 namespace Rhino.DocObjects.Tables
 {
-    public class RenderMaterialTable
+    public class RenderMaterialTable : IEnumerable<RenderMaterial>
     {
+        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
         public IEnumerator<RenderMaterial> GetEnumerator() => throw new NotImplementedException();
         public bool Add(RenderMaterial p0) => throw new NotImplementedException();
     }

@@ -21,8 +21,10 @@ using Rhino.UI;
 
 namespace Rhino.Geometry.Collections
 {
-    public class MeshFaceList
+    public class MeshFaceList : IEnumerable<MeshFace>
     {
+        public IEnumerator<MeshFace> GetEnumerator() => throw new NotImplementedException();
+        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
         public Mesh ExtractFaces(IEnumerable<int> p0) => throw new NotImplementedException();
         public MeshFace this[int index] { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
         public Point3d GetFaceCenter(int p0) => throw new NotImplementedException();

@@ -4,8 +4,10 @@ using System.Collections.Generic;
 namespace Rhino.Geometry.Collections
 {
     /// <summary>The knots of a degree-1 curve are its vertex parameters; inserting one adds a vertex there.</summary>
-    public class NurbsCurveKnotList
+    public class NurbsCurveKnotList : IEnumerable<double>
     {
+        public IEnumerator<double> GetEnumerator() => _curve.Parameters.GetEnumerator();
+        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
         readonly Curve _curve;
         internal NurbsCurveKnotList(Curve curve) { _curve = curve; }
 

@@ -1,4 +1,4 @@
-// Part of the stand-in for the Rhino host.
+// Part of the stand-in for the Rhino host: intersections of curves with curves, lines and planes.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -21,17 +21,11 @@ using Rhino.UI;
 
 namespace Rhino.Geometry.Intersect
 {
-    public static class Intersection
+    public static partial class Intersection
     {
         public static CurveIntersections CurveCurve(Curve p0, Curve p1, double p2, double p3) => throw new NotImplementedException();
         public static CurveIntersections CurveLine(Curve p0, Line p1, double p2, double p3) => throw new NotImplementedException();
         public static CurveIntersections CurvePlane(Curve p0, Plane p1, double p2) => throw new NotImplementedException();
         public static CurveIntersections CurveSelf(Curve p0, double p1) => throw new NotImplementedException();
-        public static CurveIntersections CurveSurface(Curve p0, Surface p1, double p2, double p3) => throw new NotImplementedException();
-        public static Point3d[] MeshLine(Mesh p0, Line p1, out int[] p2) => throw new NotImplementedException();
-        public static Point3d[] ProjectPointsToBreps(IEnumerable<Brep> p0, IEnumerable<Point3d> p1, Vector3d p2, double p3) => throw new NotImplementedException();
-        public static Point3d[] ProjectPointsToMeshes(IEnumerable<Mesh> p0, IEnumerable<Point3d> p1, Vector3d p2, double p3) => throw new NotImplementedException();
-        public static bool CurveBrep(Curve p0, Brep p1, double p2, double p3, out double[] p4) => throw new NotImplementedException();
-        public static double MeshRay(Mesh p0, Ray3d p1) => throw new NotImplementedException();
     }
 }
