@@ -1,36 +1,38 @@
-// Part of the stand-in for the Rhino host.
+// Part of the stand-in for the Rhino host: a reference to a picked object and where it was picked; geometry comes back as copies.
 using System;
-using System.Collections.Generic;
-using System.Drawing;
-using System.Reflection;
-using Rhino.Collections;
-using Rhino.Commands;
-using Rhino.Display;
-using Rhino.DocObjects;
-using Rhino.DocObjects.Tables;
-using Rhino.FileIO;
 using Rhino.Geometry;
-using Rhino.Geometry.Collections;
-using Rhino.Geometry.Intersect;
-using Rhino.Input;
-using Rhino.Input.Custom;
-using Rhino.PlugIns;
-using Rhino.Render;
-using Rhino.Runtime;
-using Rhino.UI;
 
 namespace Rhino.DocObjects
 {
     public class ObjRef
     {
-        public Brep Brep() => throw new NotImplementedException();
-        public Curve Curve() => throw new NotImplementedException();
-        public Curve CurveParameter(out double p0) => throw new NotImplementedException();
-        public GeometryBase Geometry() => throw new NotImplementedException();
-        public Guid ObjectId { get; set; }
-        public Mesh Mesh() => throw new NotImplementedException();
-        public Point3d SelectionPoint() => throw new NotImplementedException();
-        public RhinoObject Object() => throw new NotImplementedException();
-        public Surface Surface() => throw new NotImplementedException();
+        readonly RhinoObject _object;
+        readonly Point3d _selectionPoint;
+
+        public ObjRef(RhinoObject rhinoObject) : this(rhinoObject, Point3d.Unset) { }
+        internal ObjRef(RhinoObject rhinoObject, Point3d selectionPoint)
+        {
+            _object = rhinoObject;
+            _selectionPoint = selectionPoint;
+        }
+
+        public Guid ObjectId => _object.Id;
+        public RhinoObject Object() => _object;
+        public Point3d SelectionPoint() => _selectionPoint;
+        public GeometryBase Geometry() => _object.Geometry?.Duplicate();
+        public Curve Curve() => Geometry() as Curve;
+        public Mesh Mesh() => Geometry() as Mesh;
+        public Brep Brep() => Geometry() switch { Brep b => b, Extrusion x => x.ToBrep(), _ => null };
+        public Surface Surface() => Geometry() as Surface;
+
+        /// <summary>The curve and the parameter of the pick point on it (its closest point).</summary>
+        public Curve CurveParameter(out double parameter)
+        {
+            parameter = RhinoMath.UnsetValue;
+            var curve = Curve();
+            if (curve == null) return null;
+            if (!_selectionPoint.IsValid || !curve.ClosestPoint(_selectionPoint, out parameter)) parameter = curve.Domain.T0;
+            return curve;
+        }
     }
 }

@@ -40,7 +40,17 @@ namespace Rhino.Host
             foreach (var t in tokens) _tokens.AddLast(t);
         }
 
-        public static bool HasTokens => _tokens.Count > 0;
+        public static int Count => _tokens.Count;
+
+        /// <summary>Puts tokens ahead of those still waiting, keeping their order.</summary>
+        public static void PushFront(IEnumerable<string> tokens)
+        {
+            var node = _tokens.First;
+            foreach (var t in tokens)
+            {
+                if (node == null) _tokens.AddLast(t); else _tokens.AddBefore(node, t);
+            }
+        }
 
         /// <summary>The next token, or null when the input is used up.</summary>
         public static string Next()

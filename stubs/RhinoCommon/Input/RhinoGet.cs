@@ -1,32 +1,79 @@
-// Part of the stand-in for the Rhino host.
-using System;
-using System.Collections.Generic;
-using System.Drawing;
-using System.Reflection;
-using Rhino.Collections;
+// Part of the stand-in for the Rhino host: one-call prompts.
 using Rhino.Commands;
-using Rhino.Display;
 using Rhino.DocObjects;
-using Rhino.DocObjects.Tables;
-using Rhino.FileIO;
 using Rhino.Geometry;
-using Rhino.Geometry.Collections;
-using Rhino.Geometry.Intersect;
-using Rhino.Input;
 using Rhino.Input.Custom;
-using Rhino.PlugIns;
-using Rhino.Render;
-using Rhino.Runtime;
-using Rhino.UI;
 
 namespace Rhino.Input
 {
     public static class RhinoGet
     {
-        public static Result GetInteger(string p0, bool p1, ref int p2, int p3, int p4) => throw new NotImplementedException();
-        public static Result GetMultipleObjects(string p0, bool p1, ObjectType p2, out ObjRef[] p3) => throw new NotImplementedException();
-        public static Result GetOneObject(string p0, bool p1, ObjectType p2, out ObjRef p3) => throw new NotImplementedException();
-        public static Result GetRectangle(string p0, out Point3d[] p1) => throw new NotImplementedException();
-        public static Result GetString(string p0, bool p1, ref string p2) => throw new NotImplementedException();
+        public static Result GetOneObject(string prompt, bool acceptNothing, ObjectType filter, out ObjRef rhObject)
+        {
+            rhObject = null;
+            var go = new GetObject { GeometryFilter = filter };
+            go.SetCommandPrompt(prompt);
+            go.AcceptNothing(acceptNothing);
+            var r = go.Get();
+            if (r == GetResult.Object) rhObject = go.Object(0);
+            return go.CommandResult();
+        }
+
+        public static Result GetMultipleObjects(string prompt, bool acceptNothing, ObjectType filter, out ObjRef[] rhObjects)
+        {
+            rhObjects = null;
+            var go = new GetObject { GeometryFilter = filter };
+            go.SetCommandPrompt(prompt);
+            go.AcceptNothing(acceptNothing);
+            var r = go.GetMultiple(1, 0);
+            if (r == GetResult.Object) rhObjects = go.Objects();
+            return go.CommandResult();
+        }
+
+        public static Result GetInteger(string prompt, bool acceptNothing, ref int outputNumber, int lowerLimit, int upperLimit)
+        {
+            var gn = new GetNumber();
+            gn.SetCommandPrompt(prompt);
+            gn.AcceptNothing(acceptNothing);
+            gn.SetDefaultNumber(outputNumber);
+            while (true)
+            {
+                var r = gn.Get();
+                if (r != GetResult.Number) return gn.CommandResult();
+                double n = gn.Number();
+                if (n == System.Math.Round(n) && n >= lowerLimit && n <= upperLimit)
+                {
+                    outputNumber = (int)n;
+                    return Result.Success;
+                }
+                Host.ScriptInput.Print($"The number must be a whole number from {lowerLimit} to {upperLimit}.");
+            }
+        }
+
+        public static Result GetString(string prompt, bool acceptNothing, ref string outputString)
+        {
+            var gs = new GetString();
+            gs.SetCommandPrompt(prompt);
+            gs.AcceptNothing(acceptNothing);
+            if (outputString != null) gs.SetDefaultString(outputString);
+            var r = gs.Get();
+            if (r == GetResult.String) outputString = gs.StringResult();
+            return gs.CommandResult();
+        }
+
+        /// <summary>Two opposite corners in the world XY plane give the four corners of the rectangle.</summary>
+        public static Result GetRectangle(string prompt, out Point3d[] corners)
+        {
+            corners = null;
+            var gp = new GetPoint();
+            gp.SetCommandPrompt(prompt + " (first corner)");
+            if (gp.Get() != GetResult.Point) return gp.CommandResult();
+            var a = gp.Point();
+            gp.SetCommandPrompt(prompt + " (other corner)");
+            if (gp.Get() != GetResult.Point) return gp.CommandResult();
+            var b = gp.Point();
+            corners = new[] { a, new Point3d(b.X, a.Y, a.Z), new Point3d(b.X, b.Y, a.Z), new Point3d(a.X, b.Y, a.Z) };
+            return Result.Success;
+        }
     }
 }

@@ -1,41 +1,29 @@
-// Part of the stand-in for the Rhino host.
+// Part of the stand-in for the Rhino host: the application, its command line and RunScript.
 using System;
-using System.Collections.Generic;
-using System.Drawing;
-using System.Reflection;
-using Rhino.Collections;
-using Rhino.Commands;
-using Rhino.Display;
-using Rhino.DocObjects;
-using Rhino.DocObjects.Tables;
-using Rhino.FileIO;
-using Rhino.Geometry;
-using Rhino.Geometry.Collections;
-using Rhino.Geometry.Intersect;
-using Rhino.Input;
-using Rhino.Input.Custom;
-using Rhino.PlugIns;
-using Rhino.Render;
-using Rhino.Runtime;
-using Rhino.UI;
+using Rhino.Host;
 
 namespace Rhino
 {
     public static class RhinoApp
     {
         public static event EventHandler Initialized;
-        public static Version Version { get; set; }
-        public static bool IsPreRelease { get; set; }
-        public static bool IsRunningAutomated { get; set; }
-        public static bool IsRunningHeadless { get; set; }
-        public static bool RunScript(string p0, bool p1) => throw new NotImplementedException();
-        public static int ExeServiceRelease { get; set; }
-        public static int ExeVersion { get; set; }
-        public static string LicenseUserName { get; set; }
-        public static string LicenseUserOrganization { get; set; }
-        public static string LoggedInUserName { get; set; }
-        public static string SerialNumber { get; set; }
-        public static void WriteLine(string p0) => throw new NotImplementedException();
-        public static void WriteLine(string p0, object p1) => throw new NotImplementedException();
+        internal static void RaiseInitialized() => Initialized?.Invoke(null, EventArgs.Empty);
+
+        public static Version Version => new Version(8, 0, 0, 0);
+        public static int ExeVersion => 8;
+        public static int ExeServiceRelease => 0;
+        public static bool IsPreRelease => false;
+        public static bool IsRunningAutomated => false;
+        public static bool IsRunningHeadless => true;
+        public static string LicenseUserName => Environment.UserName;
+        public static string LicenseUserOrganization => string.Empty;
+        public static string LoggedInUserName => Environment.UserName;
+        public static string SerialNumber => string.Empty;
+
+        public static void WriteLine(string message) => ScriptInput.Print(message);
+        public static void WriteLine(string format, object arg0) => ScriptInput.Print(string.Format(format, arg0));
+
+        /// <summary>Runs typed input: commands and the answers to their prompts (see <see cref="RhinoHost.Run"/>).</summary>
+        public static bool RunScript(string script, bool echo) => RhinoHost.Run(script, echo);
     }
 }

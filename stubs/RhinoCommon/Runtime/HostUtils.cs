@@ -1,33 +1,16 @@
-// Part of the stand-in for the Rhino host.
+// Part of the stand-in for the Rhino host: facts about the machine the host runs on.
 using System;
-using System.Collections.Generic;
-using System.Drawing;
-using System.Reflection;
-using Rhino.Collections;
-using Rhino.Commands;
-using Rhino.Display;
-using Rhino.DocObjects;
-using Rhino.DocObjects.Tables;
-using Rhino.FileIO;
-using Rhino.Geometry;
-using Rhino.Geometry.Collections;
-using Rhino.Geometry.Intersect;
-using Rhino.Input;
-using Rhino.Input.Custom;
-using Rhino.PlugIns;
-using Rhino.Render;
-using Rhino.Runtime;
-using Rhino.UI;
+using System.Runtime.InteropServices;
 
 namespace Rhino.Runtime
 {
     public static class HostUtils
     {
-        public static bool RunningInMono { get; set; }
-        public static bool RunningOnOSX { get; set; }
-        public static string OperatingSystemBuildNumber { get; set; }
-        public static string OperatingSystemInstallationType { get; set; }
-        public static string OperatingSystemProductName { get; set; }
-        public static string OperatingSystemVersion { get; set; }
+        public static bool RunningInMono => Type.GetType("Mono.Runtime") != null;
+        public static bool RunningOnOSX => RuntimeInformation.IsOSPlatform(OSPlatform.OSX);
+        public static string OperatingSystemProductName => RuntimeInformation.OSDescription;
+        public static string OperatingSystemVersion => Environment.OSVersion.Version.ToString();
+        public static string OperatingSystemBuildNumber => Environment.OSVersion.Version.Build.ToString();
+        public static string OperatingSystemInstallationType => RuntimeInformation.OSArchitecture.ToString();
     }
 }

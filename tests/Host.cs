@@ -1,0 +1,42 @@
+using Rhino;
+using Rhino.Host;
+using Xunit;
+
+/// <summary>
+/// The one loaded plug-in that every test shares, with its settings in a temporary folder. The EULA is
+/// accepted once, through its dialog, the first time a test asks for a document.
+/// </summary>
+public static class Host
+{
+    static bool _started;
+    static StringWriter _out;
+
+    public static string SettingsDir { get; } = Path.Combine(Path.GetTempPath(), "grade-tests-" + Guid.NewGuid().ToString("N"));
+
+    /// <summary>A new active document behind the accepted EULA.</summary>
+    public static RhinoDoc NewDoc()
+    {
+        if (!_started)
+        {
+            _started = true;
+            Environment.SetEnvironmentVariable("RHINO_SETTINGS_DIR", SettingsDir);
+            RhinoHost.LoadPlugIn(typeof(TELSAZO.Grade.CalviViaPlugIn).Assembly.Location);
+            var output = Run("DLGRApplyDefaultSettings");
+            Assert.Contains("I have read", output);
+        }
+        return RhinoHost.NewDocument();
+    }
+
+    /// <summary>Runs typed input and returns what it printed.</summary>
+    public static string Run(string script)
+    {
+        _out = new StringWriter();
+        ScriptInput.Out = _out;
+        ScriptInput.Clear();
+        RhinoApp.RunScript(script, true);
+        return _out.ToString();
+    }
+}
+
+[CollectionDefinition("host", DisableParallelization = true)]
+public class HostCollection { }
