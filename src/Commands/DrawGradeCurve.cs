@@ -204,7 +204,7 @@ namespace TELSAZO.Grade.Commands
 
             //options
             OptionDouble opt_width = new OptionDouble(Width, true, 0);
-            OptionToggle opt_delete = new OptionToggle(false, Strings.No, Strings.Yes);
+            OptionToggle opt_delete = new OptionToggle(_delete_source_curve, Strings.No, Strings.Yes);
             OptionDouble opt_batter_grade = new OptionDouble(BatterGrade, true, 0);
             // The prompt repeats after each option so the user can change several settings; any
             // result other than an option, such as a number or point, leaves the loop.

@@ -97,7 +97,7 @@ namespace TELSAZO.Grade.Commands
 
             // Picking the same object twice is rejected because a curve cannot be extended to
             // itself.
-            if(small_curve.Object(0) == long_curve.Object(0)) { return Result.Failure; }
+            if(small_curve.Object(0).ObjectId == long_curve.Object(0).ObjectId) { return Result.Failure; }
 
             #region Update the curves
 

@@ -93,9 +93,8 @@ namespace TELSAZO.Grade.Common
         {
             var temp_scale = RhinoMath.UnitScale(document_units, target_units);
             bool out_of_range = false;
-            // Evaluated before the Unset check too. For an Unset point the value is still computed
-            // but never shown, because RLStartString switches to "?.??".
-            decimal temp_rl_start = ((decimal)temp_scale * position.Z.ToDecimal(out out_of_range)).TruncateDecimal(linear_resolution);
+            // Evaluated only past the Unset check. For an Unset point RLStartString switches to "?.??".
+            decimal temp_rl_start = 0;
             if(position != Point3d.Unset)
             {
                 temp_rl_start = ((decimal)temp_scale * position.Z.ToDecimal(out out_of_range)).TruncateDecimal(linear_resolution);

@@ -96,12 +96,12 @@ namespace TELSAZO.Grade.Extensions
                             if (layer.FullPath == path)
                             {
                                 good_layer = table[table.Add(layer)];
-                                // The template layer's Index is passed as the cached linetype
-                                // index.
-                                var linetype = doc.Linetypes.FindOrCreateByCachedIndex(layer.Index);
+                                // The template layer's linetype index is looked up in the cached
+                                // linetypes.
+                                var linetype = doc.Linetypes.FindOrCreateByCachedIndex(layer.LinetypeIndex);
                                 if (linetype != null)
                                 {
-                                    good_layer.Index = linetype.Index;
+                                    good_layer.LinetypeIndex = linetype.Index;
                                 }
                             }
                         }

@@ -124,7 +124,7 @@ internal static class PersistentSettings_ExtensionMethods
     /// <returns></returns>
     public static UnitSystem GetTargetUnits(this PersistentSettings settings) => settings.TryGetEnumValue("TargetUnits", out UnitSystem result) ? result : UnitSystem.Meters;
 
-    public static void SetTargetUnits(this PersistentSettings settings, UnitSystem value) => settings.SetEnumValue("TargetUnits", value);
+    public static void SetTargetUnits(this PersistentSettings settings, UnitSystem value) => settings.SetInteger("TargetUnits", (int)value);
 
     /// <summary>
     /// Defaults to 2.
