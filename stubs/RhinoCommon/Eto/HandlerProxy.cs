@@ -93,7 +93,7 @@ namespace Rhino.Host.EtoPlatform
                 case "ShowDialog":
                     if (HandlerType == typeof(MessageBox.IHandler)) return ModalDriver.ShowMessageBox(this);
                     if (Widget is FileDialog fileDialog) return ModalDriver.ShowFileDialog(fileDialog);
-                    break;
+                    return DialogResult.Cancel; // colour, font, folder and print dialogs: nothing chosen
                 case "Close":
                     if (args.Length == 0 && Widget is Window closing) { ModalDriver.Close(closing, this); return null; }
                     break;

@@ -37,12 +37,7 @@ namespace Rhino.Host.EtoPlatform
             Add<AboutDialog.IHandler>(() => new ThemedAboutDialogHandler());
         }
 
-        /// <summary>The platform, created and made Eto's platform on first use; an Eto Application exists from then on.</summary>
-        public static HeadlessPlatform Instance
-        {
-            get { EnsureInitialized(); return _instance; }
-        }
-
+        /// <summary>Makes the headless platform Eto's platform (once) and creates the Eto Application the views expect.</summary>
         public static void EnsureInitialized()
         {
             if (_instance != null) return;
@@ -58,7 +53,9 @@ namespace Rhino.Host.EtoPlatform
         }
 
         /// <summary>Every Eto use in the host and the plug-in finds the platform ready: the assembly sets it up when loaded.</summary>
+#pragma warning disable CA2255 // the host's platform must be in place before a plug-in touches Eto
         [ModuleInitializer]
+#pragma warning restore CA2255
         internal static void InitializeOnLoad() => EnsureInitialized();
     }
 }
