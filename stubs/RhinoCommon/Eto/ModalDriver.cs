@@ -25,7 +25,7 @@ namespace Rhino.Host.EtoPlatform
             Load(window);
             proxy.IsOpen = true;
             Print(window.Title, window, "Dialog");
-            Drive(window, () => proxy.IsOpen, token =>
+            Drive(new[] { window }, () => proxy.IsOpen, token =>
             {
                 if (window is Dialog d && token.Equals("Enter", StringComparison.OrdinalIgnoreCase) && d.DefaultButton != null)
                     return Click(d.DefaultButton);
@@ -50,14 +50,14 @@ namespace Rhino.Host.EtoPlatform
         /// Reads tokens while <paramref name="isOpen"/> holds. <paramref name="special"/> gets each token first
         /// (true: handled). Returns the token that ended it (pushed back already), or null.
         /// </summary>
-        public static string Drive(Control root, Func<bool> isOpen, Func<string, bool> special = null)
+        public static string Drive(IEnumerable<Control> roots, Func<bool> isOpen, Func<string, bool> special = null)
         {
             while (isOpen())
             {
                 var token = ScriptInput.Next();
                 if (token == null) return null;
                 if (special != null && special(token)) continue;
-                if (HandleToken(root, token)) continue;
+                if (HandleToken(roots, token)) continue;
                 ScriptInput.PushBack(token);
                 return token;
             }
@@ -72,6 +72,33 @@ namespace Rhino.Host.EtoPlatform
             if (!control.Loaded) control.AttachNative();
             else HandlerProxy.Raise(control, "OnLoadComplete");
             HandlerProxy.Raise(control, "OnShown");
+        }
+
+        /// <summary>
+        /// A settings dialog made of pages (Rhino's Options and Document Properties): prints the pages, then
+        /// takes tokens for their controls; <c>OK</c>/<c>Enter</c> applies every page and closes (a page that
+        /// refuses keeps it open), <c>Cancel</c>, any other token or the end of the input cancels every page.
+        /// Returns true when applied.
+        /// </summary>
+        public static bool ShowPages(string title, IList<(string Title, Control Content, Func<bool> Apply, Action Cancel)> pages)
+        {
+            ScriptInput.Print($"Dialog: {title}");
+            foreach (var page in pages) Print(page.Title, page.Content, "Page");
+            bool open = true, applied = false;
+            Drive(pages.Select(p => p.Content), () => open, token =>
+            {
+                if (token.Equals("OK", StringComparison.OrdinalIgnoreCase) || token.Equals("Enter", StringComparison.OrdinalIgnoreCase))
+                {
+                    var refused = pages.FirstOrDefault(p => !p.Apply());
+                    if (refused.Content != null) ScriptInput.Print($"  {refused.Title}: not applied, check the values");
+                    else open = !(applied = true);
+                    return true;
+                }
+                if (token.Equals("Cancel", StringComparison.OrdinalIgnoreCase)) { open = false; return true; }
+                return false;
+            });
+            if (!applied) foreach (var page in pages) page.Cancel();
+            return applied;
         }
 
         // ---------------------------------------------------------------- printing
@@ -151,10 +178,10 @@ namespace Rhino.Host.EtoPlatform
 
         // ---------------------------------------------------------------- tokens
 
-        /// <summary>A click or a setting for a control under <paramref name="root"/>; false when no control takes the token.</summary>
-        public static bool HandleToken(Control root, string token)
+        /// <summary>A click or a setting for a control under the roots; false when no control takes the token.</summary>
+        public static bool HandleToken(IEnumerable<Control> roots, string token)
         {
-            var controls = Controls(root);
+            var controls = roots.SelectMany(Controls).ToList();
             int eq = token.IndexOf('=');
             if (eq > 0)
             {
