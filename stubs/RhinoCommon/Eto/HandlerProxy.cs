@@ -104,11 +104,19 @@ namespace Rhino.Host.EtoPlatform
                     ((args[0] is true) ? PositiveButtons : NegativeButtons).Remove((Button)args[2]);
                     return null;
                 // a rich text area's buffer holds the text of the area it belongs to
+                // (as plain text; the RTF it was loaded from is kept for saving it back)
                 case "Load" when Owner != null && args.Length == 2 && args[0] is Stream input:
-                    Owner.SetProperty("Text", new StreamReader(input).ReadToEnd());
+                    var loaded = new StreamReader(input).ReadToEnd();
+                    bool rtf = args[1] is RichTextAreaFormat.Rtf;
+                    Owner.SetProperty("Text", rtf ? RtfText(loaded) : loaded);
+                    _values["Rtf"] = rtf ? loaded : null;
                     return null;
                 case "Save" when Owner != null && args.Length == 2 && args[0] is Stream output:
-                    var bytes = System.Text.Encoding.UTF8.GetBytes(Owner.GetProperty("Text", typeof(string)) as string ?? "");
+                    var text = Owner.GetProperty("Text", typeof(string)) as string ?? "";
+                    if (args[1] is RichTextAreaFormat.Rtf)
+                        text = Get("Rtf") is string kept && RtfText(kept) == text ? kept
+                            : "{\\rtf1\\ansi " + text.Replace("\\", "\\\\").Replace("{", "\\{").Replace("}", "\\}").Replace("\n", "\\par\n") + "}";
+                    var bytes = System.Text.Encoding.UTF8.GetBytes(text);
                     output.Write(bytes, 0, bytes.Length);
                     return null;
                 case "Clear" when Owner != null && args.Length == 0:
@@ -283,6 +291,42 @@ namespace Rhino.Host.EtoPlatform
             if (type.IsInterface && type.IsVisible && !type.IsGenericType && type.Assembly == typeof(Widget).Assembly)
                 return Create(type);
             return null;
+        }
+
+        /// <summary>The text of an RTF document: groups of fonts, colours and other tables left out, \\par a line break.</summary>
+        static string RtfText(string rtf)
+        {
+            var text = new System.Text.StringBuilder();
+            int depth = 0, skipFrom = int.MaxValue;
+            for (int i = 0; i < rtf.Length; i++)
+            {
+                char c = rtf[i];
+                if (c == '{') { depth++; continue; }
+                if (c == '}') { if (--depth < skipFrom) skipFrom = int.MaxValue; continue; }
+                if (c == '\\' && i + 1 < rtf.Length && "\\{}".IndexOf(rtf[i + 1]) >= 0) { if (depth < skipFrom) text.Append(rtf[++i]); continue; }
+                if (c == '\\')
+                {
+                    int start = ++i;
+                    if (i >= rtf.Length) break;
+                    if (rtf[i] == '\'') { if (depth < skipFrom) text.Append((char)Convert.ToInt32(rtf.Substring(i + 1, 2), 16)); i += 2; continue; }
+                    if (!char.IsLetter(rtf[i])) // a control symbol: \* starts an optional group, \~ is a space
+                    {
+                        if (rtf[i] == '*') skipFrom = Math.Min(skipFrom, depth);
+                        else if (rtf[i] == '~' && depth < skipFrom) text.Append(' ');
+                        continue;
+                    }
+                    while (i < rtf.Length && char.IsLetter(rtf[i])) i++;
+                    string word = rtf.Substring(start, i - start);
+                    while (i < rtf.Length && (char.IsDigit(rtf[i]) || rtf[i] == '-')) i++;
+                    if (i >= rtf.Length || rtf[i] != ' ') i--;
+                    if (word == "fonttbl" || word == "colortbl" || word == "stylesheet" || word == "info") skipFrom = Math.Min(skipFrom, depth);
+                    else if (depth < skipFrom && (word == "par" || word == "line")) text.Append('\n');
+                    else if (depth < skipFrom && word == "tab") text.Append('\t');
+                    continue;
+                }
+                if (depth < skipFrom && c != '\r' && c != '\n') text.Append(c);
+            }
+            return text.ToString();
         }
 
         /// <summary>The pixel size written in a PNG's or ICO's header (empty for other data).</summary>

@@ -300,44 +300,40 @@ namespace Rhino.Host.EtoPlatform
 
         // ---------------------------------------------------------------- message boxes and file dialogs
 
-        /// <summary>Prints caption and text; a box that asks takes Yes/No/OK/Cancel (Enter: its default button).</summary>
+        /// <summary>Eto's MessageBox: prints caption and text; a box that asks takes Yes/No/OK/Cancel (Enter: its default button).</summary>
         internal static DialogResult ShowMessageBox(HandlerProxy box)
         {
             var buttons = box.Get("Buttons") is MessageBoxButtons mb ? mb : MessageBoxButtons.OK;
             var defaultButton = box.Get("DefaultButton") is MessageBoxDefaultButton db ? db : MessageBoxDefaultButton.Default;
-            return Ask(box.Get("Caption") as string, box.Get("Text") as string, buttons, defaultButton);
+            string[] answers = buttons == MessageBoxButtons.YesNo ? new[] { "Yes", "No" }
+                : buttons == MessageBoxButtons.OKCancel ? new[] { "OK", "Cancel" }
+                : buttons == MessageBoxButtons.YesNoCancel ? new[] { "Yes", "No", "Cancel" } : new[] { "OK" };
+            // OK and Yes are one value of MessageBoxDefaultButton: the positive answer
+            string byDefault = defaultButton == MessageBoxDefaultButton.No ? "No"
+                : defaultButton == MessageBoxDefaultButton.Cancel ? answers.Last() : answers[0];
+            var answer = Ask(box.Get("Caption") as string, box.Get("Text") as string, answers, byDefault);
+            return answer == "OK" ? DialogResult.Ok : Enum.Parse<DialogResult>(answer);
         }
 
-        /// <summary>A message box on the command line (used by Eto's MessageBox and Rhino's Dialogs.ShowMessage).</summary>
-        public static DialogResult Ask(string caption, string text, MessageBoxButtons buttons, MessageBoxDefaultButton defaultButton = MessageBoxDefaultButton.Default)
+        /// <summary>
+        /// A message box on the command line: prints caption and text; with more than one answer it prints them
+        /// and takes one as a token (or its start) (<c>Enter</c>: <paramref name="byDefault"/>). Any other token, or no input,
+        /// gives the cancelling answer (the last: No or Cancel), the token left for the command line.
+        /// </summary>
+        public static string Ask(string caption, string text, string[] answers, string byDefault)
         {
             ScriptInput.Print(string.IsNullOrEmpty(caption) ? "Message" : $"Message: {caption}");
             foreach (var line in (text ?? "").Split(new[] { "\r\n", "\n", "\r" }, StringSplitOptions.None))
                 ScriptInput.Print("  " + line);
-            DialogResult[] answers;
-            DialogResult cancel;
-            switch (buttons)
-            {
-                case MessageBoxButtons.YesNo: answers = new[] { DialogResult.Yes, DialogResult.No }; cancel = DialogResult.No; break;
-                case MessageBoxButtons.OKCancel: answers = new[] { DialogResult.Ok, DialogResult.Cancel }; cancel = DialogResult.Cancel; break;
-                case MessageBoxButtons.YesNoCancel: answers = new[] { DialogResult.Yes, DialogResult.No, DialogResult.Cancel }; cancel = DialogResult.Cancel; break;
-                default: return DialogResult.Ok;
-            }
-            string Name(DialogResult r) => r == DialogResult.Ok ? "OK" : r.ToString();
-            ScriptInput.Print("  " + string.Join(" ", answers.Select(a => $"[{Name(a)}]")));
+            if (answers.Length == 1) return answers[0];
+            ScriptInput.Print("  " + string.Join(" ", answers.Select(a => $"[{a}]")));
             var token = ScriptInput.Next();
-            if (token == null) return cancel;
-            var answer = answers.FirstOrDefault(a => string.Equals(Name(a), token, StringComparison.OrdinalIgnoreCase));
-            if (answer != DialogResult.None) return answer;
-            if (string.Equals(token, "Enter", StringComparison.OrdinalIgnoreCase))
-            {
-                // OK and Yes are one value of MessageBoxDefaultButton: the positive answer
-                if (defaultButton == MessageBoxDefaultButton.No) return DialogResult.No;
-                if (defaultButton == MessageBoxDefaultButton.Cancel) return cancel;
-                return answers[0];
-            }
+            if (token == null) return answers.Last();
+            var answer = answers.FirstOrDefault(a => a.StartsWith(token, StringComparison.OrdinalIgnoreCase));
+            if (answer != null) return answer;
+            if (string.Equals(token, "Enter", StringComparison.OrdinalIgnoreCase)) return byDefault;
             ScriptInput.PushBack(token);
-            return cancel;
+            return answers.Last();
         }
 
         internal static DialogResult ShowFileDialog(FileDialog dialog)

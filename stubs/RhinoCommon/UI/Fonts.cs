@@ -1,29 +1,16 @@
-// Part of the stand-in for the Rhino host.
-using System;
-using System.Collections.Generic;
+// Part of the stand-in for the Rhino host: the fonts Rhino's own user interface uses.
 using System.Drawing;
-using System.Reflection;
-using Rhino.Collections;
-using Rhino.Commands;
-using Rhino.Display;
-using Rhino.DocObjects;
-using Rhino.DocObjects.Tables;
-using Rhino.FileIO;
-using Rhino.Geometry;
-using Rhino.Geometry.Collections;
-using Rhino.Geometry.Intersect;
-using Rhino.Input;
-using Rhino.Input.Custom;
-using Rhino.PlugIns;
-using Rhino.Render;
-using Rhino.Runtime;
-using Rhino.UI;
 
 namespace Rhino.UI
 {
     public static class Fonts
     {
-        public static Font NormalFont { get; set; }
-        public static Font SmallFont { get; set; }
+        static Font _normal, _small;
+
+        /// <summary>The font of Rhino's dialogs (sans serif, 9 pt).</summary>
+        public static Font NormalFont => _normal ??= new Font(FontFamily.GenericSansSerif, 9f);
+
+        /// <summary>The small font of Rhino's dialogs and view labels (sans serif, 7.5 pt).</summary>
+        public static Font SmallFont => _small ??= new Font(FontFamily.GenericSansSerif, 7.5f);
     }
 }

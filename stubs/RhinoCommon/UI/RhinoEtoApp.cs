@@ -1,28 +1,25 @@
-// Part of the stand-in for the Rhino host.
-using System;
-using System.Collections.Generic;
-using System.Drawing;
-using System.Reflection;
-using Rhino.Collections;
-using Rhino.Commands;
-using Rhino.Display;
-using Rhino.DocObjects;
-using Rhino.DocObjects.Tables;
-using Rhino.FileIO;
-using Rhino.Geometry;
-using Rhino.Geometry.Collections;
-using Rhino.Geometry.Intersect;
-using Rhino.Input;
-using Rhino.Input.Custom;
-using Rhino.PlugIns;
-using Rhino.Render;
-using Rhino.Runtime;
-using Rhino.UI;
+// Part of the stand-in for the Rhino host: Rhino's main window as an Eto window (headless: never shown).
+using Rhino.Host.EtoPlatform;
 
 namespace Rhino.UI
 {
     public static class RhinoEtoApp
     {
-        public static Eto.Forms.Window MainWindow => throw new NotImplementedException();
+        static Eto.Forms.Form _mainWindow;
+
+        /// <summary>The window dialogs are owned by; made once, and the Eto application's main form.</summary>
+        public static Eto.Forms.Window MainWindow
+        {
+            get
+            {
+                if (_mainWindow == null)
+                {
+                    HeadlessPlatform.EnsureInitialized();
+                    _mainWindow = new Eto.Forms.Form { Title = "Rhino" };
+                    Eto.Forms.Application.Instance.MainForm = _mainWindow;
+                }
+                return _mainWindow;
+            }
+        }
     }
 }

@@ -1,33 +1,23 @@
-// Part of the stand-in for the Rhino host.
-using System;
-using System.Collections.Generic;
-using System.Drawing;
-using System.Reflection;
-using Rhino.Collections;
-using Rhino.Commands;
-using Rhino.Display;
-using Rhino.DocObjects;
-using Rhino.DocObjects.Tables;
-using Rhino.FileIO;
-using Rhino.Geometry;
-using Rhino.Geometry.Collections;
-using Rhino.Geometry.Intersect;
-using Rhino.Input;
-using Rhino.Input.Custom;
-using Rhino.PlugIns;
-using Rhino.Render;
-using Rhino.Runtime;
-using Rhino.UI;
+// Part of the stand-in for the Rhino host: Rhino's save-file dialog, answered with a path on the command line.
+using System.IO;
+using Rhino.Host.EtoPlatform;
 
 namespace Rhino.UI
 {
     public class SaveFileDialog
     {
-        public SaveFileDialog() { }
-        public bool ShowSaveDialog() => throw new NotImplementedException();
         public string FileName { get; set; }
         public string Filter { get; set; }
         public string InitialDirectory { get; set; }
         public string Title { get; set; }
+
+        /// <summary>Prints the title and takes a path token (relative to InitialDirectory); <c>Cancel</c> or no input cancels.</summary>
+        public bool ShowSaveDialog()
+        {
+            var path = ModalDriver.AskPath(Title, "Save file");
+            if (path == null) return false;
+            FileName = Path.GetFullPath(Path.Combine(string.IsNullOrEmpty(InitialDirectory) ? Directory.GetCurrentDirectory() : InitialDirectory, path));
+            return true;
+        }
     }
 }

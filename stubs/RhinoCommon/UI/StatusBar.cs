@@ -1,29 +1,11 @@
-// Part of the stand-in for the Rhino host.
-using System;
-using System.Collections.Generic;
-using System.Drawing;
-using System.Reflection;
-using Rhino.Collections;
-using Rhino.Commands;
-using Rhino.Display;
-using Rhino.DocObjects;
-using Rhino.DocObjects.Tables;
-using Rhino.FileIO;
-using Rhino.Geometry;
-using Rhino.Geometry.Collections;
-using Rhino.Geometry.Intersect;
-using Rhino.Input;
-using Rhino.Input.Custom;
-using Rhino.PlugIns;
-using Rhino.Render;
-using Rhino.Runtime;
-using Rhino.UI;
-
+// Part of the stand-in for the Rhino host: the status bar's progress meter (there is no status bar to draw on).
 namespace Rhino.UI
 {
     public static class StatusBar
     {
-        public static int ShowProgressMeter(int p0, int p1, string p2, bool p3, bool p4) => throw new NotImplementedException();
-        public static void HideProgressMeter() => throw new NotImplementedException();
+        /// <summary>Starts a progress meter; returns 1, as a meter that was shown.</summary>
+        public static int ShowProgressMeter(int lowerLimit, int upperLimit, string label, bool embedLabel, bool showPercentComplete) => 1;
+
+        public static void HideProgressMeter() { }
     }
 }
