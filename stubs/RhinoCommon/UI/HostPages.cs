@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Rhino.Commands;
+using Rhino.Host;
 using Rhino.Host.EtoPlatform;
 using Rhino.PlugIns;
 
@@ -11,13 +12,15 @@ namespace Rhino.UI
     /// <summary>The host commands that reach the plug-ins' option pages.</summary>
     internal static class HostPages
     {
-        /// <summary>The Options command: every page the plug-ins give through OptionsDialogPages.</summary>
-        internal static Result Options(IEnumerable<PlugIn> plugIns) =>
-            Show("Options", plugIns.SelectMany(p => p.GetOptionsPages()).ToList());
+        /// <summary>The Options command: every page the loaded plug-ins give through OptionsDialogPages.</summary>
+        [HostCommand("Options")]
+        public static Result Options(RhinoDoc doc, RunMode mode) =>
+            Show("Options", RhinoHost.PlugIns.SelectMany(p => p.GetOptionsPages()).ToList());
 
-        /// <summary>The DocumentProperties command: every page the plug-ins give for the document.</summary>
-        internal static Result DocumentProperties(RhinoDoc doc, IEnumerable<PlugIn> plugIns) =>
-            Show("Document Properties", plugIns.SelectMany(p => p.GetDocumentPropertiesPages(doc)).ToList());
+        /// <summary>The DocumentProperties command: every page the loaded plug-ins give for the document.</summary>
+        [HostCommand("DocumentProperties")]
+        public static Result DocumentProperties(RhinoDoc doc, RunMode mode) =>
+            Show("Document Properties", RhinoHost.PlugIns.SelectMany(p => p.GetDocumentPropertiesPages(doc)).ToList());
 
         /// <summary>
         /// Each page's control is made and shown, then the page activated (OnActivate(true)); the dialog is driven

@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Rhino.Host;
 using Rhino.Host.EtoPlatform;
 
@@ -50,19 +49,10 @@ namespace Rhino.UI
             (entry.Panel as IPanel)?.PanelClosing(serial, false);
         }
 
-        /// <summary>The Eto control class whose id (its Guid attribute) is <paramref name="panelId"/>, in the loaded assemblies.</summary>
-        static Type PanelType(Guid panelId)
-        {
-            foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic))
-            {
-                Type[] types;
-                try { types = assembly.GetTypes(); }
-                catch (ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
-                var found = types.FirstOrDefault(t => !t.IsAbstract && typeof(Eto.Forms.Control).IsAssignableFrom(t)
+        /// <summary>The Eto control class of a loaded plug-in whose id (its Guid attribute) is <paramref name="panelId"/>.</summary>
+        static Type PanelType(Guid panelId) =>
+            RhinoHost.PlugIns.Select(p => p.Assembly).Distinct().SelectMany(a => a.GetTypes())
+                .FirstOrDefault(t => !t.IsAbstract && typeof(Eto.Forms.Control).IsAssignableFrom(t)
                     && t.IsDefined(typeof(System.Runtime.InteropServices.GuidAttribute), false) && t.GUID == panelId);
-                if (found != null) return found;
-            }
-            return null;
-        }
     }
 }
