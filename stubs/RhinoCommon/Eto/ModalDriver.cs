@@ -2,10 +2,10 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using Container = Eto.Forms.Container;
 using System.Globalization;
 using System.Linq;
 using Eto.Forms;
+using Container = Eto.Forms.Container;
 
 namespace Rhino.Host.EtoPlatform
 {
