@@ -208,6 +208,8 @@ namespace TELSAZO.Grade
                 }
             }
 
+            Rhino.UI.Panels.RegisterPanel(this, typeof(Views.EtoMainPanel), Language.Strings.InformalApplicationName, Data.AssemblyResource.appicon);
+
             return Rhino.PlugIns.LoadReturnCode.Success;
         }
 

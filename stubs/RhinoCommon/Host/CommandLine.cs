@@ -63,7 +63,7 @@ namespace Rhino.Host
         }
 
         static MethodInfo HostCommand(string name) =>
-            typeof(RhinoHost).GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)
+            typeof(RhinoHost).Assembly.GetTypes().SelectMany(t => t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
                 .FirstOrDefault(m => m.GetCustomAttribute<HostCommandAttribute>()?.Name.Equals(name, StringComparison.OrdinalIgnoreCase) == true);
     }
 }

@@ -12,6 +12,13 @@ namespace Rhino.UI
         /// <summary>The panels made so far, one per panel id and document, and whether each is shown.</summary>
         static readonly Dictionary<(Guid, uint), (Eto.Forms.Control Panel, bool Visible)> _panels = new Dictionary<(Guid, uint), (Eto.Forms.Control, bool)>();
 
+        /// <summary>The panel classes the plug-ins registered, by id.</summary>
+        static readonly Dictionary<Guid, Type> _registered = new Dictionary<Guid, Type>();
+
+        /// <summary>Makes a panel class known to the host; its id is the class's Guid attribute.</summary>
+        public static void RegisterPanel(PlugIns.PlugIn plugIn, Type panelType, string caption, System.Drawing.Icon icon) =>
+            _registered[panelType.GUID] = panelType;
+
         static uint ActiveSerial => RhinoDoc.ActiveDoc?.RuntimeSerialNumber ?? 0;
 
         public static bool IsPanelVisible(Guid panelId) => _panels.TryGetValue((panelId, ActiveSerial), out var p) && p.Visible;
@@ -25,7 +32,7 @@ namespace Rhino.UI
             uint serial = ActiveSerial;
             if (!_panels.TryGetValue((panelId, serial), out var entry))
             {
-                var type = PanelType(panelId) ?? throw new ArgumentException($"No panel with id {panelId}");
+                if (!_registered.TryGetValue(panelId, out var type)) throw new ArgumentException($"No panel registered with id {panelId}");
                 HeadlessPlatform.EnsureInitialized();
                 var withSerial = type.GetConstructor(new[] { typeof(uint) });
                 var panel = (Eto.Forms.Control)(withSerial != null ? withSerial.Invoke(new object[] { serial }) : Activator.CreateInstance(type));
@@ -48,11 +55,5 @@ namespace Rhino.UI
             (entry.Panel as IPanel)?.PanelHidden(serial, ShowPanelReason.Hide);
             (entry.Panel as IPanel)?.PanelClosing(serial, false);
         }
-
-        /// <summary>The Eto control class of a loaded plug-in whose id (its Guid attribute) is <paramref name="panelId"/>.</summary>
-        static Type PanelType(Guid panelId) =>
-            RhinoHost.PlugIns.Select(p => p.Assembly).Distinct().SelectMany(a => a.GetTypes())
-                .FirstOrDefault(t => !t.IsAbstract && typeof(Eto.Forms.Control).IsAssignableFrom(t)
-                    && t.IsDefined(typeof(System.Runtime.InteropServices.GuidAttribute), false) && t.GUID == panelId);
     }
 }
