@@ -1,29 +1,15 @@
 // Part of the stand-in for the Rhino host.
-using System;
 using System.Collections.Generic;
-using System.Drawing;
-using System.Reflection;
-using Rhino.Collections;
-using Rhino.Commands;
-using Rhino.Display;
-using Rhino.DocObjects;
-using Rhino.DocObjects.Tables;
-using Rhino.FileIO;
-using Rhino.Geometry;
-using Rhino.Geometry.Collections;
-using Rhino.Geometry.Intersect;
-using Rhino.Input;
-using Rhino.Input.Custom;
-using Rhino.PlugIns;
-using Rhino.Render;
-using Rhino.Runtime;
-using Rhino.UI;
 
 namespace Rhino.Geometry.Intersect
 {
+    /// <summary>The events of an intersection, in order along curve A.</summary>
     public class CurveIntersections
     {
-        public IEnumerator<IntersectionEvent> GetEnumerator() => throw new NotImplementedException();
-        public int Count { get; set; }
+        readonly List<IntersectionEvent> _events;
+        internal CurveIntersections(IEnumerable<IntersectionEvent> events) { _events = new List<IntersectionEvent>(events); }
+
+        public IEnumerator<IntersectionEvent> GetEnumerator() => _events.GetEnumerator();
+        public int Count => _events.Count;
     }
 }

@@ -1,32 +1,13 @@
 // Part of the stand-in for the Rhino host.
-using System;
-using System.Collections.Generic;
-using System.Drawing;
-using System.Reflection;
-using Rhino.Collections;
-using Rhino.Commands;
-using Rhino.Display;
-using Rhino.DocObjects;
-using Rhino.DocObjects.Tables;
-using Rhino.FileIO;
-using Rhino.Geometry;
-using Rhino.Geometry.Collections;
-using Rhino.Geometry.Intersect;
-using Rhino.Input;
-using Rhino.Input.Custom;
-using Rhino.PlugIns;
-using Rhino.Render;
-using Rhino.Runtime;
-using Rhino.UI;
-
 namespace Rhino.Geometry.Intersect
 {
+    /// <summary>One meeting point: where it is on A and on B, and the parameters there.</summary>
     public class IntersectionEvent
     {
-        public Point3d PointA { get; set; }
-        public Point3d PointB { get; set; }
-        public bool IsPoint { get; set; }
-        public double ParameterA { get; set; }
-        public double ParameterB { get; set; }
+        public Point3d PointA { get; internal set; }
+        public Point3d PointB { get; internal set; }
+        public bool IsPoint { get; internal set; }
+        public double ParameterA { get; internal set; }
+        public double ParameterB { get; internal set; }
     }
 }
