@@ -1,29 +1,16 @@
 // Part of the stand-in for the Rhino host.
-using System;
-using System.Collections.Generic;
-using System.Drawing;
-using System.Reflection;
-using Rhino.Collections;
-using Rhino.Commands;
-using Rhino.Display;
-using Rhino.DocObjects;
-using Rhino.DocObjects.Tables;
-using Rhino.FileIO;
 using Rhino.Geometry;
-using Rhino.Geometry.Collections;
-using Rhino.Geometry.Intersect;
-using Rhino.Input;
-using Rhino.Input.Custom;
-using Rhino.PlugIns;
-using Rhino.Render;
-using Rhino.Runtime;
-using Rhino.UI;
 
 namespace Rhino.Display
 {
+    /// <summary>The first pass of a frame: conduits add what they draw to the scene's box.</summary>
     public class CalculateBoundingBoxEventArgs : DrawEventArgs
     {
-        public BoundingBox BoundingBox { get; set; }
-        public void IncludeBoundingBox(BoundingBox p0) => throw new NotImplementedException();
+        BoundingBox _box = BoundingBox.Empty;
+
+        internal CalculateBoundingBoxEventArgs(RhinoView view, RhinoDoc doc) : base(view, doc) { }
+
+        public BoundingBox BoundingBox => _box;
+        public void IncludeBoundingBox(BoundingBox box) => _box.Union(box);
     }
 }

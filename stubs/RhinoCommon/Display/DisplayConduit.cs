@@ -25,9 +25,12 @@ namespace Rhino.Display
         protected virtual void DrawForeground(DrawEventArgs e) { }
         protected virtual void DrawOverlay(DrawEventArgs e) { }
 
+        /// <summary>The frame's first pass: the conduit widens the scene's box.</summary>
+        internal void CalculateBox(CalculateBoundingBoxEventArgs e) => CalculateBoundingBox(e);
+
+        /// <summary>The frame's drawing passes, in Rhino's order.</summary>
         internal void Draw(DrawEventArgs e)
         {
-            if (e is CalculateBoundingBoxEventArgs b) CalculateBoundingBox(b);
             PreDrawObjects(e);
             PostDrawObjects(e);
             DrawForeground(e);

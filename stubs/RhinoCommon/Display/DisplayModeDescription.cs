@@ -1,29 +1,26 @@
 // Part of the stand-in for the Rhino host.
 using System;
-using System.Collections.Generic;
-using System.Drawing;
-using System.Reflection;
-using Rhino.Collections;
-using Rhino.Commands;
-using Rhino.Display;
-using Rhino.DocObjects;
-using Rhino.DocObjects.Tables;
-using Rhino.FileIO;
-using Rhino.Geometry;
-using Rhino.Geometry.Collections;
-using Rhino.Geometry.Intersect;
-using Rhino.Input;
-using Rhino.Input.Custom;
-using Rhino.PlugIns;
-using Rhino.Render;
-using Rhino.Runtime;
-using Rhino.UI;
 
 namespace Rhino.Display
 {
+    /// <summary>A display mode by id and name; the stand-in has the wireframe, shaded and rendered modes.</summary>
     public class DisplayModeDescription
     {
-        public static DisplayModeDescription GetDisplayMode(Guid p0) => throw new NotImplementedException();
-        public static Guid RenderedId { get; set; }
+        static readonly DisplayModeDescription[] Modes_ =
+        {
+            new DisplayModeDescription(new Guid("a1c3e0f4-2b1d-4c6e-9a1f-000000000001"), "Wireframe"),
+            new DisplayModeDescription(new Guid("a1c3e0f4-2b1d-4c6e-9a1f-000000000002"), "Shaded"),
+            new DisplayModeDescription(new Guid("a1c3e0f4-2b1d-4c6e-9a1f-000000000003"), "Rendered"),
+        };
+
+        DisplayModeDescription(Guid id, string name) { Id = id; EnglishName = name; }
+
+        internal Guid Id { get; }
+        internal string EnglishName { get; }
+
+        /// <summary>The mode with that id, or null.</summary>
+        public static DisplayModeDescription GetDisplayMode(Guid id) => Array.Find(Modes_, m => m.Id == id);
+
+        public static Guid RenderedId => Modes_[2].Id;
     }
 }

@@ -2,46 +2,76 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using System.Reflection;
-using Rhino.Collections;
-using Rhino.Commands;
-using Rhino.Display;
-using Rhino.DocObjects;
-using Rhino.DocObjects.Tables;
-using Rhino.FileIO;
+using System.Linq;
 using Rhino.Geometry;
-using Rhino.Geometry.Collections;
-using Rhino.Geometry.Intersect;
-using Rhino.Input;
-using Rhino.Input.Custom;
-using Rhino.PlugIns;
-using Rhino.Render;
-using Rhino.Runtime;
-using Rhino.UI;
+using Rhino.Host;
 
 namespace Rhino.Display
 {
+    /// <summary>
+    /// Draws into a view. The stand-in has no screen: text drawn in a view is printed as
+    /// "[view] text", a false-colour mesh prints how many faces it shows in each colour, and
+    /// every other drawing shows nothing.
+    /// </summary>
     public class DisplayPipeline
     {
-        public Rectangle Measure2dText(string p0, Point2d p1, bool p2, double p3, int p4, string p5) => throw new NotImplementedException();
-        public RhinoViewport Viewport { get; set; }
-        public float DpiScale { get; set; }
-        public void Draw2dLine(PointF p0, PointF p1, Color p2, float p3) => throw new NotImplementedException();
-        public void Draw2dText(string p0, Color p1, Point2d p2, bool p3) => throw new NotImplementedException();
-        public void Draw2dText(string p0, Color p1, Point2d p2, bool p3, int p4) => throw new NotImplementedException();
-        public void Draw2dText(string p0, Color p1, Point2d p2, bool p3, int p4, string p5) => throw new NotImplementedException();
-        public void Draw2dText(string p0, Color p1, Point3d p2, bool p3) => throw new NotImplementedException();
-        public void Draw2dText(string p0, Color p1, Point3d p2, bool p3, int p4) => throw new NotImplementedException();
-        public void Draw2dText(string p0, Color p1, Point3d p2, bool p3, int p4, string p5) => throw new NotImplementedException();
-        public void DrawAnnotation(AnnotationBase p0, Color p1) => throw new NotImplementedException();
-        public void DrawCurve(Curve p0, Color p1, int p2) => throw new NotImplementedException();
-        public void DrawDirectionArrow(Point3d p0, Vector3d p1, Color p2) => throw new NotImplementedException();
-        public void DrawDot(Point3d p0, string p1) => throw new NotImplementedException();
-        public void DrawDot(Point3d p0, string p1, Color p2, Color p3) => throw new NotImplementedException();
-        public void DrawLine(Point3d p0, Point3d p1, Color p2, int p3) => throw new NotImplementedException();
-        public void DrawMeshFalseColors(Mesh p0) => throw new NotImplementedException();
-        public void DrawPoint(Point3d p0, PointStyle p1, float p2, Color p3) => throw new NotImplementedException();
-        public void DrawPolyline(IEnumerable<Point3d> p0, Color p1, int p2) => throw new NotImplementedException();
-        public void DrawRoundedRectangle(PointF p0, float p1, float p2, float p3, Color p4, float p5, Color p6) => throw new NotImplementedException();
+        internal DisplayPipeline(RhinoViewport viewport) { Viewport = viewport; }
+
+        public RhinoViewport Viewport { get; }
+        public float DpiScale => 1;
+
+        static void PrintText(string text)
+        {
+            if (!string.IsNullOrEmpty(text)) ScriptInput.Print("[view] " + text);
+        }
+
+        /// <summary>The text's box in pixels: width from its longest line, height from its lines; centred on the point or starting at it.</summary>
+        public Rectangle Measure2dText(string text, Point2d definitionPoint, bool middleJustified, double rotationRadians, int height, string fontFace)
+        {
+            var lines = (text ?? "").Split('\n');
+            int w = (int)Math.Round(lines.Max(l => l.Length) * height * AnnotationBase.CharacterWidthFactor);
+            int h = height * lines.Length;
+            int x = (int)Math.Round(definitionPoint.X), y = (int)Math.Round(definitionPoint.Y);
+            return middleJustified ? new Rectangle(x - w / 2, y - h / 2, w, h) : new Rectangle(x, y, w, h);
+        }
+
+        public void Draw2dText(string text, Color color, Point2d screenCoordinate, bool middleJustified) => PrintText(text);
+        public void Draw2dText(string text, Color color, Point2d screenCoordinate, bool middleJustified, int height) => PrintText(text);
+        public void Draw2dText(string text, Color color, Point2d screenCoordinate, bool middleJustified, int height, string fontface) => PrintText(text);
+        public void Draw2dText(string text, Color color, Point3d worldCoordinate, bool middleJustified) => PrintText(text);
+        public void Draw2dText(string text, Color color, Point3d worldCoordinate, bool middleJustified, int height) => PrintText(text);
+        public void Draw2dText(string text, Color color, Point3d worldCoordinate, bool middleJustified, int height, string fontface) => PrintText(text);
+        public void DrawDot(Point3d worldPosition, string text) => PrintText(text);
+        public void DrawDot(Point3d worldPosition, string text, Color dotColor, Color textColor) => PrintText(text);
+
+        /// <summary>Prints the number of faces in each colour, in order of first appearance; a face whose corners differ counts as mixed.</summary>
+        public void DrawMeshFalseColors(Mesh mesh)
+        {
+            var counts = new Dictionary<string, int>();
+            foreach (var key in FaceColourKeys(mesh))
+                counts[key] = counts.TryGetValue(key, out var n) ? n + 1 : 1;
+            ScriptInput.Print("[view] false colours: " + (counts.Count == 0 ? "no faces" : string.Join(", ", counts.Select(kv => $"{kv.Value} {(kv.Value == 1 ? "face" : "faces")} {kv.Key}"))));
+        }
+
+        static IEnumerable<string> FaceColourKeys(Mesh mesh)
+        {
+            var colours = mesh.VertexColourList();
+            for (int i = 0; i < mesh.Faces.Count; i++)
+            {
+                var f = mesh.Faces[i];
+                if (colours.Count <= Math.Max(Math.Max(f.A, f.B), Math.Max(f.C, f.D))) { yield return "uncoloured"; continue; }
+                var corners = new[] { colours[f.A], colours[f.B], colours[f.C], colours[f.D] };
+                yield return corners.All(c => c.ToArgb() == corners[0].ToArgb()) ? $"#{corners[0].R:X2}{corners[0].G:X2}{corners[0].B:X2}" : "mixed";
+            }
+        }
+
+        public void Draw2dLine(PointF from, PointF to, Color color, float thickness) { }
+        public void DrawAnnotation(AnnotationBase annotation, Color color) { }
+        public void DrawCurve(Curve curve, Color color, int thickness) { }
+        public void DrawDirectionArrow(Point3d location, Vector3d direction, Color color) { }
+        public void DrawLine(Point3d from, Point3d to, Color color, int thickness) { }
+        public void DrawPoint(Point3d point, PointStyle style, float radius, Color color) { }
+        public void DrawPolyline(IEnumerable<Point3d> polyline, Color color, int thickness) { }
+        public void DrawRoundedRectangle(PointF center, float pixelWidth, float pixelHeight, float cornerRadius, Color strokeColor, float strokeWidth, Color fillColor) { }
     }
 }

@@ -1,30 +1,20 @@
 // Part of the stand-in for the Rhino host.
-using System;
-using System.Collections.Generic;
-using System.Drawing;
-using System.Reflection;
-using Rhino.Collections;
-using Rhino.Commands;
-using Rhino.Display;
-using Rhino.DocObjects;
-using Rhino.DocObjects.Tables;
-using Rhino.FileIO;
 using Rhino.Geometry;
-using Rhino.Geometry.Collections;
-using Rhino.Geometry.Intersect;
-using Rhino.Input;
-using Rhino.Input.Custom;
-using Rhino.PlugIns;
-using Rhino.Render;
-using Rhino.Runtime;
-using Rhino.UI;
 
 namespace Rhino.Display
 {
+    /// <summary>What a conduit or a dynamic draw draws into: the view's pipeline and viewport.</summary>
     public class DrawEventArgs : System.EventArgs
     {
-        public DisplayPipeline Display { get; set; }
-        public RhinoDoc RhinoDoc { get; set; }
-        public RhinoViewport Viewport { get; set; }
+        internal DrawEventArgs(RhinoView view, RhinoDoc doc)
+        {
+            Display = view.DisplayPipeline;
+            Viewport = view.ActiveViewport;
+            RhinoDoc = doc;
+        }
+
+        public DisplayPipeline Display { get; }
+        public RhinoDoc RhinoDoc { get; }
+        public RhinoViewport Viewport { get; }
     }
 }

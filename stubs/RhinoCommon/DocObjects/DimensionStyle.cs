@@ -44,11 +44,31 @@ namespace Rhino.DocObjects
             InDimLine
         }
         public Color MaskColor { get; set; }
-        public DimensionStyle Duplicate() => throw new NotImplementedException();
+        /// <summary>A copy of every setting, name and id; the copy belongs to no table until one adds it.</summary>
+        public DimensionStyle Duplicate()
+        {
+            var copy = (DimensionStyle)MemberwiseClone();
+            copy.CopyUserDataFrom(this);
+            copy.IsDeleted = false;
+            copy.IsReference = false;
+            return copy;
+        }
         public DimensionStyle.ArrowType ArrowType1 { get; set; }
         public DimensionStyle.ArrowType ArrowType2 { get; set; }
         public DimensionStyle.ArrowType LeaderArrowType { get; set; }
-        public DimensionStyle() { }
+        /// <summary>A style with plain defaults: text height 1, scale 1, two decimals, solid arrowheads.</summary>
+        public DimensionStyle()
+        {
+            TextHeight = 1;
+            DimensionScale = 1;
+            LengthResolution = 2;
+            ArrowType1 = ArrowType2 = LeaderArrowType = ArrowType.SolidTriangle;
+            LeaderArrowLength = 1;
+            LeaderLandingLength = 1;
+            MaskColor = Color.White;
+            Prefix = "";
+            Suffix = "";
+        }
         public DimensionStyle.MaskType MaskColorSource { get; set; }
         public DimensionStyle.TextLocation DimTextLocation { get; set; }
         public TextHorizontalAlignment TextHorizontalAlignment { get; set; }

@@ -1,29 +1,13 @@
 // Part of the stand-in for the Rhino host.
-using System;
-using System.Collections.Generic;
-using System.Drawing;
-using System.Reflection;
-using Rhino.Collections;
-using Rhino.Commands;
-using Rhino.Display;
-using Rhino.DocObjects;
-using Rhino.DocObjects.Tables;
-using Rhino.FileIO;
-using Rhino.Geometry;
-using Rhino.Geometry.Collections;
-using Rhino.Geometry.Intersect;
-using Rhino.Input;
-using Rhino.Input.Custom;
-using Rhino.PlugIns;
-using Rhino.Render;
-using Rhino.Runtime;
-using Rhino.UI;
-
 namespace Rhino.Geometry
 {
     public class AreaMassProperties
     {
-        public static AreaMassProperties Compute(Hatch p0) => throw new NotImplementedException();
-        public double Area { get; set; }
+        AreaMassProperties(double area) { Area = area; }
+
+        /// <summary>The hatch's area: its outer loops less its holes.</summary>
+        public static AreaMassProperties Compute(Hatch hatch) => hatch == null ? null : new AreaMassProperties(hatch.Area);
+
+        public double Area { get; }
     }
 }

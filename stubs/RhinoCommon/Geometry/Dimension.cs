@@ -1,33 +1,39 @@
 // Part of the stand-in for the Rhino host.
-using System;
-using System.Collections.Generic;
-using System.Drawing;
-using System.Reflection;
-using Rhino.Collections;
-using Rhino.Commands;
-using Rhino.Display;
+using System.Globalization;
 using Rhino.DocObjects;
-using Rhino.DocObjects.Tables;
-using Rhino.FileIO;
-using Rhino.Geometry;
-using Rhino.Geometry.Collections;
-using Rhino.Geometry.Intersect;
-using Rhino.Input;
-using Rhino.Input.Custom;
-using Rhino.PlugIns;
-using Rhino.Render;
-using Rhino.Runtime;
-using Rhino.UI;
 
 namespace Rhino.Geometry
 {
+    /// <summary>
+    /// A dimension: shows its measured value, formatted by its style, unless text is set.
+    /// Arrowheads and length resolution come from the style unless the dimension sets its own.
+    /// </summary>
     public abstract class Dimension : AnnotationBase
     {
-        public DimensionStyle.ArrowType ArrowheadType1 { get; set; }
-        public DimensionStyle.ArrowType ArrowheadType2 { get; set; }
+        DimensionStyle.ArrowType? _arrow1, _arrow2;
+        int? _lengthResolution;
+
+        public DimensionStyle.ArrowType ArrowheadType1 { get => _arrow1 ?? Style.ArrowType1; set => _arrow1 = value; }
+        public DimensionStyle.ArrowType ArrowheadType2 { get => _arrow2 ?? Style.ArrowType2; set => _arrow2 = value; }
         public bool SuppressExtension1 { get; set; }
         public bool SuppressExtension2 { get; set; }
         public double FixedExtensionLength { get; set; }
-        public int LengthResolution { get; set; }
+        public int LengthResolution { get => _lengthResolution ?? Style.LengthResolution; set => _lengthResolution = value; }
+
+        /// <summary>The value the dimension measures, in model units.</summary>
+        internal abstract double NumericValue { get; }
+
+        /// <summary>The set text, or else the measured value with the style's prefix and suffix at the length resolution.</summary>
+        public override string PlainText
+        {
+            get
+            {
+                var text = base.PlainText;
+                if (text.Length > 0) return text;
+                var value = NumericValue.ToString("F" + System.Math.Max(0, LengthResolution), CultureInfo.InvariantCulture);
+                return (Style.Prefix ?? "") + value + (Style.Suffix ?? "");
+            }
+            set => base.PlainText = value;
+        }
     }
 }

@@ -1,28 +1,16 @@
 // Part of the stand-in for the Rhino host.
 using System;
 using System.Collections.Generic;
-using System.Drawing;
-using System.Reflection;
-using Rhino.Collections;
-using Rhino.Commands;
-using Rhino.Display;
 using Rhino.DocObjects;
-using Rhino.DocObjects.Tables;
-using Rhino.FileIO;
-using Rhino.Geometry;
-using Rhino.Geometry.Collections;
-using Rhino.Geometry.Intersect;
-using Rhino.Input;
-using Rhino.Input.Custom;
-using Rhino.PlugIns;
-using Rhino.Render;
-using Rhino.Runtime;
-using Rhino.UI;
 
 namespace Rhino.Geometry
 {
+    /// <summary>A block definition: the ids of the objects it is made of.</summary>
     public class InstanceDefinitionGeometry : ModelComponent
     {
-        public Guid[] GetObjectIds() => throw new NotImplementedException();
+        /// <summary>The ids of the definition's objects, in order; the document's table fills it.</summary>
+        internal List<Guid> ObjectIds = new List<Guid>();
+
+        public Guid[] GetObjectIds() => ObjectIds.ToArray();
     }
 }

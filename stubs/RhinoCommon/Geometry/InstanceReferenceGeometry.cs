@@ -1,29 +1,20 @@
 // Part of the stand-in for the Rhino host.
 using System;
-using System.Collections.Generic;
-using System.Drawing;
-using System.Reflection;
-using Rhino.Collections;
-using Rhino.Commands;
-using Rhino.Display;
-using Rhino.DocObjects;
-using Rhino.DocObjects.Tables;
-using Rhino.FileIO;
-using Rhino.Geometry;
-using Rhino.Geometry.Collections;
-using Rhino.Geometry.Intersect;
-using Rhino.Input;
-using Rhino.Input.Custom;
-using Rhino.PlugIns;
-using Rhino.Render;
-using Rhino.Runtime;
-using Rhino.UI;
 
 namespace Rhino.Geometry
 {
+    /// <summary>A block instance: which definition, and the transform that places it.</summary>
     public class InstanceReferenceGeometry : GeometryBase
     {
-        public Guid ParentIdefId { get; set; }
-        public Transform Xform { get; set; }
+        internal InstanceReferenceGeometry(Guid instanceDefinitionId, Transform transform)
+        {
+            ParentIdefId = instanceDefinitionId;
+            Xform = transform;
+        }
+
+        public Guid ParentIdefId { get; }
+        public Transform Xform { get; private set; }
+
+        private protected override void ApplyTransform(Transform xform) => Xform = xform * Xform;
     }
 }

@@ -1,27 +1,17 @@
 // Part of the stand-in for the Rhino host.
-using System;
 using System.Collections.Generic;
-using System.Drawing;
-using System.Reflection;
-using Rhino.Collections;
-using Rhino.Commands;
-using Rhino.Display;
-using Rhino.DocObjects;
-using Rhino.DocObjects.Tables;
-using Rhino.FileIO;
-using Rhino.Geometry;
-using Rhino.Geometry.Collections;
-using Rhino.Geometry.Intersect;
-using Rhino.Input;
-using Rhino.Input.Custom;
-using Rhino.PlugIns;
-using Rhino.Render;
-using Rhino.Runtime;
-using Rhino.UI;
 
 namespace Rhino.Geometry
 {
+    /// <summary>A text dot: text shown at a point, the same size on screen at any zoom.</summary>
     public class TextDot : GeometryBase
     {
+        internal TextDot(string text, Point3d location) { Text = text ?? ""; Point = location; }
+
+        internal string Text { get; set; }
+        internal Point3d Point { get; set; }
+
+        private protected override void ApplyTransform(Transform xform) => Point = xform * Point;
+        private protected override IEnumerable<Point3d> BoxPoints() => new[] { Point };
     }
 }

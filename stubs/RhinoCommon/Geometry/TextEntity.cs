@@ -1,31 +1,36 @@
 // Part of the stand-in for the Rhino host.
-using System;
 using System.Collections.Generic;
-using System.Drawing;
-using System.Reflection;
-using Rhino.Collections;
-using Rhino.Commands;
-using Rhino.Display;
 using Rhino.DocObjects;
-using Rhino.DocObjects.Tables;
-using Rhino.FileIO;
-using Rhino.Geometry;
-using Rhino.Geometry.Collections;
-using Rhino.Geometry.Intersect;
-using Rhino.Input;
-using Rhino.Input.Custom;
-using Rhino.PlugIns;
-using Rhino.Render;
-using Rhino.Runtime;
-using Rhino.UI;
 
 namespace Rhino.Geometry
 {
+    /// <summary>Text in a plane; its alignment comes from the style unless it sets its own.</summary>
     public class TextEntity : AnnotationBase
     {
-        public static TextEntity Create(string p0, Plane p1, DimensionStyle p2, bool p3, double p4, double p5) => throw new NotImplementedException();
+        TextHorizontalAlignment? _horizontal;
+        TextVerticalAlignment? _vertical;
+
+        /// <summary>
+        /// Text in the plane turned by the rotation about its normal. The stand-in does not wrap
+        /// text: wrapping and the rectangle width are not used.
+        /// </summary>
+        public static TextEntity Create(string text, Plane plane, DimensionStyle style, bool wrapped, double rectWidth, double rotationRadians)
+        {
+            if (!plane.IsValid) return null;
+            if (rotationRadians != 0)
+            {
+                var x = plane.XAxis; var y = plane.YAxis;
+                x.Rotate(rotationRadians, plane.ZAxis); y.Rotate(rotationRadians, plane.ZAxis);
+                plane = new Plane(plane.Origin, x, y);
+            }
+            return new TextEntity { PlainText = text, Plane = plane, ParentDimensionStyle = style };
+        }
+
         public TextEntity() { }
-        public TextHorizontalAlignment TextHorizontalAlignment { get; set; }
-        public TextVerticalAlignment TextVerticalAlignment { get; set; }
+
+        public TextHorizontalAlignment TextHorizontalAlignment { get => _horizontal ?? Style.TextHorizontalAlignment; set => _horizontal = value; }
+        public TextVerticalAlignment TextVerticalAlignment { get => _vertical ?? Style.TextVerticalAlignment; set => _vertical = value; }
+
+        private protected override IEnumerable<Point3d> BoxPoints() => TextBox(Plane.Origin, TextHorizontalAlignment, TextVerticalAlignment);
     }
 }

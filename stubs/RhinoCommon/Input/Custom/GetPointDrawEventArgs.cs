@@ -1,28 +1,14 @@
 // Part of the stand-in for the Rhino host.
-using System;
-using System.Collections.Generic;
-using System.Drawing;
-using System.Reflection;
-using Rhino.Collections;
-using Rhino.Commands;
 using Rhino.Display;
-using Rhino.DocObjects;
-using Rhino.DocObjects.Tables;
-using Rhino.FileIO;
 using Rhino.Geometry;
-using Rhino.Geometry.Collections;
-using Rhino.Geometry.Intersect;
-using Rhino.Input;
-using Rhino.Input.Custom;
-using Rhino.PlugIns;
-using Rhino.Render;
-using Rhino.Runtime;
-using Rhino.UI;
 
 namespace Rhino.Input.Custom
 {
+    /// <summary>A dynamic draw of a point pick: the view it draws in and the point under the mouse.</summary>
     public class GetPointDrawEventArgs : DrawEventArgs
     {
-        public Point3d CurrentPoint { get; set; }
+        internal GetPointDrawEventArgs(RhinoView view, RhinoDoc doc, Point3d currentPoint) : base(view, doc) { CurrentPoint = currentPoint; }
+
+        public Point3d CurrentPoint { get; }
     }
 }
