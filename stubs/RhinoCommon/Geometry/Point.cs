@@ -1,28 +1,14 @@
 // Part of the stand-in for the Rhino host.
-using System;
 using System.Collections.Generic;
-using System.Drawing;
-using System.Reflection;
-using Rhino.Collections;
-using Rhino.Commands;
-using Rhino.Display;
-using Rhino.DocObjects;
-using Rhino.DocObjects.Tables;
-using Rhino.FileIO;
-using Rhino.Geometry;
-using Rhino.Geometry.Collections;
-using Rhino.Geometry.Intersect;
-using Rhino.Input;
-using Rhino.Input.Custom;
-using Rhino.PlugIns;
-using Rhino.Render;
-using Rhino.Runtime;
-using Rhino.UI;
 
 namespace Rhino.Geometry
 {
     public class Point : GeometryBase
     {
+        public Point(Point3d location) { Location = location; }
         public Point3d Location { get; set; }
+
+        private protected override void ApplyTransform(Transform xform) => Location = xform * Location;
+        private protected override IEnumerable<Point3d> BoxPoints() => new[] { Location };
     }
 }

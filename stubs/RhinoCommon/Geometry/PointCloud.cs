@@ -1,28 +1,18 @@
 // Part of the stand-in for the Rhino host.
-using System;
 using System.Collections.Generic;
-using System.Drawing;
-using System.Reflection;
-using Rhino.Collections;
-using Rhino.Commands;
-using Rhino.Display;
-using Rhino.DocObjects;
-using Rhino.DocObjects.Tables;
-using Rhino.FileIO;
-using Rhino.Geometry;
-using Rhino.Geometry.Collections;
-using Rhino.Geometry.Intersect;
-using Rhino.Input;
-using Rhino.Input.Custom;
-using Rhino.PlugIns;
-using Rhino.Render;
-using Rhino.Runtime;
-using Rhino.UI;
 
 namespace Rhino.Geometry
 {
     public class PointCloud : GeometryBase
     {
-        public Point3d[] GetPoints() => throw new NotImplementedException();
+        internal List<Point3d> Points = new List<Point3d>();
+
+        public PointCloud(IEnumerable<Point3d> points) { Points.AddRange(points); }
+
+        public Point3d[] GetPoints() => Points.ToArray();
+
+        private protected override void CopyInto() { Points = new List<Point3d>(Points); }
+        private protected override void ApplyTransform(Transform xform) { for (int i = 0; i < Points.Count; i++) Points[i] = xform * Points[i]; }
+        private protected override IEnumerable<Point3d> BoxPoints() => Points;
     }
 }

@@ -1,29 +1,30 @@
 // Part of the stand-in for the Rhino host.
-using System;
 using System.Collections.Generic;
-using System.Drawing;
-using System.Reflection;
-using Rhino.Collections;
-using Rhino.Commands;
-using Rhino.Display;
-using Rhino.DocObjects;
-using Rhino.DocObjects.Tables;
-using Rhino.FileIO;
-using Rhino.Geometry;
-using Rhino.Geometry.Collections;
-using Rhino.Geometry.Intersect;
-using Rhino.Input;
-using Rhino.Input.Custom;
-using Rhino.PlugIns;
-using Rhino.Render;
-using Rhino.Runtime;
-using Rhino.UI;
 
 namespace Rhino.Geometry
 {
+    /// <summary>Only the surfaces callers build: a polyline swept along a vector, held as quads.</summary>
     public class Surface : GeometryBase
     {
-        public Brep ToBrep() => throw new NotImplementedException();
-        public static Surface CreateExtrusion(Curve p0, Vector3d p1) => throw new NotImplementedException();
+        internal Mesh Shape = new Mesh();
+
+        private protected override void CopyInto() { Shape = Shape.DuplicateMesh(); }
+        private protected override void ApplyTransform(Transform xform) => Shape.Transform(xform);
+        private protected override IEnumerable<Point3d> BoxPoints() => Shape.Vertices.Points;
+
+        public Brep ToBrep() => new Brep(Shape.DuplicateMesh());
+
+        /// <summary>One quad for each segment of the curve, between it and its copy moved by the vector.</summary>
+        public static Surface CreateExtrusion(Curve profileCurve, Vector3d direction)
+        {
+            if (profileCurve == null || profileCurve.Vertices.Count < 2 || direction.IsZero) return null;
+            var s = new Surface();
+            var pts = profileCurve.Vertices;
+            foreach (var p in pts) s.Shape.Vertices.Add(p);
+            foreach (var p in pts) s.Shape.Vertices.Add(p + direction);
+            int n = pts.Count;
+            for (int i = 0; i < n - 1; i++) s.Shape.Faces.AddFace(i, i + 1, n + i + 1, n + i);
+            return s;
+        }
     }
 }

@@ -1,28 +1,15 @@
 // Part of the stand-in for the Rhino host.
-using System;
-using System.Collections.Generic;
-using System.Drawing;
-using System.Reflection;
-using Rhino.Collections;
-using Rhino.Commands;
-using Rhino.Display;
-using Rhino.DocObjects;
-using Rhino.DocObjects.Tables;
-using Rhino.FileIO;
 using Rhino.Geometry;
-using Rhino.Geometry.Collections;
-using Rhino.Geometry.Intersect;
-using Rhino.Input;
-using Rhino.Input.Custom;
-using Rhino.PlugIns;
-using Rhino.Render;
-using Rhino.Runtime;
-using Rhino.UI;
 
 namespace Rhino.Render
 {
+    /// <summary>A planar texture mapping: the plane and the U, V and W extents along its axes.</summary>
     public class TextureMapping
     {
-        public static TextureMapping CreatePlaneMapping(Plane p0, Interval p1, Interval p2, Interval p3) => throw new NotImplementedException();
+        internal Plane Plane;
+        internal Interval U, V, W;
+
+        public static TextureMapping CreatePlaneMapping(Plane plane, Interval dx, Interval dy, Interval dz) =>
+            new TextureMapping { Plane = plane, U = dx, V = dy, W = dz };
     }
 }

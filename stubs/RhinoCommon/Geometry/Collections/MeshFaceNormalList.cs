@@ -1,30 +1,29 @@
 // Part of the stand-in for the Rhino host.
-using System;
 using System.Collections.Generic;
-using System.Drawing;
-using System.Reflection;
-using Rhino.Collections;
-using Rhino.Commands;
-using Rhino.Display;
-using Rhino.DocObjects;
-using Rhino.DocObjects.Tables;
-using Rhino.FileIO;
-using Rhino.Geometry;
-using Rhino.Geometry.Collections;
-using Rhino.Geometry.Intersect;
-using Rhino.Input;
-using Rhino.Input.Custom;
-using Rhino.PlugIns;
-using Rhino.Render;
-using Rhino.Runtime;
-using Rhino.UI;
 
 namespace Rhino.Geometry.Collections
 {
+    /// <summary>The unit normal of each face, computed from its corners, so it always follows the geometry.</summary>
     public class MeshFaceNormalList
     {
-        public IEnumerator<Vector3f> GetEnumerator() => throw new NotImplementedException();
-        public Vector3f this[int index] { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
-        public int Count { get; set; }
+        readonly Mesh _mesh;
+        internal MeshFaceNormalList(Mesh mesh) { _mesh = mesh; }
+
+        public IEnumerator<Vector3f> GetEnumerator()
+        {
+            for (int i = 0; i < Count; i++) yield return this[i];
+        }
+
+        public Vector3f this[int index]
+        {
+            get
+            {
+                var v = Mesh.AreaVector(_mesh.Vertices.Points, _mesh.Faces.Items[index]);
+                v.Unitize();
+                return (Vector3f)v;
+            }
+        }
+
+        public int Count => _mesh.Faces.Count;
     }
 }

@@ -1,29 +1,32 @@
 // Part of the stand-in for the Rhino host.
-using System;
 using System.Collections.Generic;
 using System.Drawing;
-using System.Reflection;
-using Rhino.Collections;
-using Rhino.Commands;
-using Rhino.Display;
-using Rhino.DocObjects;
-using Rhino.DocObjects.Tables;
-using Rhino.FileIO;
-using Rhino.Geometry;
-using Rhino.Geometry.Collections;
-using Rhino.Geometry.Intersect;
-using Rhino.Input;
-using Rhino.Input.Custom;
-using Rhino.PlugIns;
-using Rhino.Render;
-using Rhino.Runtime;
-using Rhino.UI;
 
 namespace Rhino.Geometry.Collections
 {
+    /// <summary>One colour per vertex, or none.</summary>
     public class MeshVertexColorList
     {
-        public bool CreateMonotoneMesh(Color p0) => throw new NotImplementedException();
-        public bool SetColors(Color[] p0) => throw new NotImplementedException();
+        readonly Mesh _mesh;
+        internal List<Color> Items = new List<Color>();
+        internal MeshVertexColorList(Mesh mesh) { _mesh = mesh; }
+
+        public int Count => Items.Count;
+        public Color this[int index] => Items[index];
+
+        public bool CreateMonotoneMesh(Color color)
+        {
+            Items = new List<Color>();
+            for (int i = 0; i < _mesh.Vertices.Count; i++) Items.Add(color);
+            return true;
+        }
+
+        /// <summary>Sets one colour per vertex; false (and nothing changes) unless there is one for each vertex.</summary>
+        public bool SetColors(Color[] colors)
+        {
+            if (colors == null || colors.Length != _mesh.Vertices.Count) return false;
+            Items = new List<Color>(colors);
+            return true;
+        }
     }
 }
