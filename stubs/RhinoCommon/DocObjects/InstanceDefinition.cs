@@ -1,27 +1,21 @@
-// Part of the stand-in for the Rhino host.
+// Part of the stand-in for the Rhino host: a block definition of a document; its geometry is held as definition objects.
 using System;
 using System.Collections.Generic;
-using System.Drawing;
-using System.Reflection;
-using Rhino.Collections;
-using Rhino.Commands;
-using Rhino.Display;
-using Rhino.DocObjects;
-using Rhino.DocObjects.Tables;
-using Rhino.FileIO;
 using Rhino.Geometry;
-using Rhino.Geometry.Collections;
-using Rhino.Geometry.Intersect;
-using Rhino.Input;
-using Rhino.Input.Custom;
-using Rhino.PlugIns;
-using Rhino.Render;
-using Rhino.Runtime;
-using Rhino.UI;
 
 namespace Rhino.DocObjects
 {
     public class InstanceDefinition : InstanceDefinitionGeometry
     {
+        internal InstanceDefinition() { }
+
+        internal string Description;
+        internal bool IsDeleted;
+
+        /// <summary>The ids of the definition objects in the document's object table, in order.</summary>
+        internal readonly List<Guid> ObjectIds = new List<Guid>();
+
+        /// <summary>The definition objects' ids (declared here because the document keeps them).</summary>
+        public new Guid[] GetObjectIds() => ObjectIds.ToArray();
     }
 }

@@ -1,28 +1,12 @@
-// Part of the stand-in for the Rhino host.
-using System;
-using System.Collections.Generic;
-using System.Drawing;
-using System.Reflection;
-using Rhino.Collections;
-using Rhino.Commands;
-using Rhino.Display;
-using Rhino.DocObjects;
-using Rhino.DocObjects.Tables;
-using Rhino.FileIO;
+// Part of the stand-in for the Rhino host: a block instance: a transform of an instance definition's geometry.
 using Rhino.Geometry;
-using Rhino.Geometry.Collections;
-using Rhino.Geometry.Intersect;
-using Rhino.Input;
-using Rhino.Input.Custom;
-using Rhino.PlugIns;
-using Rhino.Render;
-using Rhino.Runtime;
-using Rhino.UI;
 
 namespace Rhino.DocObjects
 {
     public class InstanceObject : RhinoObject
     {
-        public InstanceDefinition InstanceDefinition { get; set; }
+        internal InstanceObject() { }
+        public override ObjectType ObjectType => ObjectType.InstanceReference;
+        public InstanceDefinition InstanceDefinition => Document?.InstanceDefinitions.FindId(((InstanceReferenceGeometry)Geometry).ParentIdefId);
     }
 }

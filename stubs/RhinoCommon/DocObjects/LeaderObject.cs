@@ -1,28 +1,11 @@
-// Part of the stand-in for the Rhino host.
-using System;
-using System.Collections.Generic;
-using System.Drawing;
-using System.Reflection;
-using Rhino.Collections;
-using Rhino.Commands;
-using Rhino.Display;
-using Rhino.DocObjects;
-using Rhino.DocObjects.Tables;
-using Rhino.FileIO;
+// Part of the stand-in for the Rhino host: a leader object.
 using Rhino.Geometry;
-using Rhino.Geometry.Collections;
-using Rhino.Geometry.Intersect;
-using Rhino.Input;
-using Rhino.Input.Custom;
-using Rhino.PlugIns;
-using Rhino.Render;
-using Rhino.Runtime;
-using Rhino.UI;
 
 namespace Rhino.DocObjects
 {
     public class LeaderObject : AnnotationObjectBase
     {
-        public Leader LeaderGeometry { get; set; }
+        internal LeaderObject() { }
+        public Leader LeaderGeometry => (Leader)Geometry;
     }
 }

@@ -1,29 +1,22 @@
-// Part of the stand-in for the Rhino host.
-using System;
+// Part of the stand-in for the Rhino host: a linetype, its dash pattern held as segment lengths.
 using System.Collections.Generic;
-using System.Drawing;
-using System.Reflection;
-using Rhino.Collections;
-using Rhino.Commands;
-using Rhino.Display;
-using Rhino.DocObjects;
-using Rhino.DocObjects.Tables;
-using Rhino.FileIO;
-using Rhino.Geometry;
-using Rhino.Geometry.Collections;
-using Rhino.Geometry.Intersect;
-using Rhino.Input;
-using Rhino.Input.Custom;
-using Rhino.PlugIns;
-using Rhino.Render;
-using Rhino.Runtime;
-using Rhino.UI;
 
 namespace Rhino.DocObjects
 {
     public class Linetype : ModelComponent
     {
-        public bool IsDeleted { get; set; }
-        public string Name { get; set; }
+        internal Linetype() { }
+
+        public bool IsDeleted { get; internal set; }
+
+        /// <summary>Dash and gap lengths, in order.</summary>
+        internal List<double> Segments = new List<double>();
+
+        internal Linetype Copy()
+        {
+            var copy = new Linetype { Id = Id, Name = Name, Segments = new List<double>(Segments) };
+            copy.CopyUserDataFrom(this);
+            return copy;
+        }
     }
 }

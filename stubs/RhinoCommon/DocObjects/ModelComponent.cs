@@ -1,31 +1,15 @@
-// Part of the stand-in for the Rhino host.
+// Part of the stand-in for the Rhino host: a named item of a document table (layer, linetype, style, ...).
 using System;
-using System.Collections.Generic;
-using System.Drawing;
-using System.Reflection;
-using Rhino.Collections;
-using Rhino.Commands;
-using Rhino.Display;
-using Rhino.DocObjects;
-using Rhino.DocObjects.Tables;
-using Rhino.FileIO;
-using Rhino.Geometry;
-using Rhino.Geometry.Collections;
-using Rhino.Geometry.Intersect;
-using Rhino.Input;
-using Rhino.Input.Custom;
-using Rhino.PlugIns;
-using Rhino.Render;
 using Rhino.Runtime;
-using Rhino.UI;
 
 namespace Rhino.DocObjects
 {
     public abstract class ModelComponent : CommonObject
     {
         public static string NamePathSeparator => "::";
+        /// <summary>Set by the table that holds the component; -1 until then.</summary>
         public Guid Id { get; set; }
-        public int Index { get; set; }
+        public int Index { get; set; } = -1;
         public string Name { get; set; }
     }
 }

@@ -1,37 +1,23 @@
-// Part of the stand-in for the Rhino host.
-using System;
-using System.Collections.Generic;
-using System.Drawing;
-using System.Reflection;
-using Rhino.Collections;
-using Rhino.Commands;
-using Rhino.Display;
-using Rhino.DocObjects;
-using Rhino.DocObjects.Tables;
-using Rhino.FileIO;
-using Rhino.Geometry;
-using Rhino.Geometry.Collections;
-using Rhino.Geometry.Intersect;
-using Rhino.Input;
-using Rhino.Input.Custom;
-using Rhino.PlugIns;
-using Rhino.Render;
-using Rhino.Runtime;
-using Rhino.UI;
-
+// Part of the stand-in for the Rhino host: which objects a search of the object table returns.
 namespace Rhino.DocObjects
 {
     public class ObjectEnumeratorSettings
     {
         public ObjectEnumeratorSettings() { }
-        public ObjectType ObjectTypeFilter { get; set; }
-        public bool ActiveObjects { get; set; }
-        public bool DeletedObjects { get; set; }
+
+        /// <summary>Objects of these kinds; None or AnyObject takes every kind.</summary>
+        public ObjectType ObjectTypeFilter { get; set; } = ObjectType.AnyObject;
+        /// <summary>Objects of the model itself (not from a reference model).</summary>
+        public bool ActiveObjects { get; set; } = true;
+        public bool ReferenceObjects { get; set; } = true;
+        public bool LockedObjects { get; set; } = true;
         public bool HiddenObjects { get; set; }
+        public bool DeletedObjects { get; set; }
+        /// <summary>Objects that belong to instance definitions.</summary>
         public bool IdefObjects { get; set; }
-        public bool LockedObjects { get; set; }
-        public bool ReferenceObjects { get; set; }
+        /// <summary>When true, only objects that can be seen: not hidden, on a layer that is on with its parents.</summary>
         public bool VisibleFilter { get; set; }
-        public int LayerIndexFilter { get; set; }
+        /// <summary>Objects on the layer with this index; -1 for every layer.</summary>
+        public int LayerIndexFilter { get; set; } = -1;
     }
 }

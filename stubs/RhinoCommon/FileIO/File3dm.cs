@@ -1,32 +1,28 @@
-// Part of the stand-in for the Rhino host.
-using System;
-using System.Collections.Generic;
-using System.Drawing;
-using System.Reflection;
-using Rhino.Collections;
-using Rhino.Commands;
-using Rhino.Display;
-using Rhino.DocObjects;
-using Rhino.DocObjects.Tables;
-using Rhino.FileIO;
-using Rhino.Geometry;
-using Rhino.Geometry.Collections;
-using Rhino.Geometry.Intersect;
-using Rhino.Input;
-using Rhino.Input.Custom;
-using Rhino.PlugIns;
-using Rhino.Render;
-using Rhino.Runtime;
-using Rhino.UI;
+// Part of the stand-in for the Rhino host: the tables of a document file (the stand-in's own format), read without opening it.
+using System.IO;
 
 namespace Rhino.FileIO
 {
     public class File3dm
     {
-        public static File3dm Read(string p0) => throw new NotImplementedException();
-        public File3dmDimStyleTable AllDimStyles { get; set; }
-        public File3dmHatchPatternTable AllHatchPatterns { get; set; }
-        public File3dmLayerTable AllLayers { get; set; }
-        public File3dmLinetypeTable AllLinetypes { get; set; }
+        File3dm() { }
+
+        public File3dmDimStyleTable AllDimStyles { get; } = new File3dmDimStyleTable();
+        public File3dmHatchPatternTable AllHatchPatterns { get; } = new File3dmHatchPatternTable();
+        public File3dmLayerTable AllLayers { get; } = new File3dmLayerTable();
+        public File3dmLinetypeTable AllLinetypes { get; } = new File3dmLinetypeTable();
+
+        /// <summary>Reads a file written by RhinoDoc.Write3dmFile; throws when it cannot be read.</summary>
+        public static File3dm Read(string path)
+        {
+            var doc = new RhinoDoc();
+            using (var stream = File.OpenRead(path)) DocumentArchive.Read(doc, stream);
+            var file = new File3dm();
+            foreach (var l in doc.Linetypes) file.AllLinetypes.Add(l);
+            foreach (var h in doc.HatchPatterns) file.AllHatchPatterns.Add(h);
+            foreach (var l in doc.Layers) file.AllLayers.Add(l);
+            foreach (var s in doc.DimStyles) file.AllDimStyles.Add(s);
+            return file;
+        }
     }
 }

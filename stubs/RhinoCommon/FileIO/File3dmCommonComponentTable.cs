@@ -1,31 +1,24 @@
-// Part of the stand-in for the Rhino host.
-using System;
+// Part of the stand-in for the Rhino host: a table of components read from a file, by index.
 using System.Collections.Generic;
-using System.Drawing;
-using System.Reflection;
-using Rhino.Collections;
-using Rhino.Commands;
-using Rhino.Display;
-using Rhino.DocObjects;
-using Rhino.DocObjects.Tables;
-using Rhino.FileIO;
-using Rhino.Geometry;
-using Rhino.Geometry.Collections;
-using Rhino.Geometry.Intersect;
-using Rhino.Input;
-using Rhino.Input.Custom;
-using Rhino.PlugIns;
-using Rhino.Render;
-using Rhino.Runtime;
-using Rhino.UI;
 
 namespace Rhino.FileIO
 {
     public class File3dmCommonComponentTable<T> : IEnumerable<T>
     {
-        public int Count => throw new NotImplementedException();
-        public IEnumerator<T> GetEnumerator() => throw new NotImplementedException();
+        internal readonly List<T> Items = new List<T>();
+
+        internal File3dmCommonComponentTable() { }
+
+        public int Count => Items.Count;
+        public IEnumerator<T> GetEnumerator() => Items.GetEnumerator();
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
-        public void Add(T p0) => throw new NotImplementedException();
+
+        /// <summary>Appends a copy of the component at the end.</summary>
+        public void Add(T item) => Items.Add(Taken(item));
+
+        /// <summary>The copy the table keeps of a component handed to it (with its index set).</summary>
+        internal virtual T Taken(T item) => item;
+
+        internal T At(int index) => index >= 0 && index < Items.Count ? Items[index] : default;
     }
 }

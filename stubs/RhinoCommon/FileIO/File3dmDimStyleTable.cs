@@ -1,28 +1,21 @@
-// Part of the stand-in for the Rhino host.
-using System;
-using System.Collections.Generic;
-using System.Drawing;
-using System.Reflection;
-using Rhino.Collections;
-using Rhino.Commands;
-using Rhino.Display;
+// Part of the stand-in for the Rhino host: the dimension styles of a file.
 using Rhino.DocObjects;
 using Rhino.DocObjects.Tables;
-using Rhino.FileIO;
-using Rhino.Geometry;
-using Rhino.Geometry.Collections;
-using Rhino.Geometry.Intersect;
-using Rhino.Input;
-using Rhino.Input.Custom;
-using Rhino.PlugIns;
-using Rhino.Render;
-using Rhino.Runtime;
-using Rhino.UI;
 
 namespace Rhino.FileIO
 {
     public class File3dmDimStyleTable : File3dmCommonComponentTable<DimensionStyle>
     {
-        public DimensionStyle FindIndex(int p0) => throw new NotImplementedException();
+        internal File3dmDimStyleTable() { }
+
+        internal override DimensionStyle Taken(DimensionStyle item)
+        {
+            var copy = DimStyleTable.Copy(item);
+            copy.Index = Count;
+            return copy;
+        }
+
+        /// <summary>The style at this index, or null.</summary>
+        public DimensionStyle FindIndex(int index) => At(index);
     }
 }

@@ -1,28 +1,23 @@
-// Part of the stand-in for the Rhino host.
+// Part of the stand-in for the Rhino host: the layers of a file; their full paths follow the file's parents.
 using System;
-using System.Collections.Generic;
-using System.Drawing;
-using System.Reflection;
-using Rhino.Collections;
-using Rhino.Commands;
-using Rhino.Display;
 using Rhino.DocObjects;
-using Rhino.DocObjects.Tables;
-using Rhino.FileIO;
-using Rhino.Geometry;
-using Rhino.Geometry.Collections;
-using Rhino.Geometry.Intersect;
-using Rhino.Input;
-using Rhino.Input.Custom;
-using Rhino.PlugIns;
-using Rhino.Render;
-using Rhino.Runtime;
-using Rhino.UI;
 
 namespace Rhino.FileIO
 {
     public class File3dmLayerTable : File3dmCommonComponentTable<Layer>
     {
-        public Layer FindIndex(int p0) => throw new NotImplementedException();
+        internal File3dmLayerTable() { }
+
+        internal override Layer Taken(Layer item)
+        {
+            var copy = item.Copy();
+            copy.Index = Count;
+            copy.IsDeleted = item.IsDeleted;
+            copy.FindParent = id => Items.Find(l => l.Id == id && !l.IsDeleted);
+            return copy;
+        }
+
+        /// <summary>The layer at this index, or null.</summary>
+        public Layer FindIndex(int index) => At(index);
     }
 }

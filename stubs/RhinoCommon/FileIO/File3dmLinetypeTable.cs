@@ -1,27 +1,18 @@
-// Part of the stand-in for the Rhino host.
-using System;
-using System.Collections.Generic;
-using System.Drawing;
-using System.Reflection;
-using Rhino.Collections;
-using Rhino.Commands;
-using Rhino.Display;
+// Part of the stand-in for the Rhino host: the linetypes of a file.
 using Rhino.DocObjects;
-using Rhino.DocObjects.Tables;
-using Rhino.FileIO;
-using Rhino.Geometry;
-using Rhino.Geometry.Collections;
-using Rhino.Geometry.Intersect;
-using Rhino.Input;
-using Rhino.Input.Custom;
-using Rhino.PlugIns;
-using Rhino.Render;
-using Rhino.Runtime;
-using Rhino.UI;
 
 namespace Rhino.FileIO
 {
     public class File3dmLinetypeTable : File3dmCommonComponentTable<Linetype>
     {
+        internal File3dmLinetypeTable() { }
+
+        internal override Linetype Taken(Linetype item)
+        {
+            var copy = item.Copy();
+            copy.Index = Count;
+            copy.IsDeleted = item.IsDeleted;
+            return copy;
+        }
     }
 }

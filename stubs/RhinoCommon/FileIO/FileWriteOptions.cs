@@ -1,33 +1,16 @@
-// Part of the stand-in for the Rhino host.
-using System;
-using System.Collections.Generic;
-using System.Drawing;
-using System.Reflection;
-using Rhino.Collections;
-using Rhino.Commands;
-using Rhino.Display;
-using Rhino.DocObjects;
-using Rhino.DocObjects.Tables;
-using Rhino.FileIO;
-using Rhino.Geometry;
-using Rhino.Geometry.Collections;
-using Rhino.Geometry.Intersect;
-using Rhino.Input;
-using Rhino.Input.Custom;
-using Rhino.PlugIns;
-using Rhino.Render;
-using Rhino.Runtime;
-using Rhino.UI;
-
+// Part of the stand-in for the Rhino host: how a document is written.
 namespace Rhino.FileIO
 {
     public class FileWriteOptions
     {
         public FileWriteOptions() { }
-        public bool IncludeHistory { get; set; }
+        public bool IncludeHistory { get; set; } = true;
         public bool SuppressDialogBoxes { get; set; }
+        /// <summary>Told to the plug-ins, which then leave out their document data.</summary>
         public bool WriteGeometryOnly { get; set; }
+        /// <summary>Only the selected objects are written (with all the tables).</summary>
         public bool WriteSelectedObjectsOnly { get; set; }
-        public bool WriteUserData { get; set; }
+        /// <summary>When false, objects, layers, styles and definitions are written without their user dictionaries and strings.</summary>
+        public bool WriteUserData { get; set; } = true;
     }
 }

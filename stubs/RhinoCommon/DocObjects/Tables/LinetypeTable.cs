@@ -1,31 +1,31 @@
-// Part of the stand-in for the Rhino host.
-using System;
+// Part of the stand-in for the Rhino host: the document's linetypes.
 using System.Collections.Generic;
-using System.Drawing;
-using System.Reflection;
-using Rhino.Collections;
-using Rhino.Commands;
-using Rhino.Display;
-using Rhino.DocObjects;
-using Rhino.DocObjects.Tables;
-using Rhino.FileIO;
-using Rhino.Geometry;
-using Rhino.Geometry.Collections;
-using Rhino.Geometry.Intersect;
-using Rhino.Input;
-using Rhino.Input.Custom;
-using Rhino.PlugIns;
-using Rhino.Render;
-using Rhino.Runtime;
-using Rhino.UI;
 
 namespace Rhino.DocObjects.Tables
 {
     public class LinetypeTable : CommonComponentTable<Linetype>
     {
-        public Linetype FindName(string p0) => throw new NotImplementedException();
-        public Linetype this[int index] { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
-        public int Add(Linetype p0) => throw new NotImplementedException();
-        public int Add(string p0, IEnumerable<double> p1) => throw new NotImplementedException();
+        internal LinetypeTable(RhinoDoc doc) : base(doc) { }
+
+        internal override bool IsDeletedItem(Linetype item) => item.IsDeleted;
+
+        public Linetype this[int index] => At(index);
+
+        /// <summary>The live linetype with this name (ignoring case), or null.</summary>
+        public Linetype FindName(string name) => FindLiveName(name);
+
+        /// <summary>Adds a copy; -1 when it has no name or the name is taken.</summary>
+        public int Add(Linetype linetype)
+        {
+            if (linetype == null || string.IsNullOrEmpty(linetype.Name) || FindName(linetype.Name) != null) return -1;
+            return Append(linetype.Copy());
+        }
+
+        /// <summary>Adds a linetype of these dash and gap lengths; -1 when the name is taken.</summary>
+        public int Add(string name, IEnumerable<double> segmentLengths)
+        {
+            if (string.IsNullOrEmpty(name) || FindName(name) != null) return -1;
+            return Append(new Linetype { Name = name, Segments = new List<double>(segmentLengths ?? new double[0]) });
+        }
     }
 }

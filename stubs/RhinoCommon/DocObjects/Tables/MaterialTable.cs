@@ -1,27 +1,17 @@
-// Part of the stand-in for the Rhino host.
+// Part of the stand-in for the Rhino host: the document's materials; each render material of the document has one.
 using System;
-using System.Collections.Generic;
-using System.Drawing;
-using System.Reflection;
-using Rhino.Collections;
-using Rhino.Commands;
-using Rhino.Display;
-using Rhino.DocObjects;
-using Rhino.DocObjects.Tables;
-using Rhino.FileIO;
-using Rhino.Geometry;
-using Rhino.Geometry.Collections;
-using Rhino.Geometry.Intersect;
-using Rhino.Input;
-using Rhino.Input.Custom;
-using Rhino.PlugIns;
-using Rhino.Render;
-using Rhino.Runtime;
-using Rhino.UI;
 
 namespace Rhino.DocObjects.Tables
 {
     public class MaterialTable : CommonComponentTable<Material>
     {
+        internal MaterialTable(RhinoDoc doc) : base(doc) { }
+
+        /// <summary>The index of the material of this render material, added when there is none.</summary>
+        internal int IndexFor(Rhino.Render.RenderMaterial renderMaterial)
+        {
+            int i = Items.FindIndex(m => m.RenderMaterialInstanceId == renderMaterial.Id);
+            return i >= 0 ? i : Append(new Material { Name = renderMaterial.Name, RenderMaterialInstanceId = renderMaterial.Id });
+        }
     }
 }

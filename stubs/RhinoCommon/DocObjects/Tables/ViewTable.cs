@@ -1,32 +1,35 @@
-// Part of the stand-in for the Rhino host.
-using System;
-using System.Collections.Generic;
-using System.Drawing;
-using System.Reflection;
-using Rhino.Collections;
-using Rhino.Commands;
+// Part of the stand-in for the Rhino host: the document's views: one model view, drawn when the document is redrawn.
 using Rhino.Display;
-using Rhino.DocObjects;
-using Rhino.DocObjects.Tables;
-using Rhino.FileIO;
-using Rhino.Geometry;
-using Rhino.Geometry.Collections;
-using Rhino.Geometry.Intersect;
-using Rhino.Input;
-using Rhino.Input.Custom;
-using Rhino.PlugIns;
-using Rhino.Render;
-using Rhino.Runtime;
-using Rhino.UI;
 
 namespace Rhino.DocObjects.Tables
 {
     public class ViewTable
     {
-        public RhinoView ActiveView { get; set; }
-        public RhinoView[] GetStandardRhinoViews() => throw new NotImplementedException();
-        public bool ModelSpaceIsActive { get; set; }
-        public bool RedrawEnabled { get; set; }
-        public void Redraw() => throw new NotImplementedException();
+        readonly RhinoDoc _doc;
+        RhinoView _activeView;
+
+        internal ViewTable(RhinoDoc doc) { _doc = doc; }
+
+        // TODO(annot): new RhinoView(_doc) once the view takes its document.
+        public RhinoView ActiveView
+        {
+            get => _activeView ??= new RhinoView();
+            set => _activeView = value;
+        }
+
+        /// <summary>The model views: the one model view.</summary>
+        public RhinoView[] GetStandardRhinoViews() => new[] { ActiveView };
+
+        /// <summary>There are no layouts, so model space is always active.</summary>
+        public bool ModelSpaceIsActive => true;
+
+        public bool RedrawEnabled { get; set; } = true;
+
+        /// <summary>Draws the active view (its conduits) unless redrawing is off.</summary>
+        public void Redraw()
+        {
+            if (!RedrawEnabled) return;
+            // TODO(annot): ActiveView.DrawFrame(_doc) once the view can draw a frame.
+        }
     }
 }
