@@ -1,6 +1,5 @@
 // Part of the stand-in for the Rhino host: the dimension styles of a file.
 using Rhino.DocObjects;
-using Rhino.DocObjects.Tables;
 
 namespace Rhino.FileIO
 {
@@ -10,8 +9,10 @@ namespace Rhino.FileIO
 
         internal override DimensionStyle Taken(DimensionStyle item)
         {
-            var copy = DimStyleTable.Copy(item);
+            var copy = item.Duplicate();
             copy.Index = Count;
+            copy.IsDeleted = item.IsDeleted;
+            copy.IsReference = item.IsReference;
             return copy;
         }
 

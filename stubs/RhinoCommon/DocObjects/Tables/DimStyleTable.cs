@@ -1,7 +1,4 @@
 // Part of the stand-in for the Rhino host: the document's dimension styles, with a current one.
-using System;
-using System.Linq;
-using System.Reflection;
 
 namespace Rhino.DocObjects.Tables
 {
@@ -25,8 +22,7 @@ namespace Rhino.DocObjects.Tables
         public int Add(DimensionStyle dimstyle, bool reference)
         {
             if (dimstyle == null || string.IsNullOrEmpty(dimstyle.Name) || FindName(dimstyle.Name) != null) return -1;
-            var copy = Copy(dimstyle);
-            copy.IsDeleted = false;
+            var copy = dimstyle.Duplicate();
             copy.IsReference = reference;
             return Append(copy);
         }
@@ -46,22 +42,6 @@ namespace Rhino.DocObjects.Tables
             if (style == null || style.IsDeleted) return false;
             CurrentIndex = index;
             return true;
-        }
-
-        /// <summary>The style's public settings that can be read and written (Index excepted: tables set it).</summary>
-        internal static readonly PropertyInfo[] Settings = typeof(DimensionStyle)
-            .GetProperties(BindingFlags.Public | BindingFlags.Instance)
-            .Where(p => p.CanRead && p.CanWrite && p.GetIndexParameters().Length == 0 && p.Name != nameof(ModelComponent.Index)
-                        && p.GetSetMethod() != null)
-            .ToArray();
-
-        /// <summary>A free copy with every setting, the id and the user data.</summary>
-        internal static DimensionStyle Copy(DimensionStyle style)
-        {
-            var copy = new DimensionStyle();
-            foreach (var p in Settings) p.SetValue(copy, p.GetValue(style));
-            copy.CopyUserDataFrom(style);
-            return copy;
         }
     }
 }

@@ -33,15 +33,14 @@ namespace Rhino.DocObjects.Tables
         public Guid AddPolyline(IEnumerable<Point3d> points, ObjectAttributes attributes) =>
             points == null ? Guid.Empty : AddOwnedId(new PolylineCurve(points), attributes);
 
-        // TODO(annot): the text dot's constructor from text and location.
-        public Guid AddTextDot(string text, Point3d location) => throw new NotImplementedException("TextDot(text, location) is not there yet");
+        public Guid AddTextDot(string text, Point3d location) => AddOwnedId(new TextDot(text, location), null);
 
         /// <summary>Adds an instance of the definition with this index, placed by the transform.</summary>
         public Guid AddInstanceObject(int instanceDefinitionIndex, Transform instanceXform)
         {
             var idef = Document.InstanceDefinitions[instanceDefinitionIndex];
             if (idef == null || idef.IsDeleted) return Guid.Empty;
-            return AddOwnedId(new InstanceReferenceGeometry { ParentIdefId = idef.Id, Xform = instanceXform }, null);
+            return AddOwnedId(new InstanceReferenceGeometry(idef.Id, instanceXform), null);
         }
 
         Guid AddCopy(GeometryBase geometry, ObjectAttributes attributes) =>

@@ -10,10 +10,9 @@ namespace Rhino.DocObjects.Tables
 
         internal ViewTable(RhinoDoc doc) { _doc = doc; }
 
-        // TODO(annot): new RhinoView(_doc) once the view takes its document.
         public RhinoView ActiveView
         {
-            get => _activeView ??= new RhinoView();
+            get => _activeView ??= new RhinoView(_doc);
             set => _activeView = value;
         }
 
@@ -29,7 +28,7 @@ namespace Rhino.DocObjects.Tables
         public void Redraw()
         {
             if (!RedrawEnabled) return;
-            // TODO(annot): ActiveView.DrawFrame(_doc) once the view can draw a frame.
+            ActiveView.DrawFrame(_doc);
         }
     }
 }
