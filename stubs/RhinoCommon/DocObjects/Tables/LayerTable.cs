@@ -24,9 +24,10 @@ namespace Rhino.DocObjects.Tables
             if (copy.ParentLayerId != Guid.Empty && FindId(copy.ParentLayerId) == null) copy.ParentLayerId = Guid.Empty;
             if (Items.Exists(l => !l.IsDeleted && l.ParentLayerId == copy.ParentLayerId
                                   && string.Equals(l.Name, copy.Name, StringComparison.OrdinalIgnoreCase))) return -1;
+            var material = copy.RenderMaterial;
             copy.Document = Doc;
             copy.FindParent = FindId;
-            if (copy.RenderMaterial != null) copy.RenderMaterial = Doc.RenderMaterials.Include(copy.RenderMaterial);
+            copy.RenderMaterial = material == null ? null : Doc.RenderMaterials.Include(material);
             return Append(copy);
         }
 
