@@ -17,40 +17,27 @@ namespace Rhino.Host
     public static partial class RhinoHost
     {
         /// <summary>
-        /// <c>Layer [Material=&lt;name&gt;] &lt;path&gt;</c>: makes the layer with this "::" path current, creating it and its
-        /// parents. The Material option (given before the path, as <c>Material=Grass</c> or <c>Material Grass</c>) gives the
-        /// layer the document's render material of that name, made when there is none.
+        /// <c>Layer &lt;path&gt; [Material=&lt;name&gt;]</c>: makes the layer with this "::" path current, creating it and its
+        /// parents. <c>Material=&lt;name&gt;</c> (before or right after the path) gives the layer the document's render
+        /// material of that name, made when there is none.
         /// </summary>
         [HostCommand("Layer")]
         internal static Result Layer(RhinoDoc doc, RunMode mode)
         {
-            const string materialOption = "Material";
-            string materialName = null;
+            const string materialOption = "Material=";
+            string materialName = null, path;
             var gs = new GetString();
-            gs.SetCommandPrompt("Layer to make current");
-            int materialIndex = gs.AddOption(materialOption);
-            string path;
+            gs.SetCommandPrompt("Layer to make current ( Material=<name> )");
             while (true)
             {
-                var got = gs.GetLiteralString();
-                if (got == GetResult.Option && gs.Option()?.Index == materialIndex)
-                {
-                    var gm = new GetString();
-                    gm.SetCommandPrompt("Render material name");
-                    if (gm.GetLiteralString() != GetResult.String) return gm.CommandResult();
-                    materialName = gm.StringResult();
-                    continue;
-                }
-                if (got != GetResult.String) return gs.CommandResult();
-                var text = gs.StringResult();
-                if (text.StartsWith(materialOption + "=", StringComparison.OrdinalIgnoreCase))
-                {
-                    materialName = text.Substring(materialOption.Length + 1);
-                    continue;
-                }
-                path = text.Trim();
-                break;
+                if (gs.GetLiteralString() != GetResult.String) return gs.CommandResult();
+                path = gs.StringResult().Trim();
+                if (!path.StartsWith(materialOption, StringComparison.OrdinalIgnoreCase)) break;
+                materialName = path.Substring(materialOption.Length);
             }
+            var next = ScriptInput.Peek();
+            if (next != null && next.StartsWith(materialOption, StringComparison.OrdinalIgnoreCase))
+                materialName = ScriptInput.Next().Substring(materialOption.Length);
             if (path.Length == 0) return Result.Failure;
 
             var layer = doc.Layers.FindOrAddPath(path);
