@@ -20,12 +20,25 @@ public static class Host
         {
             _started = true;
             Environment.SetEnvironmentVariable("RHINO_SETTINGS_DIR", SettingsDir);
-            RhinoHost.LoadPlugIn(typeof(TELSAZO.Grade.CalviViaPlugIn).Assembly.Location);
-            var output = Run("DLGRApplyDefaultSettings");
+            RhinoHost.LoadPlugIn(PlugInPath);
+            var output = Run("DLGRElevationDot \"I have read\" Agree Cancel");
             Assert.Contains("I have read", output);
         }
         return RhinoHost.NewDocument();
     }
+
+    public static string PlugInPath => typeof(TELSAZO.Grade.CalviViaPlugIn).Assembly.Location;
+
+    /// <summary>Shuts the host down and loads the plug-in again, as a new session of Rhino would.</summary>
+    public static void Restart()
+    {
+        NewDoc();
+        RhinoHost.Shutdown();
+        RhinoHost.LoadPlugIn(PlugInPath);
+    }
+
+    /// <summary>The plug-in's settings file.</summary>
+    public static string SettingsFile => Path.Combine(SettingsDir, "TELSAZO.Grade.settings.json");
 
     /// <summary>Runs typed input and returns what it printed.</summary>
     public static string Run(string script)

@@ -73,11 +73,15 @@ namespace Rhino.Host
             return Result.Success;
         }
 
-        // TODO(meshes): new Point(location) once the meshes helper's Point is on main.
-        static Point NewPoint(Point3d location) => new Point { Location = location };
+        static Point NewPoint(Point3d location) => new Point(location);
 
-        // TODO(meshes): Vertices.Add and Faces.AddFace once the meshes helper's Mesh is on main.
-        static Mesh OneFaceMesh(List<Point3d> corners) => throw new NotImplementedException("TODO(meshes): a mesh of one face");
+        static Mesh OneFaceMesh(List<Point3d> corners)
+        {
+            var mesh = new Mesh();
+            foreach (var c in corners) mesh.Vertices.Add(c.X, c.Y, c.Z);
+            if (corners.Count == 4) mesh.Faces.AddFace(0, 1, 2, 3); else mesh.Faces.AddFace(0, 1, 2);
+            return mesh;
+        }
 
         /// <summary><c>Point &lt;point&gt;</c>: a point object.</summary>
         [HostCommand("Point")]
