@@ -95,7 +95,7 @@ namespace TELSAZO.Grade.Views
 			};
 
 			// bind the link text
-			lbExport2DFilePath.TextBinding.BindDataContext<MainPanelViewModel>( m => m.Export2DFilePath ?? "Click export button to select export file", DualBindingMode.OneWay);
+			lbExport2DFilePath.TextBinding.BindDataContext(Binding.Property((MainPanelViewModel m) => m.Export2DFilePath).Convert(p => p ?? "Click export button to select export file"), DualBindingMode.OneWay);
 			// The initializer tooltip is overwritten here with the raw path, which may be null;
 			// VmOnPropertyChanged keeps it current afterwards.
 			lbExport2DFilePath.ToolTip = vm.Export2DFilePath;

@@ -107,10 +107,14 @@ namespace Rhino.Host.EtoPlatform
         public static void Print(string title, Control content, string kind)
         {
             ScriptInput.Print(string.IsNullOrEmpty(title) ? kind : $"{kind}: {title}");
+            object lastItems = null;
             foreach (var control in Controls(content))
             {
                 var line = Describe(control);
                 if (line != null) ScriptInput.Print("  " + line);
+                // a list's items, once for lists that share them
+                if (control is ListControl list && list.DataStore != null && list.DataStore != lastItems)
+                    ScriptInput.Print("    items: " + string.Join(" | ", ((IEnumerable<object>)(lastItems = list.DataStore)).Select(item => ItemText(list, item))));
             }
         }
 

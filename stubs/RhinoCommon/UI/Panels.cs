@@ -21,6 +21,9 @@ namespace Rhino.UI
 
         static uint ActiveSerial => RhinoDoc.ActiveDoc?.RuntimeSerialNumber ?? 0;
 
+        /// <summary>The panel made for the active document, or null (for tests, which reach into a panel as a user would click).</summary>
+        internal static Eto.Forms.Control Panel(Guid panelId) => _panels.TryGetValue((panelId, ActiveSerial), out var p) ? p.Panel : null;
+
         public static bool IsPanelVisible(Guid panelId) => _panels.TryGetValue((panelId, ActiveSerial), out var p) && p.Visible;
 
         /// <summary>
