@@ -258,32 +258,32 @@ namespace Rhino.Geometry
         public Polyline[] GetNakedEdges()
         {
             var pts = Vertices.Points;
-            var edges = NakedEdges().Select(e => (From: pts[e.From], To: pts[e.To])).ToList();
+            var edges = NakedEdges().Select(e => (pts[e.From], pts[e.To])).ToList();
             var chains = JoinSegments(edges);
             return chains.Select(c => new Polyline(c)).ToArray();
         }
 
         /// <summary>
-        /// Joins segments that meet end to end (at equal points, either way round) into chains:
-        /// open chains start at a free end; a closed chain repeats its first point.
+        /// Joins segments that meet end to end (at equal keys, either way round) into chains:
+        /// open chains start at a free end; a closed chain repeats its first key.
         /// </summary>
-        internal static List<List<Point3d>> JoinSegments(List<(Point3d From, Point3d To)> segments)
+        internal static List<List<T>> JoinSegments<T>(List<(T From, T To)> segments)
         {
-            var at = new Dictionary<Point3d, List<int>>();
-            void Note(Point3d p, int i) { if (!at.TryGetValue(p, out var l)) at[p] = l = new List<int>(); l.Add(i); }
+            var at = new Dictionary<T, List<int>>();
+            void Note(T p, int i) { if (!at.TryGetValue(p, out var l)) at[p] = l = new List<int>(); l.Add(i); }
             for (int i = 0; i < segments.Count; i++) { Note(segments[i].From, i); Note(segments[i].To, i); }
             var used = new bool[segments.Count];
-            var chains = new List<List<Point3d>>();
-            List<Point3d> Walk(Point3d start)
+            var chains = new List<List<T>>();
+            List<T> Walk(T start)
             {
-                var chain = new List<Point3d> { start };
+                var chain = new List<T> { start };
                 var p = start;
                 while (true)
                 {
                     int next = at[p].FirstOrDefault(i => !used[i], -1);
                     if (next < 0) break;
                     used[next] = true;
-                    p = segments[next].From == p ? segments[next].To : segments[next].From;
+                    p = EqualityComparer<T>.Default.Equals(segments[next].From, p) ? segments[next].To : segments[next].From;
                     chain.Add(p);
                 }
                 return chain;

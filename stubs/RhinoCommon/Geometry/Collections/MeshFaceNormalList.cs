@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace Rhino.Geometry.Collections
 {
     /// <summary>The unit normal of each face, computed from its corners, so it always follows the geometry.</summary>
-    public class MeshFaceNormalList
+    public class MeshFaceNormalList : IEnumerable<Vector3f>
     {
         readonly Mesh _mesh;
         internal MeshFaceNormalList(Mesh mesh) { _mesh = mesh; }
@@ -13,6 +13,7 @@ namespace Rhino.Geometry.Collections
         {
             for (int i = 0; i < Count; i++) yield return this[i];
         }
+        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
 
         public Vector3f this[int index]
         {
