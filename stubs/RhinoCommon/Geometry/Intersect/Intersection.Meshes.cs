@@ -127,9 +127,8 @@ namespace Rhino.Geometry.Intersect
         public static CurveIntersections CurveSurface(Curve curve, Surface surface, double tolerance, double overlapTolerance)
         {
             var events = CurveHits(curve, (o, d) => MeshHits(surface.Shape, o, d, 0, 1).Select(h => h.T).ToList())
-                .Select(h => new IntersectionEvent { IsPoint = true, PointA = h.Point, PointB = h.Point, ParameterA = h.T })
-                .ToList();
-            throw new NotImplementedException("CurveSurface: needs a way to build CurveIntersections from events (curves area)");
+                .Select(h => new IntersectionEvent { IsPoint = true, PointA = h.Point, PointB = h.Point, ParameterA = h.T });
+            return new CurveIntersections(events);
         }
     }
 }
