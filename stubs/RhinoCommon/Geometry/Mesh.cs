@@ -297,9 +297,10 @@ namespace Rhino.Geometry
         }
 
         /// <summary>
-        /// A copy moved along its vertex normals (the area-weighted normals of the faces around each
-        /// place) by the distance. Solidified, the copy and the original, turned to face outwards,
-        /// are joined by walls along the naked edges into one closed mesh.
+        /// A copy moved by the distance against its vertex normals (the area-weighted normals of the
+        /// faces around each place), as Rhino documents it and as cut/fill relies on (a positive
+        /// cut height goes down from an upward surface). Solidified, the copy and the original,
+        /// turned to face outwards, are joined by walls along the naked edges into one closed mesh.
         /// </summary>
         public Mesh Offset(double distance, bool solidify)
         {
@@ -312,7 +313,7 @@ namespace Rhino.Geometry
                 foreach (var i in f.Corners) sums[topo[i]] += n;
             }
             var moved = new Mesh();
-            for (int i = 0; i < pts.Count; i++) moved.Vertices.Add(pts[i] + Unit(sums[topo[i]]) * distance);
+            for (int i = 0; i < pts.Count; i++) moved.Vertices.Add(pts[i] - Unit(sums[topo[i]]) * distance);
             moved.Faces.Items.AddRange(Faces.Items);
             if (!solidify) return moved;
 
@@ -322,12 +323,12 @@ namespace Rhino.Geometry
             result.Vertices.Points.AddRange(moved.Vertices.Points);
             foreach (var f in Faces.Items)
             {
-                var top = new MeshFace(f.A + n0, f.B + n0, f.C + n0, f.D + n0);
-                result.Faces.Items.Add(distance > 0 ? f.Flipped : f);
-                result.Faces.Items.Add(distance > 0 ? top : top.Flipped);
+                var copy = new MeshFace(f.A + n0, f.B + n0, f.C + n0, f.D + n0);
+                result.Faces.Items.Add(distance > 0 ? f : f.Flipped);
+                result.Faces.Items.Add(distance > 0 ? copy.Flipped : copy);
             }
             foreach (var (a, b) in NakedEdges())
-                result.Faces.Items.Add(distance > 0 ? new MeshFace(a, b, b + n0, a + n0) : new MeshFace(b, a, a + n0, b + n0));
+                result.Faces.Items.Add(distance > 0 ? new MeshFace(b, a, a + n0, b + n0) : new MeshFace(a, b, b + n0, a + n0));
             return result;
         }
 
