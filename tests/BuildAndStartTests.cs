@@ -78,4 +78,18 @@ public class BuildAndStartTests
         Assert.Contains("DLGRElevationDot: Nothing", Host.Run("DLGRElevationDot Enter"));
         Assert.Single(doc.Objects);
     }
+
+    [Fact]
+    public void ACommandThatFailsOnItsInputOpensTheErrorReportAndEndsWithFailure()
+    {
+        Host.NewDoc();
+        foreach (var answer in new[] { "Send", "Cancel" })
+        {
+            var output = Host.Run("DLGRMeasureHeight 0,0,1e30 0,0,0 " + answer);
+            Assert.Contains("Dialog: Support", output);
+            Assert.Contains("An error occurred with your command:", output);
+            Assert.Contains("DLGRMeasureHeight: Failure", output);
+            Assert.DoesNotContain("Unknown command", output);
+        }
+    }
 }
