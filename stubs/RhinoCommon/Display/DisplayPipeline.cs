@@ -55,11 +55,11 @@ namespace Rhino.Display
 
         static IEnumerable<string> FaceColourKeys(Mesh mesh)
         {
-            var colours = mesh.VertexColourList();
+            var colours = mesh.VertexColors;
             for (int i = 0; i < mesh.Faces.Count; i++)
             {
                 var f = mesh.Faces[i];
-                if (colours.Count <= Math.Max(Math.Max(f.A, f.B), Math.Max(f.C, f.D))) { yield return "uncoloured"; continue; }
+                if (colours.Count != mesh.Vertices.Count) { yield return "uncoloured"; continue; }
                 var corners = new[] { colours[f.A], colours[f.B], colours[f.C], colours[f.D] };
                 yield return corners.All(c => c.ToArgb() == corners[0].ToArgb()) ? $"#{corners[0].R:X2}{corners[0].G:X2}{corners[0].B:X2}" : "mixed";
             }
