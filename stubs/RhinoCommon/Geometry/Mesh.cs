@@ -258,32 +258,32 @@ namespace Rhino.Geometry
         public Polyline[] GetNakedEdges()
         {
             var pts = Vertices.Points;
-            var edges = NakedEdges().Select(e => (From: pts[e.From], To: pts[e.To])).ToList();
+            var edges = NakedEdges().Select(e => (pts[e.From], pts[e.To])).ToList();
             var chains = JoinSegments(edges);
             return chains.Select(c => new Polyline(c)).ToArray();
         }
 
         /// <summary>
-        /// Joins segments that meet end to end (at equal points, either way round) into chains:
-        /// open chains start at a free end; a closed chain repeats its first point.
+        /// Joins segments that meet end to end (at equal keys, either way round) into chains:
+        /// open chains start at a free end; a closed chain repeats its first key.
         /// </summary>
-        internal static List<List<Point3d>> JoinSegments(List<(Point3d From, Point3d To)> segments)
+        internal static List<List<T>> JoinSegments<T>(List<(T From, T To)> segments)
         {
-            var at = new Dictionary<Point3d, List<int>>();
-            void Note(Point3d p, int i) { if (!at.TryGetValue(p, out var l)) at[p] = l = new List<int>(); l.Add(i); }
+            var at = new Dictionary<T, List<int>>();
+            void Note(T p, int i) { if (!at.TryGetValue(p, out var l)) at[p] = l = new List<int>(); l.Add(i); }
             for (int i = 0; i < segments.Count; i++) { Note(segments[i].From, i); Note(segments[i].To, i); }
             var used = new bool[segments.Count];
-            var chains = new List<List<Point3d>>();
-            List<Point3d> Walk(Point3d start)
+            var chains = new List<List<T>>();
+            List<T> Walk(T start)
             {
-                var chain = new List<Point3d> { start };
+                var chain = new List<T> { start };
                 var p = start;
                 while (true)
                 {
                     int next = at[p].FirstOrDefault(i => !used[i], -1);
                     if (next < 0) break;
                     used[next] = true;
-                    p = segments[next].From == p ? segments[next].To : segments[next].From;
+                    p = EqualityComparer<T>.Default.Equals(segments[next].From, p) ? segments[next].To : segments[next].From;
                     chain.Add(p);
                 }
                 return chain;
@@ -297,9 +297,10 @@ namespace Rhino.Geometry
         }
 
         /// <summary>
-        /// A copy moved along its vertex normals (the area-weighted normals of the faces around each
-        /// place) by the distance. Solidified, the copy and the original, turned to face outwards,
-        /// are joined by walls along the naked edges into one closed mesh.
+        /// A copy moved by the distance against its vertex normals (the area-weighted normals of the
+        /// faces around each place), as Rhino documents it and as cut/fill relies on (a positive
+        /// cut height goes down from an upward surface). Solidified, the copy and the original,
+        /// turned to face outwards, are joined by walls along the naked edges into one closed mesh.
         /// </summary>
         public Mesh Offset(double distance, bool solidify)
         {
@@ -312,7 +313,7 @@ namespace Rhino.Geometry
                 foreach (var i in f.Corners) sums[topo[i]] += n;
             }
             var moved = new Mesh();
-            for (int i = 0; i < pts.Count; i++) moved.Vertices.Add(pts[i] + Unit(sums[topo[i]]) * distance);
+            for (int i = 0; i < pts.Count; i++) moved.Vertices.Add(pts[i] - Unit(sums[topo[i]]) * distance);
             moved.Faces.Items.AddRange(Faces.Items);
             if (!solidify) return moved;
 
@@ -322,12 +323,12 @@ namespace Rhino.Geometry
             result.Vertices.Points.AddRange(moved.Vertices.Points);
             foreach (var f in Faces.Items)
             {
-                var top = new MeshFace(f.A + n0, f.B + n0, f.C + n0, f.D + n0);
-                result.Faces.Items.Add(distance > 0 ? f.Flipped : f);
-                result.Faces.Items.Add(distance > 0 ? top : top.Flipped);
+                var copy = new MeshFace(f.A + n0, f.B + n0, f.C + n0, f.D + n0);
+                result.Faces.Items.Add(distance > 0 ? f : f.Flipped);
+                result.Faces.Items.Add(distance > 0 ? copy.Flipped : copy);
             }
             foreach (var (a, b) in NakedEdges())
-                result.Faces.Items.Add(distance > 0 ? new MeshFace(a, b, b + n0, a + n0) : new MeshFace(b, a, a + n0, b + n0));
+                result.Faces.Items.Add(distance > 0 ? new MeshFace(b, a, a + n0, b + n0) : new MeshFace(a, b, b + n0, a + n0));
             return result;
         }
 
