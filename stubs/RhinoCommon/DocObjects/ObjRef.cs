@@ -22,7 +22,7 @@ namespace Rhino.DocObjects
         public GeometryBase Geometry() => _object.Geometry?.Duplicate();
         public Curve Curve() => Geometry() as Curve;
         public Mesh Mesh() => Geometry() as Mesh;
-        public Brep Brep() => Geometry() switch { Brep b => b, Extrusion x => x.ToBrep(), _ => null };
+        public Brep Brep() => Geometry() switch { Brep b => b, Surface s => s.ToBrep(), _ => null };
         public Surface Surface() => Geometry() as Surface;
 
         /// <summary>The curve and the parameter of the pick point on it (its closest point).</summary>
