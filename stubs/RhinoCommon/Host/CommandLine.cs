@@ -33,7 +33,8 @@ namespace Rhino.Host
             name = name.TrimStart('_');
             var mode = RunMode.Interactive;
             if (name.StartsWith("-")) { mode = RunMode.Scripted; name = name.Substring(1).TrimStart('_'); }
-            if (name.Length == 0 || name.Equals("Enter", StringComparison.OrdinalIgnoreCase)) return Result.Nothing;
+            // Enter or Cancel with no command running does nothing
+            if (name.Length == 0 || name.Equals("Enter", StringComparison.OrdinalIgnoreCase) || name.Equals("Cancel", StringComparison.OrdinalIgnoreCase)) return Result.Nothing;
             var doc = RhinoDoc.ActiveDoc;
             ScriptInput.Print("Command: " + (mode == RunMode.Scripted ? "-" : "") + name);
             Result result;
