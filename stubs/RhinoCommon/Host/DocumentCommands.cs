@@ -210,15 +210,16 @@ namespace Rhino.Host
             return Result.Success;
         }
 
-        /// <summary><c>List</c>: one line per object: serial, id, type, layer, geometry, user-dictionary keys.</summary>
+        /// <summary><c>List</c>: one line per object: serial, id, type, layer, geometry, render material, user-dictionary keys.</summary>
         [HostCommand("List")]
         internal static Result List(RhinoDoc doc, RunMode mode)
         {
             foreach (var o in doc.Objects)
             {
                 var keys = o.Attributes.UserDictionary.Keys.ToList();
+                var material = o.Attributes.RenderMaterial;
                 RhinoApp.WriteLine("#" + o.RuntimeSerialNumber + " " + o.Id + " " + o.ObjectType + " layer=" + o.Layer?.FullPath + " " + Summary(o)
-                                   + (keys.Count > 0 ? " keys=" + string.Join(",", keys) : ""));
+                                   + (material != null ? " material=" + material.Name : "") + (keys.Count > 0 ? " keys=" + string.Join(",", keys) : ""));
             }
             return Result.Success;
         }
