@@ -475,13 +475,14 @@ namespace TELSAZO.Grade.Commands
                                 {
                                     var pointA = intersection_event.PointA;
                                     var lineDirection = Vector3d.ZAxis;
-                                    var z = target_bounding_box.Max.Z;
-                                    // Vertical line starting at the flat intersection point, with
-                                    // a length equal to the highest Z of the boundaries.
+                                    var z = target_bounding_box.Max.Z - target_bounding_box.Min.Z + 2;
+                                    // Vertical line through the flat intersection point, reaching
+                                    // one unit below the lowest and above the highest Z of the
+                                    // boundaries, so it has a length even when they lie flat.
                                     // Intersecting it with the real 3D curves gives the points on
                                     // each curve above the crossing, and those points are where
                                     // the dots are shown.
-                                    var  curve_extrude = new Line(pointA, lineDirection, z);
+                                    var  curve_extrude = new Line(pointA + lineDirection * (target_bounding_box.Min.Z - 1), lineDirection, z);
 
                                     var lineIntersection = Intersection.CurveLine(
                                         polylines_as_curves[i], curve_extrude, doc.ModelAbsoluteTolerance, doc.ModelAbsoluteTolerance);
@@ -538,8 +539,8 @@ namespace TELSAZO.Grade.Commands
                         {
                             var pointA = intersection_event.PointA;
                             var lineDirection = Vector3d.ZAxis;
-                            var z = target_bounding_box.Max.Z;
-                            var curve_extrude = new Line(pointA, lineDirection, z);
+                            var z = target_bounding_box.Max.Z - target_bounding_box.Min.Z + 2;
+                            var curve_extrude = new Line(pointA + lineDirection * (target_bounding_box.Min.Z - 1), lineDirection, z);
 
                             var lineIntersection = Intersection.CurveLine(
                                 polylineCurve, curve_extrude, doc.ModelAbsoluteTolerance, doc.ModelAbsoluteTolerance);
