@@ -30,7 +30,7 @@ namespace TELSAZO.Grade.Commands
 		static CalviViaAnnotationTargetLayer _AnnotationTargetLayer = CalviViaAnnotationTargetLayer.UsePreference;
 		static string _SpotLevelPrefix = "RL";
 		private RhinoDoc doc = RhinoDoc.ActiveDoc;
-		private ArchivableDictionary doc_settings = CalviViaPlugIn.Instance.DocumentSettings;
+		private ArchivableDictionary doc_settings => CalviViaPlugIn.Instance.DocumentSettings;
 
 		// Intersection variables
 		private RhinoObject[] target_objects = new RhinoObject[0];
