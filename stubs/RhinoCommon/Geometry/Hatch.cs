@@ -38,6 +38,10 @@ namespace Rhino.Geometry
             return hatches.ToArray();
         }
 
+        /// <summary>Hatches bounded by the closed curve, none where it encloses no area (the pattern, rotation and scale are not kept).</summary>
+        public static Hatch[] Create(Curve curve, int hatchPatternIndex, double rotationRadians, double scale, double tolerance) =>
+            Create(new[] { curve }).Where(h => h.Area > tolerance * tolerance).ToArray();
+
         /// <summary>Copies of the outer loops (true) or of the holes (false).</summary>
         public Curve[] Get3dCurves(bool outer) => (outer ? _outer : _inner).Select(c => c.DuplicateCurve()).ToArray();
 

@@ -210,7 +210,7 @@ namespace Rhino.Host
             return Result.Success;
         }
 
-        /// <summary><c>List</c>: one line per object: serial, id, type, layer, geometry, user-dictionary keys.</summary>
+        /// <summary><c>List</c>: one line per object: serial, id, type, layer, geometry, user-dictionary keys (a block's objects below it).</summary>
         [HostCommand("List")]
         internal static Result List(RhinoDoc doc, RunMode mode)
         {
@@ -219,6 +219,9 @@ namespace Rhino.Host
                 var keys = o.Attributes.UserDictionary.Keys.ToList();
                 RhinoApp.WriteLine("#" + o.RuntimeSerialNumber + " " + o.Id + " " + o.ObjectType + " layer=" + o.Layer?.FullPath + " " + Summary(o)
                                    + (keys.Count > 0 ? " keys=" + string.Join(",", keys) : ""));
+                // a block instance: then its definition's objects, indented
+                foreach (var id in (o as InstanceObject)?.InstanceDefinition?.GetObjectIds() ?? new Guid[0])
+                    if (doc.Objects.FindId(id) is RhinoObject d) RhinoApp.WriteLine("    " + d.ObjectType + " layer=" + d.Layer?.FullPath + " " + Summary(d));
             }
             return Result.Success;
         }

@@ -32,7 +32,7 @@ namespace Rhino.DocObjects.Tables
         }
 
         /// <summary>Replaces the definition's geometry (owned copies, in definition coordinates) and attributes.</summary>
-        internal bool ModifyGeometry(int index, IEnumerable<GeometryBase> geometry, IEnumerable<ObjectAttributes> attributes)
+        public bool ModifyGeometry(int index, IEnumerable<GeometryBase> geometry, IEnumerable<ObjectAttributes> attributes)
         {
             var idef = this[index];
             if (idef == null || idef.IsDeleted) return false;

@@ -1,0 +1,56 @@
+using Rhino;
+using Rhino.DocObjects;
+using Rhino.Geometry;
+using TELSAZO.Grade.Extensions;
+using Xunit;
+
+[Collection("host")]
+public class SectionTests
+{
+    // a ground rising from 10 m at x=0 to 12 m at x=20 m, a TPZ square around its middle, a section along y=10 m
+    const string Ground = "Layer \"Generated TIN\" 3DFace 0,0,10000 20000,0,12000 20000,20000,12000 0,20000,10000 " +
+                          "Layer \"Survey - TPZ\" Polyline 7000,7000 13000,7000 13000,13000 7000,13000 Close Layer Default ";
+    const string AddA = "DLGRGenerateSection Add 2000,10000 18000,10000 A ";
+
+    static string LayerOf(RhinoObject o) => o.Document.Layers[o.Attributes.LayerIndex].FullPath;
+
+    /// <summary>The objects of the definition with this name, in order.</summary>
+    static List<RhinoObject> Drawing(RhinoDoc doc, string name) =>
+        doc.InstanceDefinitions.Find(name).GetObjectIds().Select(id => doc.Objects.FindId(id)).ToList();
+
+    static List<RhinoObject> On(List<RhinoObject> drawing, string layer) => drawing.Where(o => LayerOf(o) == layer).ToList();
+
+    static string Points(RhinoObject o) => string.Join(" ", ((Curve)o.Geometry).Vertices.Select(p => $"{p.X},{p.Y},{p.Z}"));
+
+    [Fact]
+    public void AddDrawsTheLineABlockOfTheGroundProfileWithScaleAndCutMarkersAndOneInstance()
+    {
+        var doc = Host.NewDoc();
+        Assert.Contains("DLGRGenerateSection: Success", Host.Run(Ground + AddA));
+
+        var line = Assert.Single(doc.Objects, o => LayerOf(o) == "Section Marker");
+        Assert.Equal("2000,10000,0 18000,10000,0", Points(line));
+        var instance = Assert.Single(doc.Objects.OfType<InstanceObject>());
+        Assert.Equal("GRADE_SECTION_(A)", instance.InstanceDefinition.Name);
+        Assert.True(instance.InstanceDefinition.GetIsSection());
+
+        var drawing = Drawing(doc, "GRADE_SECTION_(A)");
+        Assert.Equal("2000,10000,0 18000,10000,0", Points(Assert.Single(On(drawing, "Section Marker"))));
+        Assert.Equal("18000,10000,11800 10000,10000,11000 2000,10000,10200", Points(Assert.Single(On(drawing, "Designed Ground"))));
+        // the mass: under the ground down to the scale's lowest level, 10 m
+        Assert.Equal(16000 * 1000, ((Hatch)Assert.Single(On(drawing, "Designed Mass")).Geometry).Area, 3);
+        // 1:100: majors every metre from 10 to 12 m, minors every 100 mm between, 50 mm past each end
+        Assert.Equal(3, On(drawing, "Section - Major").Count);
+        Assert.Equal(18, On(drawing, "Section - Minor").Count);
+        Assert.Equal("1950,10000,10000 18050,10000,10000", Points(On(drawing, "Section - Major")[0]));
+        var levels = On(drawing, "Section Text").Select(o => (TextEntity)o.Geometry).ToList();
+        Assert.Equal(new[] { "10", "11", "12" }, levels.Select(t => t.PlainText));
+        Assert.Equal(new Point3d(1940, 10000, 10000), levels[0].Plane.Origin);
+        Assert.Equal(150, levels[0].TextHeight, 6);
+        // the TPZ square is crossed twice: a marker through the drawing and its label at each crossing
+        var tpz = On(drawing, "Section - TPZ");
+        Assert.Equal(new[] { "TPZ", "TPZ" }, tpz.Select(o => o.Geometry).OfType<TextEntity>().Select(t => t.PlainText));
+        Assert.Equal(new[] { "7000,10000,-50 7000,10000,12125", "13000,10000,-50 13000,10000,12125" },
+            tpz.Where(o => o.Geometry is Curve).Select(Points));
+    }
+}
