@@ -3,7 +3,6 @@ using Rhino.Commands;
 using Rhino.DocObjects;
 using Rhino.Geometry;
 using Rhino.Geometry.Intersect;
-using System;
 using System.Collections.Generic;
 using TELSAZO.Grade.Common;
 using TELSAZO.Grade.Extensions;
@@ -80,9 +79,14 @@ namespace TELSAZO.Grade.Commands
                 List<Curve> ground_existing_off = LocalCutProfiles(existing_off_tins, pt_start, pt_end, doc.ModelAbsoluteTolerance);
 
                 BoundingBox ground_box = BoundingBox.Empty;
-                foreach (Curve profile in ground) { LocalAddToSection(profile, doc.CreateDefaultAttributes(ground_layer, true), ref section_data); ground_box.Union(profile.GetBoundingBox(true)); }
-                foreach (Curve profile in ground_existing) { LocalAddToSection(profile, doc.CreateDefaultAttributes(ground_existing_layer, true), ref section_data); ground_box.Union(profile.GetBoundingBox(true)); }
-                foreach (Curve profile in ground_existing_off) { LocalAddToSection(profile, doc.CreateDefaultAttributes(ground_existing_off_layer, true), ref section_data); ground_box.Union(profile.GetBoundingBox(true)); }
+                foreach (var (profiles, layer) in new[] { (ground, ground_layer), (ground_existing, ground_existing_layer), (ground_existing_off, ground_existing_off_layer) })
+                {
+                    foreach (Curve profile in profiles)
+                    {
+                        LocalAddToSection(profile, doc.CreateDefaultAttributes(layer, true), ref section_data);
+                        ground_box.Union(profile.GetBoundingBox(true));
+                    }
+                }
 
                 if (ground_box.IsValid)
                 {
@@ -179,12 +183,18 @@ namespace TELSAZO.Grade.Commands
                 {
                     // split the cut where it passes the ends of the section line
                     List<double> splits = new List<double>();
-                    foreach (IntersectionEvent ie in Intersection.CurvePlane(cut, start_plane, tolerance))
-                        splits.Add(ie.ParameterA);
-                    foreach (IntersectionEvent ie in Intersection.CurvePlane(cut, end_plane, tolerance))
-                        splits.Add(ie.ParameterA);
+                    foreach (Plane end in new[] { start_plane, end_plane })
+                    {
+                        CurveIntersections ci = Intersection.CurvePlane(cut, end, tolerance);
+                        if (ci != null)
+                        {
+                            foreach (IntersectionEvent ie in ci)
+                                splits.Add(ie.ParameterA);
+                        }
+                    }
 
-                    foreach (Curve piece in cut.Split(splits))
+                    // an uncut curve is kept or dropped whole
+                    foreach (Curve piece in cut.Split(splits) ?? new Curve[] { cut })
                     {
                         double along = (piece.PointAtNormalizedLength(0.5) - pt_start) * vx;
                         if (along > 0 && along < length)
