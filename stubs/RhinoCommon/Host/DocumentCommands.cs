@@ -210,7 +210,7 @@ namespace Rhino.Host
             return Result.Success;
         }
 
-        /// <summary><c>List</c>: one line per object: serial, id, type, layer, geometry, render material, user-dictionary keys.</summary>
+        /// <summary><c>List</c>: one line per object: serial, id, type, layer, geometry, render material, user-dictionary keys (a block's objects below it).</summary>
         [HostCommand("List")]
         internal static Result List(RhinoDoc doc, RunMode mode)
         {
@@ -220,6 +220,9 @@ namespace Rhino.Host
                 var material = o.Attributes.RenderMaterial;
                 RhinoApp.WriteLine("#" + o.RuntimeSerialNumber + " " + o.Id + " " + o.ObjectType + " layer=" + o.Layer?.FullPath + " " + Summary(o)
                                    + (material != null ? " material=" + material.Name : "") + (keys.Count > 0 ? " keys=" + string.Join(",", keys) : ""));
+                // a block instance: then its definition's objects, indented
+                foreach (var id in (o as InstanceObject)?.InstanceDefinition?.GetObjectIds() ?? new Guid[0])
+                    if (doc.Objects.FindId(id) is RhinoObject d) RhinoApp.WriteLine("    " + d.ObjectType + " layer=" + d.Layer?.FullPath + " " + Summary(d));
             }
             return Result.Success;
         }
