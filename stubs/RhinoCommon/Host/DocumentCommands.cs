@@ -140,7 +140,7 @@ namespace Rhino.Host
             return Added(doc, doc.Objects.AddMesh(OneFaceMesh(corners), null), "Face");
         }
 
-        /// <summary><c>Hatch &lt;curve&gt;... Enter</c>: one hatch on the current layer bounded by the picked closed curves.</summary>
+        /// <summary><c>Hatch &lt;curve&gt;... Enter</c>: hatches on the current layer bounded by the picked closed curves, one per outer loop with its holes.</summary>
         [HostCommand("Hatch")]
         internal static Result HatchCommand(RhinoDoc doc, RunMode mode)
         {
@@ -155,8 +155,9 @@ namespace Rhino.Host
                 RhinoApp.WriteLine("No closed curves to hatch.");
                 return Result.Failure;
             }
-            var hatch = new Hatch(hatches.SelectMany(h => h.Get3dCurves(true)), hatches.SelectMany(h => h.Get3dCurves(false)));
-            return Added(doc, doc.Objects.Add(hatch), "Hatch");
+            foreach (var hatch in hatches)
+                if (Added(doc, doc.Objects.Add(hatch), "Hatch") != Result.Success) return Result.Failure;
+            return Result.Success;
         }
 
         [HostCommand("SelAll")]
