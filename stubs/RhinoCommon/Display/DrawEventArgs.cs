@@ -1,6 +1,4 @@
 // Part of the stand-in for the Rhino host.
-using Rhino.Geometry;
-
 namespace Rhino.Display
 {
     /// <summary>What a conduit or a dynamic draw draws into: the view's pipeline and viewport.</summary>

@@ -1,6 +1,5 @@
 // Part of the stand-in for the Rhino host: Rhino's Eto platform, headless. Every Eto handler is a HandlerProxy.
 using System;
-using System.Linq;
 using System.Runtime.CompilerServices;
 using Eto;
 using Eto.Forms;

@@ -1,5 +1,4 @@
 // Part of the stand-in for the Rhino host: the document file's meshes, points, point clouds, breps, surfaces and texture mappings.
-using System.Collections.Generic;
 using Rhino.Geometry;
 using Rhino.Render;
 

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using Rhino.Collections;
 using Rhino.Display;
 using Rhino.DocObjects;
 using Rhino.Geometry;

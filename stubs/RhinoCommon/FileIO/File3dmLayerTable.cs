@@ -1,5 +1,4 @@
 // Part of the stand-in for the Rhino host: the layers of a file; their full paths follow the file's parents.
-using System;
 using Rhino.DocObjects;
 
 namespace Rhino.FileIO

@@ -1,6 +1,4 @@
 // Part of the stand-in for the Rhino host.
-using System;
-
 namespace Rhino.Geometry
 {
     public struct Point3f

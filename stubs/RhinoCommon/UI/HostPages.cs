@@ -5,7 +5,6 @@ using System.Linq;
 using Rhino.Commands;
 using Rhino.Host;
 using Rhino.Host.EtoPlatform;
-using Rhino.PlugIns;
 
 namespace Rhino.UI
 {

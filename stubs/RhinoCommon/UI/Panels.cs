@@ -1,7 +1,6 @@
 // Part of the stand-in for the Rhino host: docked panels, shown on the command line (non-modal: they read no tokens).
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using Rhino.Host;
 using Rhino.Host.EtoPlatform;
 

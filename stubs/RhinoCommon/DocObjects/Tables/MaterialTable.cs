@@ -1,6 +1,4 @@
 // Part of the stand-in for the Rhino host: the document's materials; each render material of the document has one.
-using System;
-
 namespace Rhino.DocObjects.Tables
 {
     public class MaterialTable : CommonComponentTable<Material>

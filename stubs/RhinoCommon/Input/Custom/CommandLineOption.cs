@@ -1,6 +1,5 @@
 // Part of the stand-in for the Rhino host: an option on a prompt, typed as Name or Name=Value.
 using System;
-using System.Linq;
 
 namespace Rhino.Input.Custom
 {
