@@ -17,6 +17,9 @@ public class DocumentsTests
 {
     static string NewPath(string name) => Path.Combine(Host.SettingsDir, Guid.NewGuid().ToString("N") + "-" + name);
 
+    /// <summary>A spot grade on the face #1 (every option given: the command keeps them between runs).</summary>
+    const string SpotGradeOnTheFace = "-DLGRAnnotation SlopeFormat=Ratio ObjectSource=Object AnnotationType=SpotGrade Target=Plane TargetLayer=UsePreference Enter #1 50,50,0";
+
     static Rhino.Collections.ArchivableDictionary DocSettings => CalviViaPlugIn.Instance.DocumentSettings;
 
     /// <summary>A template file saved by the host: the annotation layer dashed and coloured, a spot grade style.</summary>
@@ -37,7 +40,7 @@ public class DocumentsTests
         var doc = Host.NewDoc();
         DocSettings.SetTemplateFilePath(template);
         Host.Run("3DFace 0,0,0 100,0,0 100,100,10 0,100,10");
-        Host.Run("DLGRAnnotation #1 50,50,0");
+        Host.Run(SpotGradeOnTheFace);
         var leader = doc.Objects.Last();
         return (leader.Layer, doc.DimStyles.FindId(((AnnotationBase)leader.Geometry).DimensionStyleId));
     }
@@ -99,7 +102,7 @@ public class DocumentsTests
             Host.NewDoc();
             Host.Run("DocumentProperties \"Template File Path=" + template + "\" OK");
             Host.Run("3DFace 0,0,0 100,0,0 100,100,10 0,100,10");
-            Host.Run("DLGRAnnotation #1 50,50,0");
+            Host.Run(SpotGradeOnTheFace);
             var doc = RhinoDoc.ActiveDoc;
             var leader = doc.Objects.Last();
             Assert.Equal("Grade Annotations", leader.Layer.FullPath);
@@ -140,7 +143,7 @@ public class DocumentsTests
     {
         var doc = Host.NewDoc();
         Host.Run("3DFace 0,0,0 100,0,0 100,100,10 0,100,10");
-        Host.Run("DLGRAnnotation #1 50,50,0");
+        Host.Run(SpotGradeOnTheFace);
         Host.Run("Layer \"Contour - Major - 2DInterval\"");
         Host.Run("Line 0,0,0 100,0,0");
         Host.Run("Layer \"Contour - Major - 2DInterval::Sub\"");
