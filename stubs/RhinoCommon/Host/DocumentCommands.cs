@@ -140,7 +140,7 @@ namespace Rhino.Host
             return Added(doc, doc.Objects.AddMesh(OneFaceMesh(corners), null), "Face");
         }
 
-        /// <summary><c>Hatch &lt;curve&gt;... Enter</c>: one hatch on the current layer bounded by the picked closed curves.</summary>
+        /// <summary><c>Hatch &lt;curve&gt;... Enter</c>: hatches on the current layer bounded by the picked closed curves, one per outer loop with its holes.</summary>
         [HostCommand("Hatch")]
         internal static Result HatchCommand(RhinoDoc doc, RunMode mode)
         {
@@ -155,8 +155,9 @@ namespace Rhino.Host
                 RhinoApp.WriteLine("No closed curves to hatch.");
                 return Result.Failure;
             }
-            var hatch = new Hatch(hatches.SelectMany(h => h.Get3dCurves(true)), hatches.SelectMany(h => h.Get3dCurves(false)));
-            return Added(doc, doc.Objects.Add(hatch), "Hatch");
+            foreach (var hatch in hatches)
+                if (Added(doc, doc.Objects.Add(hatch), "Hatch") != Result.Success) return Result.Failure;
+            return Result.Success;
         }
 
         [HostCommand("SelAll")]
@@ -210,7 +211,7 @@ namespace Rhino.Host
             return Result.Success;
         }
 
-        /// <summary><c>List</c>: one line per object: serial, id, type, layer, geometry, render material, user-dictionary keys.</summary>
+        /// <summary><c>List</c>: one line per object: serial, id, type, layer, geometry, render material, user-dictionary keys (a block's objects below it).</summary>
         [HostCommand("List")]
         internal static Result List(RhinoDoc doc, RunMode mode)
         {
@@ -220,6 +221,9 @@ namespace Rhino.Host
                 var material = o.Attributes.RenderMaterial;
                 RhinoApp.WriteLine("#" + o.RuntimeSerialNumber + " " + o.Id + " " + o.ObjectType + " layer=" + o.Layer?.FullPath + " " + Summary(o)
                                    + (material != null ? " material=" + material.Name : "") + (keys.Count > 0 ? " keys=" + string.Join(",", keys) : ""));
+                // a block instance: then its definition's objects, indented
+                foreach (var id in (o as InstanceObject)?.InstanceDefinition?.GetObjectIds() ?? new Guid[0])
+                    if (doc.Objects.FindId(id) is RhinoObject d) RhinoApp.WriteLine("    " + d.ObjectType + " layer=" + d.Layer?.FullPath + " " + Summary(d));
             }
             return Result.Success;
         }
