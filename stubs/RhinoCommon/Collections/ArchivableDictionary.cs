@@ -76,9 +76,7 @@ namespace Rhino.Collections
         public int GetInteger(string key, int defaultValue) => TryGetInteger(key, out var v) ? v : defaultValue;
         public double GetDouble(string key) => Get<double>(key);
         public double GetDouble(string key, double defaultValue) => TryGetDouble(key, out var v) ? v : defaultValue;
-        public Guid GetGuid(string key) => Get<Guid>(key);
         public Point3d GetPoint3d(string key) => Get<Point3d>(key);
-        public ArchivableDictionary GetDictionary(string key) => TryGet<ArchivableDictionary>(key, out var v) ? v : null;
 
         public IEnumerator<KeyValuePair<string, object>> GetEnumerator() => _items.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();

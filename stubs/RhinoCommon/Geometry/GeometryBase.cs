@@ -23,7 +23,7 @@ namespace Rhino.Geometry
         private protected virtual void CopyInto() { }
 
         /// <summary>Applies a transform to every point the geometry holds.</summary>
-        private protected virtual void ApplyTransform(Transform xform) => throw new System.NotImplementedException(GetType().Name + ".Transform");
+        private protected abstract void ApplyTransform(Transform xform);
 
         /// <summary>Every point the geometry holds, for its bounding box.</summary>
         private protected virtual IEnumerable<Point3d> BoxPoints() => System.Array.Empty<Point3d>();
@@ -38,8 +38,6 @@ namespace Rhino.Geometry
             if (value == null) _userStrings.Remove(key); else _userStrings[key] = value;
             return true;
         }
-
-        public string GetUserString(string key) => _userStrings.TryGetValue(key, out var v) ? v : null;
         internal IReadOnlyDictionary<string, string> UserStrings => _userStrings;
     }
 }

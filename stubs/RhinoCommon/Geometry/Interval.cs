@@ -11,8 +11,6 @@ namespace Rhino.Geometry
         public double Min => Math.Min(T0, T1);
         public double Max => Math.Max(T0, T1);
         public double Length => T1 - T0;
-        public double Mid => (T0 + T1) / 2;
-        public bool IsIncreasing => T0 < T1;
         public double ParameterAt(double normalized) => T0 + normalized * (T1 - T0);
         public double NormalizedParameterAt(double t) => Length == 0 ? 0 : (t - T0) / Length;
         public bool IncludesParameter(double t) => t >= Min && t <= Max;

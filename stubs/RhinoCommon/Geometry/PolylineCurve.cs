@@ -31,6 +31,5 @@ namespace Rhino.Geometry
     {
         internal NurbsCurve(IEnumerable<Point3d> points) : base(points) { }
         public NurbsCurveKnotList Knots => new NurbsCurveKnotList(this);
-        public int Degree => 1;
     }
 }

@@ -12,7 +12,6 @@ namespace Rhino.Geometry
         public Transform(double diagonal) : this() { M00 = M11 = M22 = M33 = diagonal; }
 
         public static Transform Identity => new Transform(1);
-        public bool IsIdentity => this == Identity;
 
         public static Transform Translation(Vector3d motion)
         {
@@ -30,23 +29,6 @@ namespace Rhino.Geometry
             t.M03 = anchor.X * (1 - factor); t.M13 = anchor.Y * (1 - factor); t.M23 = anchor.Z * (1 - factor);
             return t;
         }
-
-        /// <summary>Maps the first plane's frame onto the second's.</summary>
-        public static Transform PlaneToPlane(Plane from, Plane to)
-        {
-            var a = Identity; // world to from-local
-            a.M00 = from.XAxis.X; a.M01 = from.XAxis.Y; a.M02 = from.XAxis.Z;
-            a.M10 = from.YAxis.X; a.M11 = from.YAxis.Y; a.M12 = from.YAxis.Z;
-            a.M20 = from.ZAxis.X; a.M21 = from.ZAxis.Y; a.M22 = from.ZAxis.Z;
-            a = a * Translation(-(Vector3d)from.Origin);
-            var b = Identity; // to-local to world
-            b.M00 = to.XAxis.X; b.M10 = to.XAxis.Y; b.M20 = to.XAxis.Z;
-            b.M01 = to.YAxis.X; b.M11 = to.YAxis.Y; b.M21 = to.YAxis.Z;
-            b.M02 = to.ZAxis.X; b.M12 = to.ZAxis.Y; b.M22 = to.ZAxis.Z;
-            b = Translation((Vector3d)to.Origin) * b;
-            return b * a;
-        }
-
         double this[int r, int c]
         {
             get => (r * 4 + c) switch { 0 => M00, 1 => M01, 2 => M02, 3 => M03, 4 => M10, 5 => M11, 6 => M12, 7 => M13, 8 => M20, 9 => M21, 10 => M22, 11 => M23, 12 => M30, 13 => M31, 14 => M32, _ => M33 };
