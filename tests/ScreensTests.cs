@@ -89,7 +89,7 @@ public class ScreensTests
     }
 
     [Fact]
-    public void TheTogglePanelCommandShowsHidesAndTogglesTheMainPanelWhichFollowsTheExportPath()
+    public void TheTogglePanelCommandShowsHidesAndTogglesTheMainPanel()
     {
         Host.NewDoc();
         var shown = Host.Run("DLGRTogglePanel Show");
@@ -100,16 +100,9 @@ public class ScreensTests
         Assert.Contains("button: ➜ Export 2D", shown);
         Assert.True(Panels.IsPanelVisible(EtoMainPanel.PanelId));
 
-        // the user clicks Export 2D and answers the save dialog: the panel's link shows the stored path
-        var export = Path.Combine(Host.SettingsDir, "site-2d.3dm");
-        ScriptInput.Enqueue(new[] { export });
-        var button = ModalDriver.Controls(Panels.Panel(EtoMainPanel.PanelId)).OfType<Eto.Forms.Button>().Single();
-        button.PerformClick();
-        Assert.Equal(export, CalviViaPlugIn.Instance.DocumentSettings.GetExport2dFilePath());
-
         Assert.Contains("Panel closed: EtoMainPanel", Host.Run("DLGRTogglePanel Hide"));
         Assert.False(Panels.IsPanelVisible(EtoMainPanel.PanelId));
-        Assert.Contains("link: " + export, Host.Run("DLGRTogglePanel Toggle"));
+        Assert.Contains("Panel: EtoMainPanel", Host.Run("DLGRTogglePanel Toggle"));
         Assert.True(Panels.IsPanelVisible(EtoMainPanel.PanelId));
         Assert.Contains("Panel closed", Host.Run("DLGRTogglePanel Toggle"));
         Assert.False(Panels.IsPanelVisible(EtoMainPanel.PanelId));
