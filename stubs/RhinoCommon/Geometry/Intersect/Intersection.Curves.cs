@@ -80,11 +80,18 @@ namespace Rhino.Geometry.Intersect
             return new CurveIntersections(events);
         }
 
-        /// <summary>Adds the event unless one at the same place on both curves is already there (a crossing through a shared vertex).</summary>
+        /// <summary>
+        /// Adds the event unless one at the same place on both curves is already there (a crossing through a shared
+        /// vertex); a point there that is also the end of an overlap belongs to the overlap.
+        /// </summary>
         static void Add(List<IntersectionEvent> events, IntersectionEvent e, double tolerance)
         {
             foreach (var o in events)
-                if (o.PointA.DistanceTo(e.PointA) <= tolerance && o.PointB.DistanceTo(e.PointB) <= tolerance) return;
+                if (o.PointA.DistanceTo(e.PointA) <= tolerance && o.PointB.DistanceTo(e.PointB) <= tolerance)
+                {
+                    o.IsPoint &= e.IsPoint;
+                    return;
+                }
             events.Add(e);
         }
 
@@ -97,10 +104,10 @@ namespace Rhino.Geometry.Intersect
                 Math.Min(a0.Y, a1.Y) - tolerance > Math.Max(b0.Y, b1.Y) || Math.Min(b0.Y, b1.Y) - tolerance > Math.Max(a0.Y, a1.Y) ||
                 Math.Min(a0.Z, a1.Z) - tolerance > Math.Max(b0.Z, b1.Z) || Math.Min(b0.Z, b1.Z) - tolerance > Math.Max(a0.Z, a1.Z))
                 return;
-            foreach (var (sa, sb) in SegmentSegment(a0, a1, b0, b1, tolerance))
+            foreach (var (sa, sb, point) in SegmentSegment(a0, a1, b0, b1, tolerance))
                 Add(events, new IntersectionEvent
                 {
-                    IsPoint = true,
+                    IsPoint = point,
                     PointA = a0 + (a1 - a0) * sa,
                     PointB = b0 + (b1 - b0) * sb,
                     ParameterA = a.Parameters[i] + (a.Parameters[i + 1] - a.Parameters[i]) * sa,
@@ -110,10 +117,10 @@ namespace Rhino.Geometry.Intersect
 
         static double Clamp01(double x) => Math.Max(0, Math.Min(1, x));
 
-        /// <summary>Where two segments come within the tolerance, as positions (0..1) on each: one point, or the two ends of an overlap.</summary>
-        static List<(double, double)> SegmentSegment(Point3d a0, Point3d a1, Point3d b0, Point3d b1, double tolerance)
+        /// <summary>Where two segments come within the tolerance, as positions (0..1) on each: one point, or the two ends of an overlap (not points).</summary>
+        static List<(double, double, bool)> SegmentSegment(Point3d a0, Point3d a1, Point3d b0, Point3d b1, double tolerance)
         {
-            var hits = new List<(double, double)>();
+            var hits = new List<(double, double, bool)>();
             Vector3d u = a1 - a0, v = b1 - b0, w = a0 - b0;
             double uu = u * u, vv = v * v, uv = u * v;
             if (uu == 0 || vv == 0) return hits; // a zero-length segment: its neighbours hold its point
@@ -127,15 +134,15 @@ namespace Rhino.Geometry.Intersect
                 double lo = Math.Max(0, Math.Min(ub0, ub1)), hi = Math.Min(1, Math.Max(ub0, ub1));
                 double len = Math.Sqrt(uu);
                 if ((lo - hi) * len > tolerance) return hits;
-                if ((hi - lo) * len <= tolerance) { double s = Clamp01((lo + hi) / 2); hits.Add((s, onB(a0 + u * s))); }
-                else { hits.Add((lo, onB(a0 + u * lo))); hits.Add((hi, onB(a0 + u * hi))); }
+                if ((hi - lo) * len <= tolerance) { double s = Clamp01((lo + hi) / 2); hits.Add((s, onB(a0 + u * s), true)); }
+                else { hits.Add((lo, onB(a0 + u * lo), false)); hits.Add((hi, onB(a0 + u * hi), false)); }
                 return hits;
             }
             double uw = u * w, vw = v * w;
             double sa = Clamp01((uv * vw - vv * uw) / denom);
             double tb = ((a0 + u * sa) - b0) * v / vv;
             if (tb < 0 || tb > 1) { tb = Clamp01(tb); sa = Clamp01(((b0 + v * tb) - a0) * u / uu); }
-            if ((a0 + u * sa).DistanceTo(b0 + v * tb) <= tolerance) hits.Add((sa, tb));
+            if ((a0 + u * sa).DistanceTo(b0 + v * tb) <= tolerance) hits.Add((sa, tb, true));
             return hits;
         }
     }
