@@ -17,7 +17,6 @@ namespace Rhino.Collections
         public string Name { get; set; }
         public int Count => _items.Count;
         public IEnumerable<string> Keys => _items.Keys;
-        public object this[string key] => _items[key];
 
         public bool ContainsKey(string key) => _items.ContainsKey(key);
         public bool Remove(string key) => _items.Remove(key);
@@ -44,7 +43,6 @@ namespace Rhino.Collections
         public bool Set(string key, double value) => SetObject(key, value);
         public bool Set(string key, Guid value) => SetObject(key, value);
         public bool Set(string key, Point3d value) => SetObject(key, value);
-        public bool Set(string key, ArchivableDictionary value) => SetObject(key, value);
         public bool SetEnumValue<T>(string key, T value) where T : struct, Enum => SetObject(key, value.ToString());
 
         bool TryGet<T>(string key, out T value)
@@ -69,8 +67,6 @@ namespace Rhino.Collections
         }
 
         public string GetString(string key) => Get<string>(key);
-        public string GetString(string key, string defaultValue) => TryGetString(key, out var v) ? v : defaultValue;
-        public bool GetBool(string key) => Get<bool>(key);
         public bool GetBool(string key, bool defaultValue) => TryGetBool(key, out var v) ? v : defaultValue;
         public int GetInteger(string key) => Get<int>(key);
         public int GetInteger(string key, int defaultValue) => TryGetInteger(key, out var v) ? v : defaultValue;

@@ -3,7 +3,5 @@ namespace Rhino.Display
 {
     public class ViewEventArgs : System.EventArgs
     {
-        public ViewEventArgs(RhinoView view) { View = view; }
-        public RhinoView View { get; }
     }
 }

@@ -9,7 +9,6 @@ namespace Rhino.DocObjects
         readonly RhinoObject _object;
         readonly Point3d _selectionPoint;
 
-        public ObjRef(RhinoObject rhinoObject) : this(rhinoObject, Point3d.Unset) { }
         internal ObjRef(RhinoObject rhinoObject, Point3d selectionPoint)
         {
             _object = rhinoObject;

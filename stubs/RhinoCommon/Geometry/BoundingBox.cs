@@ -20,8 +20,6 @@ namespace Rhino.Geometry
         public static BoundingBox Empty => new BoundingBox(new Point3d(1, 0, 0), new Point3d(-1, 0, 0));
         public static BoundingBox Unset => new BoundingBox(Point3d.Unset, Point3d.Unset);
         public bool IsValid => Min.IsValid && Max.IsValid && Min.X <= Max.X && Min.Y <= Max.Y && Min.Z <= Max.Z;
-        public Point3d Center => (Min + Max) / 2;
-        public Vector3d Diagonal => Max - Min;
 
         public bool Contains(Point3d p) => IsValid && p.X >= Min.X && p.X <= Max.X && p.Y >= Min.Y && p.Y <= Max.Y && p.Z >= Min.Z && p.Z <= Max.Z;
 
@@ -47,6 +45,5 @@ namespace Rhino.Geometry
             Union(other.Max);
         }
 
-        public static BoundingBox Union(BoundingBox a, BoundingBox b) { a.Union(b); return a; }
     }
 }

@@ -11,7 +11,6 @@ namespace Rhino.Geometry
             From = start;
             To = start + d * length;
         }
-        public Line(double x0, double y0, double z0, double x1, double y1, double z1) : this(new Point3d(x0, y0, z0), new Point3d(x1, y1, z1)) { }
 
         public Point3d From { get; set; }
         public Point3d To { get; set; }
@@ -36,6 +35,5 @@ namespace Rhino.Geometry
         public Ray3d(Point3d position, Vector3d direction) { Position = position; Direction = direction; }
         public Point3d Position { get; }
         public Vector3d Direction { get; }
-        public Point3d PointAt(double t) => Position + Direction * t;
     }
 }

@@ -24,7 +24,6 @@ namespace Rhino.Geometry
             Origin = origin; XAxis = x; YAxis = y; ZAxis = z;
         }
 
-        public Plane(Plane other) { this = other; }
 
         public Point3d Origin { get; set; }
         public Vector3d XAxis { get; set; }
@@ -39,7 +38,6 @@ namespace Rhino.Geometry
 
         public Plane Clone() => this;
         public Point3d PointAt(double u, double v) => Origin + XAxis * u + YAxis * v;
-        public Point3d PointAt(double u, double v, double w) => Origin + XAxis * u + YAxis * v + ZAxis * w;
 
         public bool ClosestParameter(Point3d p, out double u, out double v)
         {
@@ -54,6 +52,5 @@ namespace Rhino.Geometry
         /// <summary>The plane's coordinates of a world point.</summary>
         internal Point3d ToLocal(Point3d p) { var d = p - Origin; return new Point3d(d * XAxis, d * YAxis, d * ZAxis); }
 
-        public bool Flip() { var x = XAxis; XAxis = YAxis; YAxis = x; ZAxis = -ZAxis; return true; }
     }
 }

@@ -18,9 +18,7 @@ namespace Rhino.Geometry
         public static Point2d operator +(Point2d a, Point2d b) => new Point2d(a.X + b.X, a.Y + b.Y);
         public static Point2d operator +(Point2d a, Vector2d b) => new Point2d(a.X + b.X, a.Y + b.Y);
         public static Point2d operator +(Vector2d a, Point2d b) => b + a;
-        public static Point2d operator -(Point2d a, Vector2d b) => new Point2d(a.X - b.X, a.Y - b.Y);
         public static Vector2d operator -(Point2d a, Point2d b) => new Vector2d(a.X - b.X, a.Y - b.Y);
-        public static Point2d operator *(Point2d a, double t) => new Point2d(a.X * t, a.Y * t);
         public static Point2d operator /(Point2d a, double t) => new Point2d(a.X / t, a.Y / t);
         public override string ToString() => string.Format(CultureInfo.InvariantCulture, "{0},{1}", X, Y);
     }
@@ -48,12 +46,6 @@ namespace Rhino.Geometry
             return true;
         }
 
-        public static Vector2d operator +(Vector2d a, Vector2d b) => new Vector2d(a.X + b.X, a.Y + b.Y);
-        public static Vector2d operator -(Vector2d a, Vector2d b) => new Vector2d(a.X - b.X, a.Y - b.Y);
-        public static Vector2d operator -(Vector2d a) => new Vector2d(-a.X, -a.Y);
         public static Vector2d operator *(Vector2d a, double t) => new Vector2d(a.X * t, a.Y * t);
-        public static Vector2d operator *(double t, Vector2d a) => a * t;
-        public static Vector2d operator /(Vector2d a, double t) => new Vector2d(a.X / t, a.Y / t);
-        public static double operator *(Vector2d a, Vector2d b) => a.X * b.X + a.Y * b.Y;
     }
 }

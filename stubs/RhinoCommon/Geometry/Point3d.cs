@@ -11,7 +11,6 @@ namespace Rhino.Geometry
         public Point3d(double x, double y, double z) { X = x; Y = y; Z = z; }
         public Point3d(Point3d point) : this(point.X, point.Y, point.Z) { }
         public Point3d(Point3f point) : this(point.X, point.Y, point.Z) { }
-        public Point3d(Vector3d vector) : this(vector.X, vector.Y, vector.Z) { }
 
         public double X { get; set; }
         public double Y { get; set; }
@@ -40,14 +39,10 @@ namespace Rhino.Geometry
         public static Point3d operator +(Point3d a, Point3d b) => new Point3d(a.X + b.X, a.Y + b.Y, a.Z + b.Z);
         public static Point3d operator -(Point3d a, Vector3d b) => new Point3d(a.X - b.X, a.Y - b.Y, a.Z - b.Z);
         public static Vector3d operator -(Point3d a, Point3d b) => new Vector3d(a.X - b.X, a.Y - b.Y, a.Z - b.Z);
-        public static Point3d operator -(Point3d a) => new Point3d(-a.X, -a.Y, -a.Z);
-        public static Point3d operator *(Point3d a, double t) => new Point3d(a.X * t, a.Y * t, a.Z * t);
-        public static Point3d operator *(double t, Point3d a) => a * t;
         public static Point3d operator /(Point3d a, double t) => new Point3d(a.X / t, a.Y / t, a.Z / t);
         public static bool operator ==(Point3d a, Point3d b) => a.X == b.X && a.Y == b.Y && a.Z == b.Z;
         public static bool operator !=(Point3d a, Point3d b) => !(a == b);
         public static implicit operator Point3d(Point3f p) => new Point3d(p);
-        public static explicit operator Vector3d(Point3d p) => new Vector3d(p.X, p.Y, p.Z);
 
         public bool Equals(Point3d other) => this == other;
         public override bool Equals(object obj) => obj is Point3d p && this == p;

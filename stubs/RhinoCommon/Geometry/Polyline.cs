@@ -14,8 +14,6 @@ namespace Rhino.Geometry
         public bool IsClosed => Count > 2 && this[0].DistanceTo(this[Count - 1]) <= RhinoMath.ZeroTolerance;
         public int SegmentCount => Math.Max(0, Count - 1);
         public double Length { get { double l = 0; for (int i = 1; i < Count; i++) l += this[i - 1].DistanceTo(this[i]); return l; } }
-        public Point3d First => this[0];
-        public Point3d Last => this[Count - 1];
 
         public Polyline Duplicate() => new Polyline(this);
         public Line[] GetSegments()

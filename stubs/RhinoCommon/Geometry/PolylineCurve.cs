@@ -9,7 +9,6 @@ namespace Rhino.Geometry
         public PolylineCurve() { }
         public PolylineCurve(IEnumerable<Point3d> points) : base(points) { }
         public int PointCount => Vertices.Count;
-        public Point3d Point(int index) => Vertices[index];
         public Polyline ToPolyline() => new Polyline(Vertices);
     }
 
@@ -17,7 +16,6 @@ namespace Rhino.Geometry
     {
         public LineCurve(Line line) : base(new[] { line.From, line.To }) { }
         public LineCurve(Point3d from, Point3d to) : this(new Line(from, to)) { }
-        public Line Line => new Line(PointAtStart, PointAtEnd);
     }
 
     /// <summary>Joined segments, held like any other curve as one polyline.</summary>

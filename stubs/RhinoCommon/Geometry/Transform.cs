@@ -20,7 +20,6 @@ namespace Rhino.Geometry
             return t;
         }
 
-        public static Transform Translation(double dx, double dy, double dz) => Translation(new Vector3d(dx, dy, dz));
 
         public static Transform Scale(Point3d anchor, double factor)
         {

@@ -92,6 +92,5 @@ namespace Rhino
             value = default;
             return TryGetText(key, out var t) && Enum.TryParse(t, false, out value) && Enum.IsDefined(typeof(T), value);
         }
-        public void SetEnumValue<T>(string key, T value) where T : struct, Enum => _values[key] = value.ToString();
     }
 }

@@ -11,8 +11,6 @@ namespace Rhino.Geometry.Collections
         readonly Curve _curve;
         internal NurbsCurveKnotList(Curve curve) { _curve = curve; }
 
-        public int Count => _curve.Parameters.Count;
-        public double this[int index] => _curve.Parameters[index];
 
         public bool InsertKnot(double t)
         {
