@@ -8,8 +8,6 @@ namespace Rhino.Commands
         Nothing,
         Failure,
         UnknownCommand,
-        CancelModelessDialog,
-        ExitRhino
     }
 
     public enum RunMode
@@ -21,6 +19,6 @@ namespace Rhino.Commands
     [System.Flags]
     public enum Style
     {
-        None = 0, Hidden = 1, ScriptRunner = 2, Transparent = 4, DoNotRepeat = 8, NotUndoable = 16
+        Hidden = 1, ScriptRunner = 2
     }
 }

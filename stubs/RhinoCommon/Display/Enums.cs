@@ -3,9 +3,6 @@ namespace Rhino.Display
 {
     public enum PointStyle
     {
-        Simple,
-        ControlPoint,
-        ActivePoint,
         X,
         Triangle
     }

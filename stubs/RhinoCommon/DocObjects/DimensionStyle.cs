@@ -7,15 +7,15 @@ namespace Rhino.DocObjects
     {
         public enum ArrowType
         {
-            None, UserBlock, SolidTriangle, Dot, Tick, ShortTriangle, Arrow, Rectangle, LongTriangle, LongerTriangle, OpenArrow
+            None, SolidTriangle, Dot, Arrow, OpenArrow
         }
         public enum ArrowFit
         {
-            Auto, ArrowsInside, ArrowsOutside
+            ArrowsInside
         }
         public enum MaskFrame
         {
-            NoFrame, RectFrame, CapsuleFrame
+            RectFrame
         }
         public enum MaskType
         {

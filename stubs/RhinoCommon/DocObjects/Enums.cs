@@ -4,8 +4,6 @@ namespace Rhino.DocObjects
     public enum CoordinateSystem
     {
         World,
-        Camera,
-        Clip,
         Screen
     }
 
@@ -13,18 +11,15 @@ namespace Rhino.DocObjects
     {
         MaterialFromLayer,
         MaterialFromObject,
-        MaterialFromParent
     }
 
     [System.Flags]
     public enum ObjectType : uint
     {
-        None = 0, Point = 1, PointSet = 2, Curve = 4, Surface = 8, Brep = 0x10, Mesh = 0x20, Light = 0x100,
-        Annotation = 0x200, InstanceDefinition = 0x800, InstanceReference = 0x1000, TextDot = 0x2000, Grip = 0x4000,
-        Detail = 0x8000, Hatch = 0x10000, MorphControl = 0x20000, SubD = 0x40000, BrepLoop = 0x80000, BrepVertex = 0x100000,
-        PolysrfFilter = 0x200000, EdgeFilter = 0x400000, PolyedgeFilter = 0x800000, MeshVertex = 0x1000000,
-        MeshEdge = 0x2000000, MeshFace = 0x4000000, Cage = 0x8000000, Phantom = 0x10000000, ClipPlane = 0x20000000,
-        Extrusion = 0x40000000, AnyObject = 0xFFFFFFFF
+        None = 0, Point = 1, PointSet = 2, Curve = 4, Surface = 8, Brep = 0x10, Mesh = 0x20, Light = 0x40,
+        Annotation = 0x80, InstanceReference = 0x100, TextDot = 0x200, Hatch = 0x400, SubD = 0x800, BrepLoop = 0x1000,
+        BrepVertex = 0x2000, PolysrfFilter = 0x4000, EdgeFilter = 0x8000, MeshEdge = 0x10000, Extrusion = 0x20000,
+        AnyObject = 0xFFFFFFFF
     }
 
     public enum TextHorizontalAlignment
@@ -32,7 +27,6 @@ namespace Rhino.DocObjects
         Left,
         Center,
         Right,
-        Auto
     }
 
     public enum TextVerticalAlignment
@@ -41,8 +35,5 @@ namespace Rhino.DocObjects
         MiddleOfTop,
         BottomOfTop,
         Middle,
-        MiddleOfBottom,
-        Bottom,
-        BottomOfBoundingBox
     }
 }

@@ -13,11 +13,8 @@ namespace Rhino.Geometry
 
     public enum MeshingParameterStyle
     {
-        None,
         Fast,
         Quality,
-        Custom,
-        PerObject
     }
 
     public enum MeshType
@@ -25,8 +22,6 @@ namespace Rhino.Geometry
         Default,
         Render,
         Analysis,
-        Preview,
-        Any
     }
 
     public enum PointContainment
@@ -48,7 +43,5 @@ namespace Rhino.Geometry
     public enum SmoothingCoordinateSystem
     {
         World,
-        CPlane,
-        Object
     }
 }

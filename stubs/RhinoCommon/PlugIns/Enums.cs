@@ -4,17 +4,10 @@ namespace Rhino.PlugIns
     public enum LoadReturnCode
     {
         Success,
-        ErrorShowDialog,
-        ErrorNoDialog
     }
 
     public enum PlugInLoadTime
     {
-        Disabled,
-        AtStartup,
         WhenNeeded,
-        WhenNeededIgnoreDockingBars,
-        WhenNeededOrOptionsDialog,
-        WhenNeededOrTabbedDockBar
     }
 }

@@ -3,40 +3,22 @@ namespace Rhino.UI
 {
     public enum ShowMessageButton
     {
-        OK,
-        OKCancel,
-        AbortRetryIgnore,
-        YesNoCancel,
-        YesNo,
-        RetryCancel
+        OK
     }
 
     public enum ShowMessageIcon
     {
-        None,
-        Error,
-        Question,
-        Exclamation,
-        Information,
         Warning
     }
 
     public enum ShowMessageResult
     {
-        None,
-        OK,
-        Cancel,
-        Abort,
-        Retry,
-        Ignore,
-        Yes,
-        No
+        OK
     }
 
     public enum ShowPanelReason
     {
         Show,
-        ShowOnDeactivate,
         Hide,
         HideOnDeactivate
     }
