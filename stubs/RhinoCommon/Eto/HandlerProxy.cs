@@ -78,18 +78,9 @@ namespace Rhino.Host.EtoPlatform
                 case "AsyncInvoke":
                     if (args.Length == 1 && args[0] is Action action) { action(); return null; }
                     break;
-                case "Open":
-                    if (args.Length == 1 && args[0] is string url) { ScriptInput.Print("Open " + url); return null; }
-                    break;
                 case "ShowModal":
                     ModalDriver.ShowModal((Window)Widget);
                     return null;
-                case "ShowModalAsync":
-                    ModalDriver.ShowModal((Window)Widget);
-                    return Task.CompletedTask;
-                case "Show":
-                    if (args.Length == 0 && Widget is Window window) { ModalDriver.ShowModal(window); return null; }
-                    break;
                 case "ShowDialog":
                     if (HandlerType == typeof(MessageBox.IHandler)) return ModalDriver.ShowMessageBox(this);
                     if (Widget is FileDialog fileDialog) return ModalDriver.ShowFileDialog(fileDialog);
@@ -97,12 +88,6 @@ namespace Rhino.Host.EtoPlatform
                 case "Close":
                     if (args.Length == 0 && Widget is Window closing) { ModalDriver.Close(closing, this); return null; }
                     break;
-                case "InsertDialogButton":
-                    ((args[0] is true) ? PositiveButtons : NegativeButtons).Insert((int)args[1], (Button)args[2]);
-                    return null;
-                case "RemoveDialogButton":
-                    ((args[0] is true) ? PositiveButtons : NegativeButtons).Remove((Button)args[2]);
-                    return null;
                 // a rich text area's buffer holds the text of the area it belongs to
                 // (as plain text; the RTF it was loaded from is kept for saving it back)
                 case "Load" when Owner != null && args.Length == 2 && args[0] is Stream input:
@@ -111,40 +96,8 @@ namespace Rhino.Host.EtoPlatform
                     Owner.SetProperty("Text", rtf ? RtfText(loaded) : loaded);
                     _values["Rtf"] = rtf ? loaded : null;
                     return null;
-                case "Save" when Owner != null && args.Length == 2 && args[0] is Stream output:
-                    var text = Owner.GetProperty("Text", typeof(string)) as string ?? "";
-                    if (args[1] is RichTextAreaFormat.Rtf)
-                        text = Get("Rtf") is string kept && RtfText(kept) == text ? kept
-                            : "{\\rtf1\\ansi " + text.Replace("\\", "\\\\").Replace("{", "\\{").Replace("}", "\\}").Replace("\n", "\\par\n") + "}";
-                    var bytes = System.Text.Encoding.UTF8.GetBytes(text);
-                    output.Write(bytes, 0, bytes.Length);
-                    return null;
-                case "Clear" when Owner != null && args.Length == 0:
-                    Owner.SetProperty("Text", "");
-                    return null;
-                case "Insert" when Owner != null && args.Length == 2 && args[0] is int position && args[1] is string inserted:
-                    Owner.SetProperty("Text", (Owner.GetProperty("Text", typeof(string)) as string ?? "").Insert(position, inserted));
-                    return null;
-                case "SetString":
-                    if (args.Length == 2) { _values["data:" + args[1]] = args[0]; return null; }
-                    break;
-                case "GetString":
-                    if (args.Length == 1) return Get("data:" + args[0]) as string;
-                    break;
-                case "Contains":
-                    if (args.Length == 1 && args[0] is string key) return Has("data:" + key);
-                    break;
             }
             return DefaultFor(method.ReturnType, name);
-        }
-
-        internal List<Button> PositiveButtons => List<Button>("PositiveButtons");
-        internal List<Button> NegativeButtons => List<Button>("NegativeButtons");
-
-        List<T> List<T>(string name)
-        {
-            if (!(Get(name) is List<T> list)) _values[name] = list = new List<T>();
-            return list;
         }
 
         object GetProperty(string name, Type type, Type declaringType = null)
