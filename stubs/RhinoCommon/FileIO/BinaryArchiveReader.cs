@@ -43,7 +43,6 @@ namespace Rhino.FileIO
         internal byte ReadByte() => _r.ReadByte();
         internal bool ReadBool() => _r.ReadBoolean();
         internal int ReadInt() => _r.ReadInt32();
-        internal uint ReadUInt() => _r.ReadUInt32();
         internal double ReadDouble() => _r.ReadDouble();
         internal Guid ReadGuid() => new Guid(_r.ReadBytes(16) is var b && b.Length == 16 ? b : throw new EndOfStreamException());
         internal Color ReadColor() => Color.FromArgb(ReadInt());

@@ -42,7 +42,6 @@ namespace Rhino.FileIO
         internal void WriteByte(byte value) => _w.Write(value);
         internal void WriteBool(bool value) => _w.Write(value);
         internal void WriteInt(int value) => _w.Write(value);
-        internal void WriteUInt(uint value) => _w.Write(value);
         internal void WriteDouble(double value) => _w.Write(value);
         internal void WriteGuid(Guid value) => _w.Write(value.ToByteArray());
         internal void WriteColor(Color value) => _w.Write(value.ToArgb());

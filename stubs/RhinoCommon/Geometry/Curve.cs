@@ -21,16 +21,6 @@ namespace Rhino.Geometry
             for (int i = 0; i < Vertices.Count; i++) Parameters.Add(i);
         }
 
-        /// <summary>A new curve of the same kind through other vertices, parameters by index.</summary>
-        internal Curve WithVertices(IEnumerable<Point3d> points)
-        {
-            var c = (Curve)MemberwiseClone();
-            c.Vertices = new List<Point3d>(points);
-            c.Parameters = new List<double>();
-            for (int i = 0; i < c.Vertices.Count; i++) c.Parameters.Add(i);
-            return c;
-        }
-
         private protected override void CopyInto()
         {
             Vertices = new List<Point3d>(Vertices);

@@ -128,7 +128,7 @@ namespace Rhino
         /// <summary>Attributes of a new object: the current layer, material from the layer.</summary>
         public ObjectAttributes CreateDefaultAttributes() => new ObjectAttributes { LayerIndex = Layers.CurrentLayerIndex };
 
-        public MeshingParameters GetMeshingParameters(MeshingParameterStyle style) => MeshingParameters.Default ?? new MeshingParameters();
+        public MeshingParameters GetMeshingParameters(MeshingParameterStyle style) => MeshingParameters.Default;
 
         /// <summary>The render material of the document material with this index, or null.</summary>
         internal RenderMaterial RenderMaterialOfMaterial(int materialIndex)

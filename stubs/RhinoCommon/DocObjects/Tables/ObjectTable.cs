@@ -217,8 +217,5 @@ namespace Rhino.DocObjects.Tables
             obj.IsSelected = false;
             return true;
         }
-
-        /// <summary>Every object that is not deleted (model objects and definition geometry), in the order added.</summary>
-        internal IEnumerable<RhinoObject> Live => _objects.Where(o => !o.IsDeleted);
     }
 }
