@@ -229,20 +229,25 @@ namespace Rhino.Geometry
         public PointContainment Contains(Point3d testPoint, Plane plane, double tolerance)
         {
             if (!IsClosed) return PointContainment.Unset;
-            var poly = InPlane(this, plane);
-            var p = plane.ToLocal(testPoint);
-            p.Z = 0;
+            var side = PlanSide(InPlane(this, plane), plane.ToLocal(testPoint), tolerance);
+            return side > 0 ? PointContainment.Inside : side < 0 ? PointContainment.Outside : PointContainment.Coincident;
+        }
+
+        /// <summary>1 inside the ring in plan (even-odd rule), 0 within the tolerance of it, -1 outside.</summary>
+        internal static int PlanSide(IReadOnlyList<Point3d> ring, Point3d p, double tolerance)
+        {
             bool inside = false;
-            for (int i = 0; i + 1 < poly.Count; i++)
+            for (int i = 0, j = ring.Count - 1; i < ring.Count; j = i++)
             {
-                Point3d a = poly[i], b = poly[i + 1];
-                var ab = b - a;
-                double s = ab.SquareLength == 0 ? 0 : Math.Max(0, Math.Min(1, ((p - a) * ab) / ab.SquareLength));
-                if ((a + ab * s).DistanceTo(p) <= tolerance) return PointContainment.Coincident;
-                // even-odd rule: count the edges crossed by a ray from the point toward +x
+                var a = ring[j]; var b = ring[i];
+                double dx = b.X - a.X, dy = b.Y - a.Y, len2 = dx * dx + dy * dy;
+                double t = len2 == 0 ? 0 : Math.Max(0, Math.Min(1, ((p.X - a.X) * dx + (p.Y - a.Y) * dy) / len2));
+                double ex = a.X + dx * t - p.X, ey = a.Y + dy * t - p.Y;
+                if (ex * ex + ey * ey <= tolerance * tolerance) return 0;
+                // count the edges crossed by a ray from the point toward +x
                 if ((a.Y > p.Y) != (b.Y > p.Y) && p.X < a.X + (p.Y - a.Y) / (b.Y - a.Y) * (b.X - a.X)) inside = !inside;
             }
-            return inside ? PointContainment.Inside : PointContainment.Outside;
+            return inside ? 1 : -1;
         }
 
         /// <summary>The vertices in the plane's coordinates, flattened onto it.</summary>

@@ -80,12 +80,7 @@ namespace Rhino.Geometry
         {
             var plane = new Plane(loop.Vertices[0], AreaVector(loop));
             var p = plane.ToLocal(point);
-            var v = loop.Vertices.Select(plane.ToLocal).ToList();
-            bool inside = false;
-            for (int i = 0, j = v.Count - 1; i < v.Count; j = i++)
-                if ((v[i].Y > p.Y) != (v[j].Y > p.Y) && p.X < v[j].X + (p.Y - v[j].Y) * (v[i].X - v[j].X) / (v[i].Y - v[j].Y))
-                    inside = !inside;
-            return inside;
+            return Curve.PlanSide(loop.Vertices.Select(plane.ToLocal).ToList(), p, 0) > 0;
         }
     }
 }

@@ -30,7 +30,7 @@ namespace Rhino.Geometry
             if (!(size > 0)) return null;
             double tol = 1e-9 * size;
 
-            holes = holes.Where(h => h.All(p => PlanSide(outer, p, tol) >= 0)).ToList();
+            holes = holes.Where(h => h.All(p => Curve.PlanSide(outer, p, tol) >= 0)).ToList();
             var rings = new List<List<Point3d>> { outer };
             rings.AddRange(holes);
 
@@ -55,7 +55,7 @@ namespace Rhino.Geometry
             {
                 var pa = cdt.Points[a]; var pb = cdt.Points[b]; var pc = cdt.Points[c];
                 var centroid = new Point3d((pa.X + pb.X + pc.X) / 3, (pa.Y + pb.Y + pc.Y) / 3, 0);
-                if (PlanSide(outer, centroid, 0) <= 0 || holes.Any(h => PlanSide(h, centroid, 0) > 0)) continue;
+                if (Curve.PlanSide(outer, centroid, 0) <= 0 || holes.Any(h => Curve.PlanSide(h, centroid, 0) > 0)) continue;
                 mesh.Faces.AddFace(V(a), V(b), V(c));
             }
             return mesh;
@@ -69,22 +69,6 @@ namespace Rhino.Geometry
                 if (r.Count == 0 || p.X != r[^1].X || p.Y != r[^1].Y) r.Add(p);
             while (r.Count > 1 && r[^1].X == r[0].X && r[^1].Y == r[0].Y) r.RemoveAt(r.Count - 1);
             return r;
-        }
-
-        /// <summary>1 inside the ring in plan, 0 within the tolerance of it, -1 outside.</summary>
-        static int PlanSide(List<Point3d> ring, Point3d p, double tolerance)
-        {
-            bool inside = false;
-            for (int i = 0, j = ring.Count - 1; i < ring.Count; j = i++)
-            {
-                var a = ring[j]; var b = ring[i];
-                double dx = b.X - a.X, dy = b.Y - a.Y, len2 = dx * dx + dy * dy;
-                double t = len2 == 0 ? 0 : Math.Max(0, Math.Min(1, ((p.X - a.X) * dx + (p.Y - a.Y) * dy) / len2));
-                double ex = a.X + dx * t - p.X, ey = a.Y + dy * t - p.Y;
-                if (ex * ex + ey * ey <= tolerance * tolerance) return 0;
-                if ((a.Y > p.Y) != (b.Y > p.Y) && p.X < a.X + (p.Y - a.Y) / (b.Y - a.Y) * (b.X - a.X)) inside = !inside;
-            }
-            return inside ? 1 : -1;
         }
 
         /// <summary>Whether two segments cross in plan at a point inside both; the point has Z along the first.</summary>
