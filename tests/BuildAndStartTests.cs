@@ -32,7 +32,8 @@ public class BuildAndStartTests
     public void TheEulaGateAsksUntilTheDialogIsAgreedAndRemembersItAfterARestart()
     {
         Host.NewDoc();
-        Assert.Contains("EULA Reset", Host.Run("DLGRResetEULA"));
+        // as with a new settings folder: no acceptance stored
+        CalviViaPlugIn.Instance.Settings.DeleteItem("EULAAcceptanceMetadata");
 
         var refused = Host.Run("DLGRElevationDot Disagree");
         Assert.Contains("I have read", refused);
@@ -85,11 +86,12 @@ public class BuildAndStartTests
         Host.NewDoc();
         foreach (var answer in new[] { "Send", "Cancel" })
         {
-            var output = Host.Run("DLGRMeasureHeight 0,0,1e30 0,0,0 " + answer);
+            // the dialog's own field name after the answer reaches the command line only when the answer closed it
+            var output = Host.Run("DLGRMeasureHeight 0,0,1e30 0,0,0 " + answer + " Email=x");
             Assert.Contains("Dialog: Support", output);
             Assert.Contains("An error occurred with your command:", output);
             Assert.Contains("DLGRMeasureHeight: Failure", output);
-            Assert.DoesNotContain("Unknown command", output);
+            Assert.Contains("Unknown command: Email=x", output);
         }
     }
 }
