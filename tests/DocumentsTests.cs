@@ -202,14 +202,20 @@ public class DocumentsTests
     }
 
     [Fact]
-    public void ThePanelsExportButtonExportsAndThePanelShowsThePath()
+    public void ThePanelShowsTheStoredExportPathAndItsButtonExports()
     {
         DrawTwoDLinework();
         Host.Run("DLGRTogglePanel Show");
         try
         {
-            var path = NewPath("panel-2d.3dm");
             var panel = Panels.Panel(EtoMainPanel.PanelId);
+            var typed = NewPath("typed-2d.3dm");
+            Host.Run("DLGRExport2D " + typed);
+            Assert.Contains("link: " + typed, Host.Run("DLGRTogglePanel Hide DLGRTogglePanel Show"));
+            Host.Run("-DLGRExport2D Clear");
+            Assert.Contains("link: Click export button", Host.Run("DLGRTogglePanel Hide DLGRTogglePanel Show"));
+
+            var path = NewPath("panel-2d.3dm");
             var output = new StringWriter();
             ScriptInput.Out = output;
             ScriptInput.Enqueue(new[] { path });

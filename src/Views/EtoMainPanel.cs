@@ -193,12 +193,13 @@ namespace TELSAZO.Grade.Views
 		}
 
 		/// <summary>
-		/// Returns early once the panel is disposed, because events can still arrive after the
-		/// panel is torn down.
+		/// Reads the document's stored export path again; returns early once the panel is disposed,
+		/// because events can still arrive after the panel is torn down.
 		/// </summary>
 		internal void RefreshData(bool disable_then_reapply_events)
 		{
 			if (IsDisposed) return;
+			vm.Export2DFilePath = CalviViaPlugIn.Instance.DocumentSettings.GetExport2dFilePath();
 		}
 		
 		//Handled called when RhinoView is chagned

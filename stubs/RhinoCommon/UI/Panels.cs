@@ -27,7 +27,7 @@ namespace Rhino.UI
 
         /// <summary>
         /// Shows the panel for the active document: made the first time (the panel class with this id, given the
-        /// document's serial number), printed like a dialog, then told it is shown.
+        /// document's serial number), told it is shown, then printed like a dialog as the user sees it.
         /// </summary>
         public static void OpenPanel(Guid panelId)
         {
@@ -43,8 +43,8 @@ namespace Rhino.UI
             if (entry.Visible) return;
             _panels[(panelId, serial)] = (entry.Panel, true);
             ModalDriver.Load(entry.Panel);
-            ModalDriver.Print(entry.Panel.GetType().Name, entry.Panel, "Panel");
             (entry.Panel as IPanel)?.PanelShown(serial, ShowPanelReason.Show);
+            ModalDriver.Print(entry.Panel.GetType().Name, entry.Panel, "Panel");
         }
 
         /// <summary>Hides the panel of the active document (it is kept, and shown again by OpenPanel).</summary>
