@@ -109,8 +109,16 @@ public class DocumentsTests
             Assert.Equal(Color.FromArgb(10, 20, 30).ToArgb(), leader.Layer.Color.ToArgb());
             Assert.Equal(0.35, leader.Layer.PlotWeight);
             Assert.Equal("Dashed", doc.Linetypes[leader.Layer.LinetypeIndex].Name);
+            Assert.Equal(new List<double> { 5, -2 }, doc.Linetypes[leader.Layer.LinetypeIndex].Segments);
             style = doc.DimStyles.FindId(((AnnotationBase)leader.Geometry).DimensionStyleId);
             Assert.Equal(("Spot Grade", 7.0, "TPL"), (style.Name, style.TextHeight, style.Prefix));
+
+            doc = Host.NewDoc();
+            doc.Linetypes.Add("Dashed", new List<double> { 1, -1 });
+            Host.Run("DocumentProperties \"Template File Path=" + template + "\" OK");
+            Host.Run("3DFace 0,0,0 100,0,0 100,100,10 0,100,10");
+            Host.Run(SpotGradeOnTheFace);
+            Assert.Equal(new List<double> { 1, -1 }, doc.Linetypes[doc.Objects.Last().Layer.LinetypeIndex].Segments);
         }
         finally { ForgetTemplate(); }
     }

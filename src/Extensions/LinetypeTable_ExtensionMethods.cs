@@ -63,9 +63,8 @@ namespace TELSAZO.Grade.Extensions
             {
                 if (linetype.Index == cache_index && !linetype.IsDeleted)
                 {
-                    // The cache is not searched again, so an entry missing from the document
-                    // becomes a single-segment linetype and does not take the cache's pattern.
-                    return table.FindOrCreate(linetype.Name, false);
+                    // An entry missing from the document is copied from the cache with its pattern.
+                    return table.FindOrCreate(linetype.Name, true);
                 }
             }
 
