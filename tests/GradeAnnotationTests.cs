@@ -111,11 +111,15 @@ public class GradeAnnotationTests
         Annotate("AnnotationType=PointToPointGrade", "#1 10,50 30,50");
         Assert.Equal("RL ?.??", Texts(doc)[0]);
 
+        Assert.Contains("DLGRAnnotation: Success", Annotate("AnnotationType=PointToPointGrade", "#1 10,50 200,50 Cancel"));
+        Assert.Contains("DLGRAnnotation: Success", Annotate("AnnotationType=SpotLevel", "#1 40,5 Cancel"));
+        Assert.Equal(new[] { "?:??", "RL 2" }, Texts(doc)[3..]);
+
         Assert.Contains("DLGRDetachGradeAnnotations: Nothing", Host.Run("DLGRDetachGradeAnnotations Cancel"));
-        Assert.Equal(3, doc.Objects.FindCalviViaAnnotationObjects().Length);
+        Assert.Equal(5, doc.Objects.FindCalviViaAnnotationObjects().Length);
 
         doc.Objects.Delete(doc.Objects.First());
         Assert.Contains("DLGRRecalculateGradeAnnotations: Success", Host.Run("DLGRRecalculateGradeAnnotations"));
-        Assert.Equal(new[] { "?:??", "?:??", "?:??" }, doc.Objects.Select(o => ((AnnotationBase)o.Geometry).PlainText));
+        Assert.Equal(new[] { "?:??", "?:??", "?:??", "?:??", "?:??" }, doc.Objects.Select(o => ((AnnotationBase)o.Geometry).PlainText));
     }
 }

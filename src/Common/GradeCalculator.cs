@@ -309,7 +309,7 @@ namespace TELSAZO.Grade.Common
                 // Run divided by rise, rounded to two places. Rise 0.5 over length 10 gives 20, so
                 // "1:20". A downhill pair, with origin higher, is given a negative sign that the
                 // string drops through Math.Abs.
-                temp_grade_gradient = (double)Decimal.Round(1 / (decimal)temp_rise * (decimal)length, 2);
+                temp_grade_gradient = (double)Decimal.Round(1 / (decimal)temp_rise * length.ToDecimal(out _), 2);
                 if (temp_grade_gradient == 0)
                 {
                     // A rise so large against the run that the ratio rounds to 0.00 is reported as
