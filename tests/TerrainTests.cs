@@ -37,6 +37,8 @@ public class TerrainTests
             var top = (Curve)Assert.Single(On(doc, "Batter Top - 2D")).Geometry;
             Assert.Equal(new Point3d(8000, 2000, 0), top.PointAtEnd);
         }
+        Host.Run("DocumentProperties \"Label Decimal Places=0\" OK -DLGRGenerateTIN Enter");
+        Assert.Equal(Enumerable.Repeat("0", 9), On(doc, "Contour - Minor - 2DLabels").Select(o => ((TextEntity)o.Geometry).PlainText));
     }
 
     [Fact]

@@ -843,7 +843,7 @@ namespace TELSAZO.Grade.Commands
 
                                 var contour_value_4_roudned =
                                     contour_value_4_truncated.TruncateDecimal(
-                                        CalviViaPlugIn.Instance.Settings.GetTargetUnitsLinearResolution());
+                                        document_settings.GetTargetUnitsLinearResolution());
 
                                 var sample_curve_label_style = doc.DimStyles.GetContourStyle();
 
