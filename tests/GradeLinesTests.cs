@@ -105,6 +105,11 @@ public class GradeLinesTests
         Assert.Equal("Other", doc.Objects.Last().Layer.FullPath);
         // Back to the defaults (the toggles are remembered for the session).
         Assert.Contains("DeleteInput=No OutputTarget=Current", Host.Run("DLGRRationaliseCurve DeleteInput OutputTarget #3 Enter"));
+
+        // A long segment is divided at the maximum curve division (1000).
+        Host.NewDoc();
+        Host.Run("Line 0,0,0 3000,0,0 DLGRRationaliseCurve #1 Enter");
+        Assert.Equal(new[] { "0,0,0 1000,0,0 2000,0,0 3000,0,0" }, Curves());
     }
 
     [Fact]

@@ -48,7 +48,7 @@ public class TerrainTests
         Host.Run(Boundary + "Layer \"Seam Curve\"\nLine 2000,5000,0 8000,5000,0\nDLGRSeamOffset #2 Enter 300");
         Assert.Contains("DLGRGenerateTIN: Success", Host.Run("-DLGRGenerateTIN TINGenerationMode=MultiPass"));
         var seam = Tin(doc).Vertices.Points.Where(p => p.Y == 5000).ToArray();
-        Assert.Equal(new[] { 850.0, 850.0 }, seam.Select(p => p.Z));
+        Assert.Equal(Enumerable.Repeat(850.0, 7), seam.Select(p => p.Z));
         Host.Run("-DLGRGenerateTIN TINGenerationMode=SinglePass");
     }
 
@@ -74,7 +74,7 @@ public class TerrainTests
         var doc = Host.NewDoc();
         Host.Run(Boundary + "-DLGRGenerateTIN Enter");
         var output = Host.Run("-DLGRAnalyseSurfaceGrade AnalysisMode=Drainage ObjectSource=Layer Enter Enter");
-        Assert.Contains("[view] false colours: 2 faces #D3D3D3", output);
+        Assert.Contains("[view] false colours: 40 faces #D3D3D3", output);
         Assert.Contains("[view] Good Runoff", output);
         Assert.False(Assert.Single(On(doc, "Generated TIN")).IsHidden);
 

@@ -258,9 +258,31 @@ namespace Rhino.Geometry
             return list;
         }
 
-        /// <summary>The polyline itself, as a polyline curve with the same parameters; null when it has fewer than two vertices.</summary>
+        /// <summary>
+        /// The polyline as a polyline curve, every vertex kept: a segment longer than maximumLength (above 0) is split
+        /// into the fewest equal parts not longer than it, but not into parts shorter than minimumLength (above 0).
+        /// Parameters follow the vertices. Null when it has fewer than two vertices.
+        /// </summary>
         public PolylineCurve ToPolyline(double tolerance, double angleTolerance, double minimumLength, double maximumLength)
-            => Vertices.Count < 2 ? null : new PolylineCurve(Vertices) { Parameters = new List<double>(Parameters) };
+        {
+            if (Vertices.Count < 2) return null;
+            var points = new List<Point3d> { Vertices[0] };
+            var parameters = new List<double> { Parameters[0] };
+            for (int i = 1; i < Vertices.Count; i++)
+            {
+                double length = Vertices[i - 1].DistanceTo(Vertices[i]);
+                int parts = maximumLength > 0 ? (int)Math.Ceiling(length / maximumLength) : 1;
+                if (minimumLength > 0) parts = Math.Min(parts, (int)Math.Floor(length / minimumLength));
+                parts = Math.Max(parts, 1);
+                for (int k = 1; k <= parts; k++)
+                {
+                    double s = (double)k / parts;
+                    points.Add(Vertices[i - 1] + (Vertices[i] - Vertices[i - 1]) * s);
+                    parameters.Add(Parameters[i - 1] + (Parameters[i] - Parameters[i - 1]) * s);
+                }
+            }
+            return new PolylineCurve(points) { Parameters = parameters };
+        }
 
         /// <summary>How two closed curves lie in the plane: crossing or touching (MutualIntersection), one inside the other, or apart.</summary>
         public static RegionContainment PlanarClosedCurveRelationship(Curve curveA, Curve curveB, Plane testPlane, double tolerance)
