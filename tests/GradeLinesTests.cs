@@ -110,6 +110,13 @@ public class GradeLinesTests
         Host.NewDoc();
         Host.Run("Line 0,0,0 3000,0,0 DLGRRationaliseCurve #1 Enter");
         Assert.Equal(new[] { "0,0,0 1000,0,0 2000,0,0 3000,0,0" }, Curves());
+
+        // A piece shorter than two minimum divisions (200) between a kink and an end is one span.
+        Host.NewDoc();
+        Host.Run("Polyline " + string.Join(" ", Enumerable.Range(0, 21).Select(i => i * 50 + ",0,0")
+            .Concat(Enumerable.Range(1, 6).Select(i => "1000," + i * 50 + ",0"))) + " Enter");
+        Assert.Contains("DLGRRationaliseCurve: Success", Host.Run("DLGRRationaliseCurve #1 Enter"));
+        Assert.Equal(new[] { "0,0,0 250,0,0 500,0,0 750,0,0 1000,0,0 1000,300,0" }, Curves());
     }
 
     [Fact]

@@ -80,8 +80,8 @@ namespace TELSAZO.Grade.Extensions
 
                         if (pc.PointCount > segments)
                         {
-                            // Rebuild can return null, which would throw here.
-                            if (pc.Rebuild(segments, 1, true).TryGetPolyline(out Polyline pp))
+                            // A piece shorter than two minimum lengths is rebuilt as a single span.
+                            if (pc.Rebuild(System.Math.Max(segments, 2), 1, true).TryGetPolyline(out Polyline pp))
                                 pts.UnionWith(pp);
                         }
                         else
