@@ -28,6 +28,8 @@ public class GradeAnnotationTests
         var doc = SlopeDoc();
         Annotate("AnnotationType=SpotLevel", "#1 5,5");
         Annotate("AnnotationType=SpotGrade", "#1 5,5");
+        // a contour label draws no leader, and adds none from the run before
+        Annotate("AnnotationType=ContourLabel", "#1 60,60");
         Annotate("AnnotationType=PointToPointGrade", "#1 10,50 30,50");
         Host.Run("Layer Notes");
         Annotate("AnnotationType=SpotLevel ObjectSource=Layer TargetLayer=UseCurrent", "5,60");

@@ -178,8 +178,9 @@ namespace TELSAZO.Grade.Commands
 			end_point = Point3d.Unset;
 			end_point_projected = Point3d.Unset;
 
-			// This is cleared each run so a dimension from an earlier point-to-point run is not
-			// added again. The preview rebuilds it only once a start point exists.
+			// These are cleared each run so a leader or dimension from an earlier run is not
+			// added again. The preview rebuilds them for the types that draw one.
+			WorldAlignedLeader = null;
 			Point2PointDimension = null;
 
 			// Options are only asked for on the command line in scripted mode. Otherwise the
