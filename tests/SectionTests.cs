@@ -55,6 +55,15 @@ public class SectionTests
     }
 
     [Fact]
+    public void ASectionAlongTheTinsOuterEdgeHasItsGroundWhicheverWayItIsDrawn()
+    {
+        var doc = Host.NewDoc();
+        Host.Run(Ground + "DLGRGenerateSection Add 0,-1000 0,21000 N DLGRGenerateSection Add 0,21000 0,-1000 S");
+        Assert.Equal("0,0,10000 0,20000,10000", Points(Assert.Single(On(Drawing(doc, "GRADE_SECTION_(N)"), "Designed Ground"))));
+        Assert.Single(On(Drawing(doc, "GRADE_SECTION_(S)"), "Designed Ground"));
+    }
+
+    [Fact]
     public void EditFlipsRescalesRenamesAndRepositionsAndEachRedraws()
     {
         var doc = Host.NewDoc();

@@ -39,7 +39,8 @@ namespace Rhino.Geometry
         /// <summary>
         /// Cuts every face (quads as two triangles) at each level along the unit axis from the
         /// origin and joins the cuts into polylines. A corner counts as above a level when it is at
-        /// or over it, so a cut through a corner passes through that corner once. Every point lies
+        /// or over it, so a cut through a corner passes through that corner once; an edge with both
+        /// corners on the level is cut whichever side the third corner lies. Every point lies
         /// exactly on its level; for an axis along Z its Z is the level's own value.
         /// </summary>
         static Curve[] Contours(Mesh mesh, Point3d origin, Vector3d axis, IEnumerable<double> levels)
@@ -82,6 +83,8 @@ namespace Rhino.Geometry
                             bool ai = h[i] >= level, aj = h[j] >= level;
                             if (ai != aj) cuts.Add(ai ? Cut(j, i) : Cut(i, j));
                         }
+                        var on = corner.Where(i => h[i] == level).ToArray();
+                        if (on.Length == 2) cuts = on.Select(i => Cut(i, i)).ToList();
                         if (cuts.Count != 2 || cuts[0] == cuts[1]) continue;
                         var s = cuts[0].CompareTo(cuts[1]) < 0 ? (cuts[0], cuts[1]) : (cuts[1], cuts[0]);
                         segments.Add(s);
