@@ -75,6 +75,10 @@ public class PaintingTests
         Assert.Equal(Vector3d.XAxis, mapping.Plane.XAxis);
         Assert.Equal(Vector3d.YAxis, mapping.Plane.YAxis);
         Assert.Equal((10000.0, 4000.0, 1), (mapping.Width, mapping.Height, mapping.Channel));
+
+        // picked from the top left to the bottom right, the plane still faces up
+        Host.Run("DLGRSetTINMapping 1000,6000,0 11000,2000,0");
+        Assert.Equal(Vector3d.ZAxis, CalviViaPlugIn.Instance.DocumentSettings.GetTINMappingDefinition().Plane.ZAxis);
     }
 
     [Fact]

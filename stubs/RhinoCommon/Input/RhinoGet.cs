@@ -72,7 +72,10 @@ namespace Rhino.Input
             gp.SetCommandPrompt(prompt + " (other corner)");
             if (gp.Get() != GetResult.Point) return gp.CommandResult();
             var b = gp.Point();
-            corners = new[] { a, new Point3d(b.X, a.Y, a.Z), new Point3d(b.X, b.Y, a.Z), new Point3d(a.X, b.Y, a.Z) };
+            Point3d c1 = new Point3d(b.X, a.Y, a.Z), c3 = new Point3d(a.X, b.Y, a.Z);
+            // counter-clockwise seen from above, from the first corner, for either diagonal
+            if ((b.X - a.X) * (b.Y - a.Y) < 0) (c1, c3) = (c3, c1);
+            corners = new[] { a, c1, new Point3d(b.X, b.Y, a.Z), c3 };
             return Result.Success;
         }
     }
