@@ -388,9 +388,8 @@ namespace TELSAZO.Grade
             if (e.Viewport.Id == e.RhinoDoc.Views.ActiveView.ActiveViewportID) // Active viewport
             {
                 var list = new List<Common.IAdvice>();
-                // measurement is in document units and is not scaled to meters, unlike the printed
-                // height.
-                list.Add(Common.AdviceFactory.GenerateHeightAdvice((double)pt.measurement));
+                // measurement is in document units; the advice bands are in millimetres.
+                list.Add(Common.AdviceFactory.GenerateHeightAdvice((double)pt.measurement * RhinoMath.UnitScale(UnitSystemDocument, UnitSystem.Millimeters)));
 
                 DrawOverlay(list.ToArray(), e);
             }

@@ -1,3 +1,4 @@
+using Rhino;
 using Rhino.Geometry;
 using Xunit;
 
@@ -35,6 +36,10 @@ public class LevelsTests
         Assert.Contains("[view] RL 2.000\n[view] RL 0.500\n[view] HEIGHT 1.500 Meters", apart.Replace("\r", ""));
         Assert.DoesNotContain("H:", apart);
         Assert.Empty(doc.Objects);
+
+        // the advice is in millimetres whatever the document's units
+        Host.NewDoc().ModelUnitSystem = UnitSystem.Meters;
+        Assert.Contains("[view] A balustrade is required at this height.", Host.Run("DLGRMeasureHeight 0,0,2 0,0,0.5"));
     }
 
     [Fact]
