@@ -142,6 +142,11 @@ public class DocumentsTests
             (layer, style) = AnnotateWithTemplate(template);
             Assert.Equal(Color.Blue.ToArgb(), layer.Color.ToArgb());
             Assert.Equal(9, style.TextHeight);
+
+            // another template file is read though it is older than the one read last
+            var other = SaveTemplate(Color.Green, 5);
+            File.SetLastWriteTimeUtc(other, read);
+            Assert.Equal(Color.Green.ToArgb(), AnnotateWithTemplate(other).Layer.Color.ToArgb());
         }
         finally { ForgetTemplate(); }
     }
