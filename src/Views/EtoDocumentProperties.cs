@@ -556,11 +556,15 @@ namespace TELSAZO.Grade.Views
       }
 
       /// <summary>
-      /// The layer and style lists are refreshed from the active document, and then every control
-      /// is filled from the stored settings. The method always returns true.
+      /// On activation the layer and style lists are refreshed from the active document, and then
+      /// every control is filled from the stored settings; leaving the page keeps the edits. The
+      /// method always returns true.
       /// </summary>
       public bool OnActivate(bool active)
       {
+        if (!active)
+          return true;
+
         ArchivableDictionary doc_settings = CalviViaPlugIn.Instance.DocumentSettings;
         RhinoDoc doc = RhinoDoc.ActiveDoc;
 

@@ -543,11 +543,14 @@ namespace TELSAZO.Grade.Views
 
             /// <summary>
             /// The lists are rebuilt from the active document on every activation, so layers and
-            /// styles added since the last visit show up. Items marked deleted are skipped. This
-            /// always returns true.
+            /// styles added since the last visit show up. Items marked deleted are skipped. Leaving
+            /// the page (active false) reloads nothing, so the edits are kept. This always returns
+            /// true.
             /// </summary>
             public bool OnActivate(bool active)
             {
+                if (!active) return true;
+
                 // add layers
                 PersistentSettings ps = CalviViaPlugIn.Instance.Settings;
                 RhinoDoc doc = RhinoDoc.ActiveDoc;
