@@ -165,12 +165,13 @@ namespace Rhino.Host.EtoPlatform
             if (changed) Raise(Widget, "On" + (name == "MinValue" || name == "MaxValue" ? "Value" : name) + "Changed");
         }
 
-        /// <summary>A stepper's or slider's value stays within its minimum and maximum.</summary>
+        /// <summary>A stepper's or slider's value stays within its minimum and maximum; a stepper's is rounded to its decimal places.</summary>
         bool ClampValue()
         {
             if (!(Get("Value") is IComparable v)) return false;
-            object clamped = v;
-            if (Get("MinValue") is IComparable min && min.GetType() == v.GetType() && v.CompareTo(min) < 0) clamped = min;
+            object clamped = Widget is NumericStepper && v is double d
+                ? Math.Round(d, Math.Max(Get("DecimalPlaces") as int? ?? 0, Get("MaximumDecimalPlaces") as int? ?? 0)) : v;
+            if (Get("MinValue") is IComparable min && min.GetType() == v.GetType() && ((IComparable)clamped).CompareTo(min) < 0) clamped = min;
             if (Get("MaxValue") is IComparable max && max.GetType() == v.GetType() && ((IComparable)clamped).CompareTo(max) > 0) clamped = max;
             if (Equals(clamped, v)) return false;
             _values["Value"] = clamped;
