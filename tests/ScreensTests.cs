@@ -31,6 +31,10 @@ public class ScreensTests
             Assert.Equal("Terrain::Cut", ps.GetGeneratedCutVolumeLayerName());
             Assert.Equal("/tmp/site.3dm", ps.GetTemplateFilePath());
             Assert.Contains("drop-down: Feet", Host.Run("Options Cancel"));
+
+            // the increments are whole numbers: the values checked are the values stored
+            Host.Run("Options \"Increment - Major=1.5\" \"Increment - Minor=1.2\" OK");
+            Assert.Equal((2, 1), (ps.GetContourIncrementMajor(), ps.GetContourIncrementMinor()));
         }
         finally { Host.Run("DLGRApplyDefaultSettings"); }
     }
@@ -71,6 +75,10 @@ public class ScreensTests
         Assert.Equal(UnitSystem.Centimeters, doc.GetTargetUnits());
         Assert.Equal(1000, CalviViaPlugIn.Instance.Settings.GetContourIncrementMajor());
         Assert.Contains("drop-down: Centimeters", Host.Run("DocumentProperties Cancel"));
+
+        // the increments are whole numbers: the values checked are the values stored
+        Host.Run("DocumentProperties \"Increment - Major=1.5\" \"Increment - Minor=1.2\" OK");
+        Assert.Equal((2, 1), (doc.GetContourIncrementMajor(), doc.GetContourIncrementMinor()));
     }
 
     [Fact]

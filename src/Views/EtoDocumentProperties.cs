@@ -183,7 +183,7 @@ namespace TELSAZO.Grade.Views
           Width = 100,
           MinValue = -10000,
           MaxValue = 10000,
-          DecimalPlaces = 3,
+          DecimalPlaces = 0,
         };
         nstContourIncrementMinor = new Eto.Forms.NumericStepper
         {
@@ -191,7 +191,7 @@ namespace TELSAZO.Grade.Views
           Width = 100,
           MinValue = -10000,
           MaxValue = 10000,
-          DecimalPlaces = 3,
+          DecimalPlaces = 0,
         };
         ddlContorLableTargetUnit = new Eto.Forms.EnumDropDown<Rhino.UnitSystem>
         {
@@ -718,9 +718,8 @@ namespace TELSAZO.Grade.Views
           doc_settings.SetP2PGradeStyleName(cbxP2PGradeStyleName.Text);
           doc_settings.SetSpotLevelStyleName(cbxSpotLevelStyleName.Text);
           doc_settings.SetTemplateFilePath(fpTemplateFilePath.FilePath);
-          // The steppers show three decimal places, but this cast drops any fraction before
-          // storing, so 2.5 is saved as 2. The ordering check in IsValid runs on the unrounded
-          // values, so a minor of 0.5 and a major of 0.9 pass the check and both are stored as 0.
+          // The increments are stored as whole numbers, which is all their steppers hold, so
+          // the values IsValid checked are the values stored.
           doc_settings.SetContourIncrementMajor((int)nstContourIncrementMajor.Value);
           doc_settings.SetContourIncrementMinor((int)nstContourIncrementMinor.Value);
           // The unit is read back through SelectedKey and parsed by name into UnitSystem. If no
