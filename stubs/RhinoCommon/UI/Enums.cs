@@ -19,6 +19,7 @@ namespace Rhino.UI
     public enum ShowPanelReason
     {
         Show,
+        ShowOnDeactivate,
         Hide,
         HideOnDeactivate
     }
