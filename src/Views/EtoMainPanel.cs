@@ -215,7 +215,7 @@ namespace TELSAZO.Grade.Views
 			if (doc == null || documentSerialNumber != doc.RuntimeSerialNumber)
 				return;
 			
-			if( reason == ShowPanelReason.Show || reason == ShowPanelReason.HideOnDeactivate)
+			if( reason == ShowPanelReason.Show || reason == ShowPanelReason.ShowOnDeactivate)
 				RefreshData(true);
 		}
 
