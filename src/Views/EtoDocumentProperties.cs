@@ -183,7 +183,7 @@ namespace TELSAZO.Grade.Views
           Width = 100,
           MinValue = -10000,
           MaxValue = 10000,
-          DecimalPlaces = 3,
+          DecimalPlaces = 0,
         };
         nstContourIncrementMinor = new Eto.Forms.NumericStepper
         {
@@ -191,7 +191,7 @@ namespace TELSAZO.Grade.Views
           Width = 100,
           MinValue = -10000,
           MaxValue = 10000,
-          DecimalPlaces = 3,
+          DecimalPlaces = 0,
         };
         ddlContorLableTargetUnit = new Eto.Forms.EnumDropDown<Rhino.UnitSystem>
         {
@@ -556,11 +556,15 @@ namespace TELSAZO.Grade.Views
       }
 
       /// <summary>
-      /// The layer and style lists are refreshed from the active document, and then every control
-      /// is filled from the stored settings. The method always returns true.
+      /// On activation the layer and style lists are refreshed from the active document, and then
+      /// every control is filled from the stored settings; leaving the page keeps the edits. The
+      /// method always returns true.
       /// </summary>
       public bool OnActivate(bool active)
       {
+        if (!active)
+          return true;
+
         ArchivableDictionary doc_settings = CalviViaPlugIn.Instance.DocumentSettings;
         RhinoDoc doc = RhinoDoc.ActiveDoc;
 
@@ -714,9 +718,8 @@ namespace TELSAZO.Grade.Views
           doc_settings.SetP2PGradeStyleName(cbxP2PGradeStyleName.Text);
           doc_settings.SetSpotLevelStyleName(cbxSpotLevelStyleName.Text);
           doc_settings.SetTemplateFilePath(fpTemplateFilePath.FilePath);
-          // The steppers show three decimal places, but this cast drops any fraction before
-          // storing, so 2.5 is saved as 2. The ordering check in IsValid runs on the unrounded
-          // values, so a minor of 0.5 and a major of 0.9 pass the check and both are stored as 0.
+          // The increments are stored as whole numbers, which is all their steppers hold, so
+          // the values IsValid checked are the values stored.
           doc_settings.SetContourIncrementMajor((int)nstContourIncrementMajor.Value);
           doc_settings.SetContourIncrementMinor((int)nstContourIncrementMinor.Value);
           // The unit is read back through SelectedKey and parsed by name into UnitSystem. If no
