@@ -71,13 +71,13 @@ public static void UpdateDynamicCalviViaContent( this AnnotationObjectBase aob, 
                 Leader newLead = gcr.CreateSpotGradeLeader( lObj.LeaderGeometry.ParentDimensionStyle, lObj.LeaderGeometry.Points3D[0] );
                 string cleanString = gcr.GenerateGradeDisplayString( lObj.LeaderGeometry );
 
-                // The display string goes into the user dictionary before the leader is replaced,
-                // so the stored slope value matches the new leader.
+                // The display string goes into the user dictionary and is committed before the
+                // leader is replaced, so the stored slope value matches the new leader.
                 uD.SetFormattedSlopeValue( cleanString );
+                lObj.CommitChanges();
                 // The spot grade leader is rebuilt, not just re-texted, so its slope arrow can
                 // follow the new calculation. It keeps the old style and first point.
                 rDoc.Objects.Replace( lObj.Id, newLead );
-                lObj.CommitChanges();
             }
             break;
         case TELSAZOObjectType.SpotLevel:
