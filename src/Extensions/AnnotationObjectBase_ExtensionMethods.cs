@@ -28,18 +28,21 @@ public static void DetachDynamicCalviViaContent( this AnnotationObjectBase aob )
     Rhino.RhinoDoc rDoc = aob.Document;
     Rhino.Collections.ArchivableDictionary uD = aob.Attributes.UserDictionary;
 
-    // Detaching only resets the stored object type to Unknown. The geometry and text stay as they
-    // are, and later updates fall through to default and leave the object alone.
+    // Detaching only resets the stored object type to Unknown and commits it. The geometry and
+    // text stay as they are, and later updates fall through to default and leave the object alone.
     switch( uD.GetTELSAZOObjectType() )
     {
         case TELSAZOObjectType.SpotLevel:
             uD.SetTELSAZOObjectType( TELSAZOObjectType.Unknown );
+            aob.CommitChanges();
             break;
         case TELSAZOObjectType.SpotGrade:
             uD.SetTELSAZOObjectType( TELSAZOObjectType.Unknown );
+            aob.CommitChanges();
             break;
         case TELSAZOObjectType.PointToPointGrade:
             uD.SetTELSAZOObjectType( TELSAZOObjectType.Unknown );
+            aob.CommitChanges();
             break;
 
         default:
