@@ -204,8 +204,7 @@ namespace TELSAZO.Grade.Common
                 temp_grade_rounded = (double)Decimal.Round((decimal)temp_grade_gradient, 2);
             }
 
-            // A true 1:1 slope also rounds to 1, so it shows as horizontal as well.
-            if (temp_grade_rounded == 1)
+            if (double.IsInfinity(temp_grade_gradient))
             {
                 temp_grade_string = Strings.Horizontal;
             }
