@@ -49,9 +49,10 @@ namespace TELSAZO.Grade.Common
             Vector3d temp_normal_vector = new Vector3d(normal.X, normal.Y, 0);
             temp_normal_vector.Unitize();
 
-            // A normal with no horizontal part, such as a vertical one, is treated as level and
-            // reported as "Flat" without computing a ratio.
-            if (temp_normal_vector.IsZero)
+            // A normal with no horizontal part, such as a vertical one, or one too near vertical for
+            // its angle to Z to register, is treated as level and reported as "Flat" without
+            // computing a ratio.
+            if (temp_normal_vector.IsZero || Vector3d.VectorAngle(temp_origin_vector, normal) == 0)
             {
                 return new GradeCalculationResult
                 {
