@@ -151,13 +151,15 @@ namespace TELSAZO.Grade.Extensions
                 foreach (Curve c in curve_parts)
                 {
                     PolylineCurve pc = c.ToPolyline(tolerance, angle_tolerance, min_segment_length, max_segment_length);
-                    // This assignment is never read; the budget uses the length of pc. A null pc
-                    // would throw.
+                    if (pc == null)
+                        continue;
+                    // This assignment is never read; the budget uses the length of pc.
                     poly_length = poly.GetLength();
                     poly_segments_max = (int)(pc.GetLength() / min_segment_length);
                     if (pc.PointCount > poly_segments_max)
                     {
-                        if (pc.Rebuild(poly_segments_max, 1, true).TryGetPolyline(out Polyline pp))
+                        // A piece shorter than two minimum lengths is rebuilt as a single span.
+                        if (pc.Rebuild(System.Math.Max(poly_segments_max, 2), 1, true).TryGetPolyline(out Polyline pp))
                             polyline.AddRange(pp);
                     }
                     else
