@@ -353,9 +353,10 @@ namespace TELSAZO.Grade.Extensions
                 }
                 // The new horizontal but graded curve is created or returned if its already a polyline
                 PolylineCurve polylineFunctionOutput2 = ledgeLine2.ToPolylineCurve();
-                // Rebuilt as a cubic with one control point per vertex, so the result is smooth
-                // but passes near the graded points rather than exactly through them.
-                NurbsCurve finalNurbs = polylineFunctionOutput2.ToNurbsCurve().Rebuild(ledgeLine2.Count, 3, true);
+                // Rebuilt as a cubic with one control point per vertex (at least the four a cubic
+                // needs), so the result is smooth but passes near the graded points rather than
+                // exactly through them.
+                NurbsCurve finalNurbs = polylineFunctionOutput2.ToNurbsCurve().Rebuild(System.Math.Max(ledgeLine2.Count, 4), 3, true);
                 finalNurbs.Domain = new Interval(0, 1);
                 return finalNurbs;
             }
