@@ -109,6 +109,10 @@ internal static class TINGenerationHelperFunctions
 			{
 				CurveIntersections ssx = Intersection.CurveLine(source_curve,
 					new Line(point_in_object_space, point_in_object_space + plane.Normal), tolerance, tolerance);
+				if (ssx == null)
+				{
+					continue;
+				}
 
 				foreach (IntersectionEvent source_point in ssx)
 				{
