@@ -58,6 +58,8 @@ public sealed class WatershedGrid
 		}
 
 		// --- accumulate contributions going downhill ------------------
+		// counts start again from zero on every run
+		Array.Clear(Acc);
 		// process cells from high → low so pushes always downstream
 		var order = new List<(int x,int y)>(W * H);
 		for (var y = 0; y < H; y++)
