@@ -185,7 +185,9 @@ namespace TELSAZO.Grade.Extensions
                 // Iterate through the candidate face indexes
                 foreach (var faceIndex in meshFaceMaterialMapping
                     .Select((mapping, faceIndex) => new { mapping, faceIndex })
-                    .Where(p => (p.mapping.RenderMaterial == null) && hatch.bbx.Contains(p.mapping.FaceCentre))
+                    .Where(p => (p.mapping.RenderMaterial == null) &&
+                        (p.mapping.FaceCentre.X >= hatch.bbx.Min.X) && (p.mapping.FaceCentre.X <= hatch.bbx.Max.X) &&
+                        (p.mapping.FaceCentre.Y >= hatch.bbx.Min.Y) && (p.mapping.FaceCentre.Y <= hatch.bbx.Max.Y))
                     .Select(p => p.faceIndex)
                     .ToArray())
                 {
