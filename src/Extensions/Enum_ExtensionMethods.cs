@@ -17,14 +17,14 @@ namespace TELSAZO.Grade.Extensions
         }
 
         /// <summary>
-        /// The argument is never read; names and values always come from UnitSystem. The loop stops
-        /// one short of the end, so the last declared name is never listed.
+        /// Names and values come from the argument's enum type. The loop stops one short of the
+        /// end, so the last name, such as UnitSystem's Unset, is never listed.
         /// </summary>
         public static List<KeyValuePair<string, int>> GetEnumArray(Enum enumeration)
         {
             var list = new List<KeyValuePair<string, int>>();
-            var enum_types = Enum.GetNames(typeof(UnitSystem));
-            var enum_values = Enum.GetValues(typeof(UnitSystem));
+            var enum_types = Enum.GetNames(enumeration.GetType());
+            var enum_values = Enum.GetValues(enumeration.GetType());
             for (int cnt = 0; cnt < enum_types.Length - 1; cnt++)
             {
                 list.Add(new KeyValuePair<string, int>(enum_types[cnt], (int)enum_values.GetValue(cnt)));
