@@ -352,11 +352,11 @@ namespace TELSAZO.Grade.Common
         internal static double CalculateGradeAngleRadian(double run, double rise)
         {
 
-            // A zero run returns 0 rather than dividing, even though the true angle would be 90
-            // degrees.
+            // A zero run returns a right angle, up or down with the rise (0 with no rise), rather
+            // than dividing.
             if (run == 0)
             {
-                return 0;
+                return Math.Sign(rise) * Math.PI / 2;
             }
             return Math.Atan(rise / run);
 
