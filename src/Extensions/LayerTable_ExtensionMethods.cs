@@ -71,7 +71,9 @@ namespace TELSAZO.Grade.Extensions
 
             layer_path_names.Reverse();
 
-            // Redraw stays off while layers are added and is turned back on before returning.
+            // Redraw stays off while layers are added and is set back as the caller had it before
+            // returning.
+            var redraw_enabled = table.Document.Views.RedrawEnabled;
             table.Document.Views.RedrawEnabled = false;
 
             Layer parent_layer = null;
@@ -158,7 +160,7 @@ namespace TELSAZO.Grade.Extensions
 
             }
 
-            table.Document.Views.RedrawEnabled = true;
+            table.Document.Views.RedrawEnabled = redraw_enabled;
 
             return good_layer;
         }
