@@ -451,8 +451,8 @@ namespace TELSAZO.Grade.Extensions
                 fillList.Add(new Polyline(holderFill));
             }
 
-            // Points are reversed back to the original direction. Only the cut list itself is
-            // reordered, not the fill list.
+            // Points and runs are reversed back to the original direction, for cut and fill
+            // alike.
             if (flip)
             {
                 cutList.Reverse();
@@ -461,6 +461,7 @@ namespace TELSAZO.Grade.Extensions
                     polyline.Reverse();
                 }
 
+                fillList.Reverse();
                 foreach (Polyline polyline in fillList)
                 {
                     polyline.Reverse();
