@@ -106,7 +106,13 @@ namespace TELSAZO.Grade.Extensions
                         // hatch may still claim them.
                         if (face_within_a_hole == false)
                         {
-                            mesh_face_material_mapping[faceIndex].RenderMaterial = rm;
+                            // Checked again under the lock, so a face painted meanwhile by another
+                            // hatch keeps its first material.
+                            lock (mesh_face_material_mapping)
+                            {
+                                if (mesh_face_material_mapping[faceIndex].RenderMaterial == null)
+                                    mesh_face_material_mapping[faceIndex].RenderMaterial = rm;
+                            }
                         }
                     }
                 }
@@ -200,7 +206,12 @@ namespace TELSAZO.Grade.Extensions
                         hatch.holes.Any(hole => hole.Contains(faceCenter, Plane.WorldXY, tolerance) == PointContainment.Inside) == false
                     )
                     {
-                        meshFaceMaterialMapping[faceIndex].RenderMaterial = hatch.rm;
+                        // Checked again under the lock, as in PaintTINMeshByHatchLayerParallel.
+                        lock (meshFaceMaterialMapping)
+                        {
+                            if (meshFaceMaterialMapping[faceIndex].RenderMaterial == null)
+                                meshFaceMaterialMapping[faceIndex].RenderMaterial = hatch.rm;
+                        }
                     }
                 }
             });
