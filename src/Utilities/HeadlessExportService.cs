@@ -197,6 +197,9 @@ namespace TELSAZO.Grade.Utilities
 					}
 				}
 
+				// The template's layers have all been applied.
+				templateFile?.Dispose();
+
 				// Write out
 				var opts = new Rhino.FileIO.FileWriteOptions
 				{

@@ -3,9 +3,12 @@ using System.IO;
 
 namespace Rhino.FileIO
 {
-    public class File3dm
+    public class File3dm : System.IDisposable
     {
         File3dm() { }
+
+        /// <summary>Nothing native is held here.</summary>
+        public void Dispose() { }
 
         public File3dmDimStyleTable AllDimStyles { get; } = new File3dmDimStyleTable();
         public File3dmHatchPatternTable AllHatchPatterns { get; } = new File3dmHatchPatternTable();
