@@ -49,9 +49,10 @@ namespace TELSAZO.Grade.Common
             Vector3d temp_normal_vector = new Vector3d(normal.X, normal.Y, 0);
             temp_normal_vector.Unitize();
 
-            // A normal with no horizontal part, such as a vertical one, is treated as level and
-            // reported as "Flat" without computing a ratio.
-            if (temp_normal_vector.IsZero)
+            // A normal with no horizontal part, such as a vertical one, or one too near vertical for
+            // its angle to Z to register, is treated as level and reported as "Flat" without
+            // computing a ratio.
+            if (temp_normal_vector.IsZero || Vector3d.VectorAngle(temp_origin_vector, normal) == 0)
             {
                 return new GradeCalculationResult
                 {
@@ -204,8 +205,7 @@ namespace TELSAZO.Grade.Common
                 temp_grade_rounded = (double)Decimal.Round((decimal)temp_grade_gradient, 2);
             }
 
-            // A true 1:1 slope also rounds to 1, so it shows as horizontal as well.
-            if (temp_grade_rounded == 1)
+            if (double.IsInfinity(temp_grade_gradient))
             {
                 temp_grade_string = Strings.Horizontal;
             }
@@ -352,11 +352,11 @@ namespace TELSAZO.Grade.Common
         internal static double CalculateGradeAngleRadian(double run, double rise)
         {
 
-            // A zero run returns 0 rather than dividing, even though the true angle would be 90
-            // degrees.
+            // A zero run returns a right angle, up or down with the rise (0 with no rise), rather
+            // than dividing.
             if (run == 0)
             {
-                return 0;
+                return Math.Sign(rise) * Math.PI / 2;
             }
             return Math.Atan(rise / run);
 

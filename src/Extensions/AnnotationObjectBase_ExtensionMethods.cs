@@ -28,18 +28,21 @@ public static void DetachDynamicCalviViaContent( this AnnotationObjectBase aob )
     Rhino.RhinoDoc rDoc = aob.Document;
     Rhino.Collections.ArchivableDictionary uD = aob.Attributes.UserDictionary;
 
-    // Detaching only resets the stored object type to Unknown. The geometry and text stay as they
-    // are, and later updates fall through to default and leave the object alone.
+    // Detaching only resets the stored object type to Unknown and commits it. The geometry and
+    // text stay as they are, and later updates fall through to default and leave the object alone.
     switch( uD.GetTELSAZOObjectType() )
     {
         case TELSAZOObjectType.SpotLevel:
             uD.SetTELSAZOObjectType( TELSAZOObjectType.Unknown );
+            aob.CommitChanges();
             break;
         case TELSAZOObjectType.SpotGrade:
             uD.SetTELSAZOObjectType( TELSAZOObjectType.Unknown );
+            aob.CommitChanges();
             break;
         case TELSAZOObjectType.PointToPointGrade:
             uD.SetTELSAZOObjectType( TELSAZOObjectType.Unknown );
+            aob.CommitChanges();
             break;
 
         default:
@@ -71,13 +74,13 @@ public static void UpdateDynamicCalviViaContent( this AnnotationObjectBase aob, 
                 Leader newLead = gcr.CreateSpotGradeLeader( lObj.LeaderGeometry.ParentDimensionStyle, lObj.LeaderGeometry.Points3D[0] );
                 string cleanString = gcr.GenerateGradeDisplayString( lObj.LeaderGeometry );
 
-                // The display string goes into the user dictionary before the leader is replaced,
-                // so the stored slope value matches the new leader.
+                // The display string goes into the user dictionary and is committed before the
+                // leader is replaced, so the stored slope value matches the new leader.
                 uD.SetFormattedSlopeValue( cleanString );
+                lObj.CommitChanges();
                 // The spot grade leader is rebuilt, not just re-texted, so its slope arrow can
                 // follow the new calculation. It keeps the old style and first point.
                 rDoc.Objects.Replace( lObj.Id, newLead );
-                lObj.CommitChanges();
             }
             break;
         case TELSAZOObjectType.SpotLevel:

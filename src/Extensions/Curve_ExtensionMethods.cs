@@ -151,13 +151,15 @@ namespace TELSAZO.Grade.Extensions
                 foreach (Curve c in curve_parts)
                 {
                     PolylineCurve pc = c.ToPolyline(tolerance, angle_tolerance, min_segment_length, max_segment_length);
-                    // This assignment is never read; the budget uses the length of pc. A null pc
-                    // would throw.
+                    if (pc == null)
+                        continue;
+                    // This assignment is never read; the budget uses the length of pc.
                     poly_length = poly.GetLength();
                     poly_segments_max = (int)(pc.GetLength() / min_segment_length);
                     if (pc.PointCount > poly_segments_max)
                     {
-                        if (pc.Rebuild(poly_segments_max, 1, true).TryGetPolyline(out Polyline pp))
+                        // A piece shorter than two minimum lengths is rebuilt as a single span.
+                        if (pc.Rebuild(System.Math.Max(poly_segments_max, 2), 1, true).TryGetPolyline(out Polyline pp))
                             polyline.AddRange(pp);
                     }
                     else
@@ -351,9 +353,10 @@ namespace TELSAZO.Grade.Extensions
                 }
                 // The new horizontal but graded curve is created or returned if its already a polyline
                 PolylineCurve polylineFunctionOutput2 = ledgeLine2.ToPolylineCurve();
-                // Rebuilt as a cubic with one control point per vertex, so the result is smooth
-                // but passes near the graded points rather than exactly through them.
-                NurbsCurve finalNurbs = polylineFunctionOutput2.ToNurbsCurve().Rebuild(ledgeLine2.Count, 3, true);
+                // Rebuilt as a cubic with one control point per vertex (at least the four a cubic
+                // needs), so the result is smooth but passes near the graded points rather than
+                // exactly through them.
+                NurbsCurve finalNurbs = polylineFunctionOutput2.ToNurbsCurve().Rebuild(System.Math.Max(ledgeLine2.Count, 4), 3, true);
                 finalNurbs.Domain = new Interval(0, 1);
                 return finalNurbs;
             }
@@ -448,8 +451,8 @@ namespace TELSAZO.Grade.Extensions
                 fillList.Add(new Polyline(holderFill));
             }
 
-            // Points are reversed back to the original direction. Only the cut list itself is
-            // reordered, not the fill list.
+            // Points and runs are reversed back to the original direction, for cut and fill
+            // alike.
             if (flip)
             {
                 cutList.Reverse();
@@ -458,6 +461,7 @@ namespace TELSAZO.Grade.Extensions
                     polyline.Reverse();
                 }
 
+                fillList.Reverse();
                 foreach (Polyline polyline in fillList)
                 {
                     polyline.Reverse();
