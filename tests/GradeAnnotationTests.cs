@@ -42,6 +42,10 @@ public class GradeAnnotationTests
             made.Select(o => o.Attributes.UserDictionary.GetTELSAZOObjectType()));
         Assert.Equal(doc.Objects.First().Id, made[0].Attributes.UserDictionary.GetSourceObjectId());
         Assert.Equal(TELSAZOObjectSource.Layer, made[3].Attributes.UserDictionary.GetTELSAZOObjectSource());
+
+        // a point-to-point grade after a spot level stores its own slope, not the level's
+        Annotate("AnnotationType=PointToPointGrade", "#1 10,50 30,50");
+        Assert.Equal("1:20", doc.Objects.Last().Attributes.UserDictionary.GetFormattedSlopeValue());
     }
 
     [Fact]

@@ -319,6 +319,21 @@ namespace TELSAZO.Grade.Commands
 			// = 0, so a point-to-point grade can still be drawn from it.
 			start_point = start_point_projected.IsValid ? start_point_projected : new Rhino.Geometry.Point3d(get_position.Point().X, get_position.Point().Y, 0.0);
 
+			// The annotation is built at the picked point as the preview builds it, since a typed
+			// point draws no preview frame there.
+			switch (GradeAnnotationType)
+			{
+				case CalviViaAnnotationType.SpotLevel:
+					GradeCalculation = GradeCalculator.CalculateGradePoint(start_point_projected, SpotLevelPrefix, doc.ModelUnitSystem, UNITS_TARGET, LINEAR_RESOLUTION);
+					WorldAlignedLeader = GradeCalculation.CreateSpotLevelLeader(style_spot_level, start_point);
+					break;
+
+				case CalviViaAnnotationType.SpotGrade:
+					GradeCalculation = GradeCalculator.CalculatePositionNormal(get_position.Point(), start_normal_projected);
+					WorldAlignedLeader = GradeCalculation.CreateSpotGradeLeader(style_spot_grade, get_position.Point());
+					break;
+			}
+
 			if (GradeAnnotationType == CalviViaAnnotationType.PointToPointGrade)
 			{
 				get_position.SetBasePoint(start_point, true);
@@ -329,6 +344,9 @@ namespace TELSAZO.Grade.Commands
 				end_point = get_position.Point();
 
 				var end_point_intersection_success = GradeCalculationResult.IntersectObjects(target_objects, get_position.Point(), out Point3d _end_point_projected, out Vector3d _end_normal_projected, doc.ModelAbsoluteTolerance);
+
+				GradeCalculation = GradeCalculator.CalculatePoint2Point(start_point, _end_point_projected.IsValid ? _end_point_projected : new Point3d(end_point.X, end_point.Y, 0.0));
+				Point2PointDimension = GradeCalculation.CreatePointToPointGradeDimension(style_p2p_grade);
 			}
 
 			ObjectAttributes attributes = doc.CreateDefaultAttributes();
@@ -337,9 +355,8 @@ namespace TELSAZO.Grade.Commands
 			ArchivableDictionary user_dict = attributes.UserDictionary;
 			user_dict.SetTELSAZOObjectSource(ObjectSource);
 			user_dict.SetTELSAZOSlopeFormat(SlopeFormat);
-			// GradeCalculation holds whatever the last preview frame produced, not a fresh
-			// calculation at the picked point, so the stored slope text matches what the user last
-			// saw.
+			// GradeCalculation is the calculation at the picked points, so the stored slope text
+			// matches the annotation added.
 			user_dict.SetFormattedSlopeValue(GradeCalculation.GradeString);
 
 			// Any other layer option leaves the layer index from the default attributes as it is.
@@ -395,8 +412,8 @@ namespace TELSAZO.Grade.Commands
 			switch (AnnotationTarget)
 			{
 				case CalviViaAnnotationTarget.Plane:
-					// The leader and dimension saved here are the ones the last preview frame
-					// built. A type that never set one of them leaves it null, and it is skipped.
+					// The leader and dimension saved here are the ones built at the picked
+					// points. A type that never set one of them leaves it null, and it is skipped.
 					if (WorldAlignedLeader != null)
 						doc.Objects.AddLeader(WorldAlignedLeader, attributes);
 
@@ -489,8 +506,8 @@ namespace TELSAZO.Grade.Commands
 
 						e.Display.Draw2dText(intersected ? GradeCalculation1.RLEndString : "?.??", System.Drawing.Color.Black, point_end, true, Fonts.SmallFont, new Vector2d(Fonts.SmallFont.Size, 0.0), TEXT_MASK_COLOUR, Fonts.SmallFont.Size, (float)MASK_CORNER_RADIUS);
 
-						// The dimension is rebuilt on every preview frame, and the last one built
-						// is what gets stored when the second point is picked.
+						// The dimension is rebuilt on every preview frame; the one stored is built
+						// again at the picked points.
 						Point2PointDimension = GradeCalculation1.CreatePointToPointGradeDimension(style_p2p_grade);
 
 						if(Point2PointDimension != null)
