@@ -66,6 +66,12 @@ public class TerrainTests
         var fill = Assert.Single(On(doc, "Fill Volume")).Geometry.GetBoundingBox(true);
         Assert.Equal((new Point3d(500, 0, 0), new Point3d(1000, 1000, 150)), (fill.Min, fill.Max));
         Assert.Contains("Simulating watershed on 1 meshes.", Host.Run("DLGRSimulateWatershed"));
+
+        // a site 1100 by 200, no multiple of the 250 sample and narrower than it, is sampled whole
+        Host.NewDoc();
+        Host.Run("Layer \"Existing TIN\"\n3DFace 0,0,0 1100,0,0 1100,200,0 0,200,0");
+        Host.Run("Layer \"Site Boundary\"\nPolyline 0,0,500 1100,0,500 1100,200,500 0,200,500 Close\n-DLGRGenerateTIN Enter");
+        Assert.Contains("Cut = 0M3, Fill = 0.11M3, Balance = 0.11M3", Host.Run("DLGRCalculateCutFill"));
     }
 
     [Fact]

@@ -91,8 +91,8 @@ namespace TELSAZO.Grade.Commands
                 return Result.Nothing;
             }
 
-            // Sample spacing in model units; each column covers a sample_size square, e.g. 250 ×
-            // 250 = 62,500 square units.
+            // Largest sample spacing in model units; the columns are stretched to fit the terrain,
+            // e.g. 1100 units wide gives five columns of 220.
             double sample_size = 250;
 
             double volume_cut, volume_fill;
@@ -138,8 +138,6 @@ namespace TELSAZO.Grade.Commands
         /// <param name="sample_size">The larger the sample size the 'less accurate' the calculation becomes.</param>
         public static void CutFill(List<GeometryBase> dtm_existing, List<GeometryBase> dtm_proposed, double sample_size, out double volume_cut, out double volume_fill, out Mesh cut_mesh, out Mesh fill_mesh)
         {
-            var half_sample = sample_size / 2;
-            var sample_interval = new Interval(-half_sample, half_sample);
             volume_cut = 0;
             volume_fill = 0;
             cut_mesh = new Mesh();
@@ -155,10 +153,14 @@ namespace TELSAZO.Grade.Commands
                 bbx.Union(gp.GetBoundingBox(true));
             }
 
-            // Truncated step counts: a span smaller than sample_size gives 0 steps and zero
-            // volume, and any remainder strip is not sampled.
-            var x_steps = (int)((bbx.Max.X - bbx.Min.X) / sample_size);
-            var y_steps = (int)((bbx.Max.Y - bbx.Min.Y) / sample_size);
+            // Step counts are rounded up and the cells stretched to fit, so a span smaller than
+            // sample_size gets one cell and no remainder strip is left unsampled.
+            var x_steps = (int)Math.Ceiling((bbx.Max.X - bbx.Min.X) / sample_size);
+            var y_steps = (int)Math.Ceiling((bbx.Max.Y - bbx.Min.Y) / sample_size);
+            var x_size = (bbx.Max.X - bbx.Min.X) / x_steps;
+            var y_size = (bbx.Max.Y - bbx.Min.Y) / y_steps;
+            var x_interval = new Interval(-x_size / 2, x_size / 2);
+            var y_interval = new Interval(-y_size / 2, y_size / 2);
             
             var data_bag = new ConcurrentBag<CutFillData>();
             // Thread-local CutFillData avoids locking; the results are merged only after all
@@ -171,7 +173,7 @@ namespace TELSAZO.Grade.Commands
                     {
                         // Samples at cell centres, e.g. x = 0 with size 250 is at Min.X + 125; the
                         // vertical line spans the combined box height.
-                        var te_bp = new Point3d(x * sample_size + bbx.Min.X + half_sample, y * sample_size + bbx.Min.Y + half_sample, bbx.Max.Z);
+                        var te_bp = new Point3d((x + 0.5) * x_size + bbx.Min.X, (y + 0.5) * y_size + bbx.Min.Y, bbx.Max.Z);
                         // This is the top point of the line used to calculate intersections
                         var te_tp = new Point3d(te_bp);
                         te_tp.Z = bbx.Min.Z;
@@ -205,9 +207,9 @@ namespace TELSAZO.Grade.Commands
                         {
                             var cut_height = bbx_te.Min.Z - bbx_pe.Min.Z;
                             var plane = new Plane(bbx_te.Min, Vector3d.ZAxis);
-                            // A single-face square centred on the sample point and sample_size
-                            // wide, offset into a solid whose volume is about area × height.
-                            var mesh = Mesh.CreateFromPlane(plane, sample_interval, sample_interval, 1, 1);
+                            // A single-face cell centred on the sample point and as large as its
+                            // column, offset into a solid whose volume is about area × height.
+                            var mesh = Mesh.CreateFromPlane(plane, x_interval, y_interval, 1, 1);
                             mesh = mesh.Offset(cut_height, true);
                             data.Cut += mesh.Volume();
                             data.CutMeshes.Add(mesh);
@@ -218,7 +220,7 @@ namespace TELSAZO.Grade.Commands
                         {
                             var fill_height = bbx_pe.Max.Z - bbx_te.Max.Z;
                             var plane = new Plane(bbx_te.Max, Vector3d.ZAxis);
-                            var mesh = Mesh.CreateFromPlane(plane, sample_interval, sample_interval, 1, 1);
+                            var mesh = Mesh.CreateFromPlane(plane, x_interval, y_interval, 1, 1);
                             mesh = mesh.Offset(-fill_height, true);
                             data.Fill += mesh.Volume();
                             data.FillMeshes.Add(mesh);
