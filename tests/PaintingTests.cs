@@ -122,10 +122,10 @@ public class PaintingTests
         var tin = Assert.Single(Meshes(doc));
         var output = Host.Run("DLGRPaintMesh");
         var pieces = Meshes(doc).Where(m => m.Id != tin.Id).ToArray();
-        Assert.Equal(2, pieces.Length);
+        Assert.Equal(3, pieces.Length);
         Assert.All(pieces, m => Assert.Contains(m.Id.ToString(), output));
-        // Grass is first in the document and its hole is not looked at; the pieces go to the default layer.
-        Assert.Equal("Grass=8 none=4", FacesByMaterial(pieces));
+        // Grass is first in the document; the faces in its hole go to Paving; the pieces go to the default layer.
+        Assert.Equal("Grass=6 Paving=2 none=4", FacesByMaterial(pieces));
         Assert.All(pieces, m => Assert.Equal(0, m.Attributes.LayerIndex));
     }
 

@@ -36,8 +36,8 @@ namespace BELVOVEX.GradingTools.Commands {
         }
         Guid FindMatchMaterialId(RhinoDoc doc, RhinoObject[] hobjs, Point3d fpt)
         {
-            // The first hatch whose boundary holds the point wins, so overlapping hatches resolve
-            // by document order.
+            // The first hatch whose boundary holds the point outside its holes wins, so
+            // overlapping hatches resolve by document order.
             foreach (HatchObject hobj in hobjs) {
                 var curves = hobj.HatchGeometry.Get3dCurves(true);
                 var curves2 = hobj.HatchGeometry.Get3dCurves(false);
@@ -46,7 +46,8 @@ namespace BELVOVEX.GradingTools.Commands {
                 for (var i = 0; i < curves.Length; ++i) {
                     // The test runs in the world XY plane, so a face centre is matched in plan
                     // view and its height is ignored.
-                    if (curves[i].Contains(fpt, Plane.WorldXY, doc.ModelAbsoluteTolerance) == PointContainment.Inside)
+                    if (curves[i].Contains(fpt, Plane.WorldXY, doc.ModelAbsoluteTolerance) == PointContainment.Inside
+                        && !curves2.Any(hole => hole.Contains(fpt, Plane.WorldXY, doc.ModelAbsoluteTolerance) == PointContainment.Inside))
                         return id;
                 
                 }
