@@ -130,6 +130,9 @@ public class GradeLinesTests
         Host.Run("DLGRSeamOffset #2 Enter 0");
         Assert.Equal(500, doc.Objects.First().GetOffsetZ());
         Assert.Equal(0, doc.Objects.Last().Attributes.UserDictionary.Count);
+        // a cancelled selection ends the command rather than asking again
+        Host.Run("DLGRSeamOffset Cancel #2 Enter 700");
+        Assert.Equal(0, doc.Objects.Last().GetOffsetZ());
     }
 
     [Fact]

@@ -47,7 +47,6 @@ namespace TELSAZO.Grade.Commands
             go.EnableUnselectObjectsOnExit(true);
             go.AcceptNothing(true);
             go.GetMultiple(1, -1);
-            go.GetMultiple(0, -1);
 
             // Finishing with no curves picked is Failure, and no offset is asked for.
             if (go.ObjectCount == 0)
