@@ -28,10 +28,11 @@ public class SectionTests
         var doc = Host.NewDoc();
         Assert.Contains("DLGRGenerateSection: Success", Host.Run(Ground + AddA));
 
-        var line = Assert.Single(doc.Objects, o => LayerOf(o) == "Section Marker");
+        var line = Assert.Single(doc.Objects, o => LayerOf(o) == "Section Marker" && o.Geometry is Curve);
         Assert.Equal("2000,10000,0 18000,10000,0", Points(line));
         var instance = Assert.Single(doc.Objects.OfType<InstanceObject>());
         Assert.Equal("GRADE_SECTION_(A)", instance.InstanceDefinition.Name);
+        Assert.Equal("Section Marker", LayerOf(instance));
         Assert.True(instance.InstanceDefinition.GetIsSection());
 
         var drawing = Drawing(doc, "GRADE_SECTION_(A)");

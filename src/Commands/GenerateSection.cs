@@ -184,8 +184,8 @@ namespace TELSAZO.Grade.Commands
                     idef.SetSectionName(section_name);
 
 
-                    // output instanced section -- attributes are the default set above
-                    doc.Objects.AddInstanceObject(index, Transform.Identity);
+                    // output instanced section -- attributes are the marker-layer set above
+                    doc.Objects.AddInstanceObject(index, Transform.Identity, attributes);
 
                     // The redraw runs after the instance exists so the new section receives its
                     // cut markers and labels straight away; its result is not checked.

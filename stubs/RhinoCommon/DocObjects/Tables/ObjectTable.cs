@@ -36,11 +36,12 @@ namespace Rhino.DocObjects.Tables
         public Guid AddTextDot(string text, Point3d location) => AddOwnedId(new TextDot(text, location), null);
 
         /// <summary>Adds an instance of the definition with this index, placed by the transform.</summary>
-        public Guid AddInstanceObject(int instanceDefinitionIndex, Transform instanceXform)
+        public Guid AddInstanceObject(int instanceDefinitionIndex, Transform instanceXform) => AddInstanceObject(instanceDefinitionIndex, instanceXform, null);
+        public Guid AddInstanceObject(int instanceDefinitionIndex, Transform instanceXform, ObjectAttributes attributes)
         {
             var idef = Document.InstanceDefinitions[instanceDefinitionIndex];
             if (idef == null || idef.IsDeleted) return Guid.Empty;
-            return AddOwnedId(new InstanceReferenceGeometry(idef.Id, instanceXform), null);
+            return AddOwnedId(new InstanceReferenceGeometry(idef.Id, instanceXform), attributes);
         }
 
         Guid AddCopy(GeometryBase geometry, ObjectAttributes attributes) =>
