@@ -83,6 +83,8 @@ public class TerrainTests
         Assert.Contains("[view] false colours: 40 faces #D3D3D3", output);
         Assert.Contains("[view] Good Runoff", output);
         Assert.False(Assert.Single(On(doc, "Generated TIN")).IsHidden);
+        // typed without the dash, the command offers its options too
+        Assert.Contains("[view] Planting Analysis", Host.Run("DLGRAnalyseSurfaceGrade AnalysisMode=Planting ObjectSource=Layer Enter Enter"));
 
         Host.Run("3DFace 0,0,0 1000,0,0 1000,1000,100 0,1000,100\n3DFace 0,0,0 1000,0,0 1000,1000,0 Enter");
         output = Host.Run($"-DLGRAnalyseSurfaceGrade AnalysisMode=Access ObjectSource=Object Enter #{doc.Objects.Count() - 1} #{doc.Objects.Count()} Enter Enter");

@@ -167,9 +167,8 @@ namespace TELSAZO.Grade.Commands
                 
         private Result CommandLogic(RhinoDoc doc, RunMode mode)
         {
-            // Options are shown only when scripted; otherwise the remembered mode and source are
-            // used unchanged.
-            if (mode == RunMode.Scripted)
+            // Options are shown whether the command is typed or scripted; Enter keeps the
+            // remembered mode and source.
             {
                 // Loop so that users can adjust analysis mode (gradients)
                 while (true)
