@@ -1,5 +1,6 @@
 using System;
 using System.Drawing.Drawing2D;
+using TELSAZO.Grade.Extensions;
 using TELSAZO.Grade.Language;
 using TELSAZO.Licensing;
 using TELSAZO.Logging;
@@ -83,6 +84,9 @@ public class ElevationDot : Rhino.Commands.Command
         // These discards only read the properties, touching the settings before the command runs.
         _ = CalviViaPlugIn.Instance.DocumentSettings;
         _ = CalviViaPlugIn.Instance.Settings;
+        // The preview dot is drawn in the feedback colours of the settings.
+        FEEDBACK_TEXT_COLOUR = CalviViaPlugIn.Instance.Settings.GetUIFeedbackTextColour();
+        FEEDBACK_MASK_COLOUR = CalviViaPlugIn.Instance.Settings.GetUIFeedbackMaskColour();
 
         if (_target_units == UnitSystem.Unset)
         {
