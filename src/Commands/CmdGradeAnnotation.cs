@@ -497,7 +497,7 @@ namespace TELSAZO.Grade.Commands
 
 						point_start.Transform(xformWorldToPageView);
 
-						e.Display.Draw2dText(start_point_intersection_success ? GradeCalculation1.RLStartString : "?:??", System.Drawing.Color.Black, point_start, true, Fonts.SmallFont, new Vector2d(Fonts.SmallFont.Size, 0.0), TEXT_MASK_COLOUR, Fonts.SmallFont.Size, (float)MASK_CORNER_RADIUS);
+						e.Display.Draw2dText(start_point_intersection_success ? GradeCalculation1.RLStartString : "?.??", System.Drawing.Color.Black, point_start, true, Fonts.SmallFont, new Vector2d(Fonts.SmallFont.Size, 0.0), TEXT_MASK_COLOUR, Fonts.SmallFont.Size, (float)MASK_CORNER_RADIUS);
 
 						var point_end = new Point3d(current_point.X, current_point.Y, 0.0);
 
