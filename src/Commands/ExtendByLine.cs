@@ -158,8 +158,10 @@ namespace TELSAZO.Grade.Commands
             // This has no effect on the datum of the reference curve, which we do not want to move anyway.
             NurbsCurve ins_construction_curve = construction_curve.ToNurbsCurve();
 
-            // Convert the curve to NURBS (required as we'll need to insert a knot)
-            if (ins_construction_curve != null)
+            // Convert the curve to NURBS (required as we'll need to insert a knot). A surface or
+            // mesh edge gets no knot: replacing it would put this curve in place of the whole
+            // surface or mesh.
+            if (ins_construction_curve != null && long_curve.Object(0).Object().ObjectType == ObjectType.Curve)
             {
                 if(ins_construction_curve.ClosestPoint(new_point, out var new_t))
                     if (ins_construction_curve.Knots.InsertKnot(new_t)) {
