@@ -19,6 +19,10 @@ public class GradeLinesTests
         Assert.StartsWith("0,100,0 ", edges[0]);
         Assert.EndsWith(" 1000,100,-50", edges[0]);
         Assert.StartsWith("0,-100,0 ", edges[1]);
+        // A line shorter than the 100-unit sampling gets its edges too.
+        Host.NewDoc();
+        Host.Run("DLGRGrade 0,0,0 10,0,0 20 200");
+        Assert.Equal(new[] { "0,100,0 10,100,-0.5", "0,-100,0 10,-100,-0.5" }, Curves());
 
         Host.NewDoc();
         Assert.Contains("DLGRGrade: Success", Host.Run("DLGRGrade 0,0,0 10,0,1 20 0"));
@@ -136,8 +140,6 @@ public class GradeLinesTests
     public void WrongInputAddsOrChangesNothing()
     {
         var doc = Host.NewDoc();
-        Host.Run("DLGRGrade 0,0,0 10,0,0 20 200");
-        Assert.Empty(doc.Objects);
         Host.Run("DLGRGrade 0,0,0 10,0,0 20 0");
 
         Host.Run("Line 0,0,0 0,0,1000");
