@@ -36,6 +36,11 @@ public class GradeLinesTests
         Host.Run("Polyline 0,0,0 6000,0,0 6000,8000,0 Enter");
         Assert.Contains("DLGRGradeCurve: Success", Host.Run("DLGRGradeCurve #1 0,0,0 0 20"));
         Assert.Equal("0,0,0 6000,0,300 6000,8000,700", Curves()[1]);
+        // A path shorter than the minimum segment gets its edges too.
+        Host.NewDoc();
+        Host.Run("Line 0,0,0 100,0,0");
+        Host.Run("DLGRGradeCurve #1 0,0,0 0 Width=1000 20");
+        Assert.Equal(new[] { "0,500,0 100,500,5", "0,-500,0 100,-500,5" }, Curves()[1..]);
 
         Host.NewDoc();
         Host.Run("Line 0,0,0 1000,0,0");

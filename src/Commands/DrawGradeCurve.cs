@@ -12,6 +12,7 @@ using Rhino.Input;
 using Rhino.Input.Custom;
 using Rhino.UI;
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 
 namespace TELSAZO.Grade.Commands
@@ -303,12 +304,14 @@ namespace TELSAZO.Grade.Commands
             if (Width > 0)
             {
                 Rhino.Geometry.Curve crv = path_centreline_graded.ToNurbsCurve();
-                // Divides the graded centreline at the shortest segment length; the edge lines are
-                // then built one vertex per division point.
-                double[] division = crv.DivideByLength(polyline_convert_min, true);
+                // Divides the graded centreline at the shortest segment length, with the end added
+                // when the length is no multiple of it or the curve is shorter (null); the edge
+                // lines are then built one vertex per division point.
+                List<double> division = new List<double>(crv.DivideByLength(polyline_convert_min, true) ?? new[] { crv.Domain.Min });
+                if (crv.PointAt(division[division.Count - 1]).DistanceTo(crv.PointAtEnd) > doc.ModelAbsoluteTolerance)
+                    division.Add(crv.Domain.Max);
                 Polyline polyline_1 = new Polyline();
                 Polyline polyline_2 = new Polyline();
-                // If the curve is too short to divide, the edge polylines stay empty.
                 if (division != null)
                 {
                     polyline_1.Clear();
@@ -427,7 +430,9 @@ namespace TELSAZO.Grade.Commands
             if (Width > 0)
             {
                 Rhino.Geometry.Curve crv = path_centreline_graded.ToNurbsCurve();
-                double[] division = crv.DivideByLength(polyline_convert_min, true);
+                List<double> division = new List<double>(crv.DivideByLength(polyline_convert_min, true) ?? new[] { crv.Domain.Min });
+                if (crv.PointAt(division[division.Count - 1]).DistanceTo(crv.PointAtEnd) > _doc.ModelAbsoluteTolerance)
+                    division.Add(crv.Domain.Max);
                 Polyline polyline_1 = new Polyline();
                 Polyline polyline_2 = new Polyline();
                 if (division != null)
