@@ -380,7 +380,7 @@ namespace Rhino.Geometry
             return ts.ToArray();
         }
 
-        /// <summary>Parameters every segmentLength along the curve from its start, with both ends when asked; null when the curve is shorter than one segment.</summary>
+        /// <summary>Parameters every segmentLength along the curve from its start, with the start when asked (and the end when it falls on a division); null when the curve is shorter than one segment.</summary>
         public double[] DivideByLength(double segmentLength, bool includeEnds)
         {
             double length = GetLength();
@@ -388,8 +388,9 @@ namespace Rhino.Geometry
             double eps = 1e-9 * Math.Max(1, length);
             var ts = new List<double>();
             if (includeEnds) ts.Add(Domain.T0);
-            for (int k = 1; k * segmentLength < length - eps; k++) ts.Add(ParameterAtLength(k * segmentLength));
-            if (includeEnds) ts.Add(Domain.T1);
+            int k = 1;
+            for (; k * segmentLength < length - eps; k++) ts.Add(ParameterAtLength(k * segmentLength));
+            if (includeEnds && k * segmentLength <= length + eps) ts.Add(Domain.T1);
             return ts.ToArray();
         }
     }
