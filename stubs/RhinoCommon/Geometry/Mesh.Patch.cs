@@ -58,7 +58,7 @@ namespace Rhino.Geometry
                 if (Curve.PlanSide(outer, centroid, 0) <= 0 || holes.Any(h => Curve.PlanSide(h, centroid, 0) > 0)) continue;
                 mesh.Faces.AddFace(V(a), V(b), V(c));
             }
-            return mesh;
+            return mesh.Faces.Count > 0 ? mesh : null;
         }
 
         /// <summary>A closed polyline's distinct corners in order, without the closing repeat.</summary>
