@@ -49,7 +49,12 @@ public class TerrainTests
         Assert.Contains("DLGRGenerateTIN: Success", Host.Run("-DLGRGenerateTIN TINGenerationMode=MultiPass"));
         var seam = Tin(doc).Vertices.Points.Where(p => p.Y == 5000).ToArray();
         Assert.Equal(Enumerable.Repeat(850.0, 7), seam.Select(p => p.Z));
-        Host.Run("-DLGRGenerateTIN TINGenerationMode=SinglePass");
+        // A boundary that encloses nothing in plan cannot be patched: it is reported and left out.
+        var output = Host.Run("Layer \"Site Boundary\"\nPolyline 20000,0,0 20000,0,100 21000,0,100 Close\n-DLGRGenerateTIN Enter");
+        Assert.Contains("Dialog: Support", output);
+        Assert.Contains("DLGRGenerateTIN: Success", output);
+        Assert.Equal(seam, Tin(doc).Vertices.Points.Where(p => p.Y == 5000));
+        Assert.Contains("Dialog: Support", Host.Run("-DLGRGenerateTIN TINGenerationMode=SinglePass"));
     }
 
     [Fact]

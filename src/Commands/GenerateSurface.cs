@@ -635,12 +635,15 @@ namespace TELSAZO.Grade.Commands
                 mesh.Vertices.CullUnused();
                 mesh.Compact();
                 }
-                catch
+                catch (Exception ex)
                 {
-
+                    // A boundary that cannot be patched is reported and left out: a null mesh is
+                    // neither sampled below nor added.
+                    ex.ManageErrorWithUserFeedbackOpportunity(doc);
+                    mesh = null;
                 }
 
-                if (tin_generation_mode == DOCOTINGenerationMode.MultiPass)
+                if (tin_generation_mode == DOCOTINGenerationMode.MultiPass && mesh is not null)
                 {
                     // The seam points are lifted 10 mm, converted to model units, above the top of
                     // the first-pass mesh and projected straight down onto it. This samples the
