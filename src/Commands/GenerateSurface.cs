@@ -732,9 +732,9 @@ namespace TELSAZO.Grade.Commands
                         mesh.Vertices.CullUnused();
                         mesh.Compact();
                         }
-                               catch
+                               catch (Exception ex)
                         {
-
+                            ex.ManageErrorWithUserFeedbackOpportunity(doc);
                         }
                     }
                 }
