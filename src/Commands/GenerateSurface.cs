@@ -685,7 +685,7 @@ namespace TELSAZO.Grade.Commands
                                     boundary_rhino_object.GetOffsetZ();
 
                                 existing_curvatures.SetAllZ(
-                                    raise_by + (10 * RhinoMath.UnitScale(doc.ModelUnitSystem, UnitSystem.Millimeters)));
+                                    raise_by + (10 * RhinoMath.UnitScale(UnitSystem.Millimeters, doc.ModelUnitSystem)));
 
                                 var projectP = Rhino.Geometry.Plane.WorldXY;
 
