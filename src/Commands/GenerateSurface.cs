@@ -893,7 +893,7 @@ namespace TELSAZO.Grade.Commands
 
                             // Curve parameters where the contour enters and leaves each label's
                             // sphere become the split points.
-                            if (Intersection.CurveBrep(main, breps, doc.ModelAbsoluteTolerance, doc.ModelAngleToleranceDegrees, out double[] res))
+                            if (Intersection.CurveBrep(main, breps, doc.ModelAbsoluteTolerance, doc.ModelAngleToleranceRadians, out double[] res))
                             {
                                 split_breps.AddRange(res);
                             }
