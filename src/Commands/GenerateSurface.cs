@@ -1035,7 +1035,9 @@ namespace TELSAZO.Grade.Commands
 
                 // Widens the conduit's bounding box so dots near the edge of the scene are not
                 // clipped by the view's near and far planes.
-                e.BoundingBox.Inflate(1000d);
+                var box = e.BoundingBox;
+                box.Inflate(1000d);
+                e.IncludeBoundingBox(box);
                 base.CalculateBoundingBox(e);
             }
 
