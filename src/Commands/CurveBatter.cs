@@ -319,7 +319,7 @@ namespace TELSAZO.Grade.Commands
                 }
                 foreach (var batter_secondary in result_secondary)
                 {
-                    e.Display.DrawPolyline(batter_secondary, line_colour_secondary, line_width_primary);
+                    e.Display.DrawPolyline(batter_secondary, line_colour_secondary, line_width_secondary);
                 }
             }
         }
