@@ -19,6 +19,10 @@ public class GradeLinesTests
         Assert.StartsWith("0,100,0 ", edges[0]);
         Assert.EndsWith(" 1000,100,-50", edges[0]);
         Assert.StartsWith("0,-100,0 ", edges[1]);
+        // A line shorter than the 100-unit sampling gets its edges too.
+        Host.NewDoc();
+        Host.Run("DLGRGrade 0,0,0 10,0,0 20 200");
+        Assert.Equal(new[] { "0,100,0 10,100,-0.5", "0,-100,0 10,-100,-0.5" }, Curves());
 
         Host.NewDoc();
         Assert.Contains("DLGRGrade: Success", Host.Run("DLGRGrade 0,0,0 10,0,1 20 0"));
@@ -32,6 +36,11 @@ public class GradeLinesTests
         Host.Run("Polyline 0,0,0 6000,0,0 6000,8000,0 Enter");
         Assert.Contains("DLGRGradeCurve: Success", Host.Run("DLGRGradeCurve #1 0,0,0 0 20"));
         Assert.Equal("0,0,0 6000,0,300 6000,8000,700", Curves()[1]);
+        // A path shorter than the minimum segment gets its edges too.
+        Host.NewDoc();
+        Host.Run("Line 0,0,0 100,0,0");
+        Host.Run("DLGRGradeCurve #1 0,0,0 0 Width=1000 20");
+        Assert.Equal(new[] { "0,500,0 100,500,5", "0,-500,0 100,-500,5" }, Curves()[1..]);
 
         Host.NewDoc();
         Host.Run("Line 0,0,0 1000,0,0");
@@ -139,8 +148,6 @@ public class GradeLinesTests
     public void WrongInputAddsOrChangesNothing()
     {
         var doc = Host.NewDoc();
-        Host.Run("DLGRGrade 0,0,0 10,0,0 20 200");
-        Assert.Empty(doc.Objects);
         Host.Run("DLGRGrade 0,0,0 10,0,0 20 0");
 
         Host.Run("Line 0,0,0 0,0,1000");

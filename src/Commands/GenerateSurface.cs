@@ -635,12 +635,15 @@ namespace TELSAZO.Grade.Commands
                 mesh.Vertices.CullUnused();
                 mesh.Compact();
                 }
-                catch
+                catch (Exception ex)
                 {
-
+                    // A boundary that cannot be patched is reported and left out: a null mesh is
+                    // neither sampled below nor added.
+                    ex.ManageErrorWithUserFeedbackOpportunity(doc);
+                    mesh = null;
                 }
 
-                if (tin_generation_mode == DOCOTINGenerationMode.MultiPass)
+                if (tin_generation_mode == DOCOTINGenerationMode.MultiPass && mesh is not null)
                 {
                     // The seam points are lifted 10 mm, converted to model units, above the top of
                     // the first-pass mesh and projected straight down onto it. This samples the
@@ -682,7 +685,7 @@ namespace TELSAZO.Grade.Commands
                                     boundary_rhino_object.GetOffsetZ();
 
                                 existing_curvatures.SetAllZ(
-                                    raise_by + (10 * RhinoMath.UnitScale(doc.ModelUnitSystem, UnitSystem.Millimeters)));
+                                    raise_by + (10 * RhinoMath.UnitScale(UnitSystem.Millimeters, doc.ModelUnitSystem)));
 
                                 var projectP = Rhino.Geometry.Plane.WorldXY;
 
@@ -729,9 +732,9 @@ namespace TELSAZO.Grade.Commands
                         mesh.Vertices.CullUnused();
                         mesh.Compact();
                         }
-                               catch
+                               catch (Exception ex)
                         {
-
+                            ex.ManageErrorWithUserFeedbackOpportunity(doc);
                         }
                     }
                 }
@@ -890,7 +893,7 @@ namespace TELSAZO.Grade.Commands
 
                             // Curve parameters where the contour enters and leaves each label's
                             // sphere become the split points.
-                            if (Intersection.CurveBrep(main, breps, doc.ModelAbsoluteTolerance, doc.ModelAngleToleranceDegrees, out double[] res))
+                            if (Intersection.CurveBrep(main, breps, doc.ModelAbsoluteTolerance, doc.ModelAngleToleranceRadians, out double[] res))
                             {
                                 split_breps.AddRange(res);
                             }
@@ -1032,7 +1035,9 @@ namespace TELSAZO.Grade.Commands
 
                 // Widens the conduit's bounding box so dots near the edge of the scene are not
                 // clipped by the view's near and far planes.
-                e.BoundingBox.Inflate(1000d);
+                var box = e.BoundingBox;
+                box.Inflate(1000d);
+                e.IncludeBoundingBox(box);
                 base.CalculateBoundingBox(e);
             }
 
