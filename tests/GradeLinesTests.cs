@@ -83,6 +83,11 @@ public class GradeLinesTests
         var curves = Curves();
         Assert.Equal("0,6000,0 200,6000,0 400,6000,0 600,6000,0 800,6000,0 1000,6000,0", curves[1]);
         Assert.Equal("0,-6000,0 200,-6000,0 400,-6000,0 600,-6000,0 800,-6000,0 1000,-6000,0", curves[2]);
+
+        // A length that is no multiple of the division still runs to the end.
+        Host.Run("Line 0,0,1000 1100,0,1000");
+        Host.Run("DLGRCurveBatter #5 #1 0,0,1000");
+        Assert.EndsWith(" 1000,6000,0 1100,6000,0", Curves()[4]);
     }
 
     [Fact]

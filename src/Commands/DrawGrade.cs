@@ -299,10 +299,8 @@ namespace TELSAZO.Grade.Commands
                 double halfWidth = Width * 0.5;
                 Curve gradeCurve = geometry.ToNurbsCurve();
                 // Sample the line every 100 model units from the start. The end point is added
-                // when the length is no multiple of 100, or the line is shorter than 100 (null).
-                List<double> resampleParameters = new List<double>(gradeCurve.DivideByLength(100, true) ?? new[] { gradeCurve.Domain.Min });
-                if (gradeCurve.PointAt(resampleParameters[resampleParameters.Count - 1]).DistanceTo(gradeCurve.PointAtEnd) > doc.ModelAbsoluteTolerance)
-                    resampleParameters.Add(gradeCurve.Domain.Max);
+                // when the length is no multiple of 100, or the line is shorter than 100.
+                double[] resampleParameters = gradeCurve.DivideByLengthToEnd(100, doc.ModelAbsoluteTolerance);
 
                 List<Point3d> polyline1 = new List<Point3d>();
                 List<Point3d> polyline2 = new List<Point3d>();

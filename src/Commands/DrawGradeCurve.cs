@@ -12,7 +12,6 @@ using Rhino.Input;
 using Rhino.Input.Custom;
 using Rhino.UI;
 using System;
-using System.Collections.Generic;
 using System.Drawing;
 
 namespace TELSAZO.Grade.Commands
@@ -305,11 +304,9 @@ namespace TELSAZO.Grade.Commands
             {
                 Rhino.Geometry.Curve crv = path_centreline_graded.ToNurbsCurve();
                 // Divides the graded centreline at the shortest segment length, with the end added
-                // when the length is no multiple of it or the curve is shorter (null); the edge
+                // when the length is no multiple of it or the curve is shorter; the edge
                 // lines are then built one vertex per division point.
-                List<double> division = new List<double>(crv.DivideByLength(polyline_convert_min, true) ?? new[] { crv.Domain.Min });
-                if (crv.PointAt(division[division.Count - 1]).DistanceTo(crv.PointAtEnd) > doc.ModelAbsoluteTolerance)
-                    division.Add(crv.Domain.Max);
+                double[] division = crv.DivideByLengthToEnd(polyline_convert_min, doc.ModelAbsoluteTolerance);
                 Polyline polyline_1 = new Polyline();
                 Polyline polyline_2 = new Polyline();
                 if (division != null)
@@ -430,9 +427,7 @@ namespace TELSAZO.Grade.Commands
             if (Width > 0)
             {
                 Rhino.Geometry.Curve crv = path_centreline_graded.ToNurbsCurve();
-                List<double> division = new List<double>(crv.DivideByLength(polyline_convert_min, true) ?? new[] { crv.Domain.Min });
-                if (crv.PointAt(division[division.Count - 1]).DistanceTo(crv.PointAtEnd) > _doc.ModelAbsoluteTolerance)
-                    division.Add(crv.Domain.Max);
+                double[] division = crv.DivideByLengthToEnd(polyline_convert_min, _doc.ModelAbsoluteTolerance);
                 Polyline polyline_1 = new Polyline();
                 Polyline polyline_2 = new Polyline();
                 if (division != null)

@@ -10,6 +10,18 @@ namespace TELSAZO.Grade.Extensions
     internal static class Curve_ExtensionMethods
     {
         /// <summary>
+        /// Parameters every segment length from the curve's start, as DivideByLength gives them, with
+        /// the end added when the length is no multiple of the segment or the curve is shorter than one.
+        /// </summary>
+        public static double[] DivideByLengthToEnd(this Curve curve, double segment, double tolerance)
+        {
+            var parameters = new List<double>(curve.DivideByLength(segment, true) ?? new[] { curve.Domain.Min });
+            if (curve.PointAt(parameters[^1]).DistanceTo(curve.PointAtEnd) > tolerance)
+                parameters.Add(curve.Domain.Max);
+            return parameters.ToArray();
+        }
+
+        /// <summary>
         /// Builds a span list
         /// Breaks out a rational list of points, based on min and max increments, no overlaps, sets list with each one higher than the last.
         /// </summary>
@@ -381,11 +393,13 @@ namespace TELSAZO.Grade.Extensions
             if (flip)
                 flipped.Reverse();
 
-            // True includes the end point. Null is returned when the curve is shorter than one
+            // True includes the start point. Null is returned when the curve is shorter than one
             // segment.
             var divppts = flipped.DivideByLength(segment, true);
             if (divppts == null)
                 return false;
+            // The end is added when the length is no multiple of the segment.
+            divppts = flipped.DivideByLengthToEnd(segment, Rhino.RhinoMath.ZeroTolerance);
 
             List<Polyline> cutList = new List<Polyline>();
             List<Polyline> fillList = new List<Polyline>();
