@@ -46,9 +46,6 @@ public class GradeAnnotationTests
         // a point-to-point grade after a spot level stores its own slope, not the level's
         Annotate("AnnotationType=PointToPointGrade", "#1 10,50 30,50");
         Assert.Equal("1:20", doc.Objects.Last().Attributes.UserDictionary.GetFormattedSlopeValue());
-        // typed without the dash, the command offers its options too
-        Host.Run("DLGRAnnotation AnnotationType=SpotLevel Enter #1 5,5");
-        Assert.Equal("RL 0.25", Texts(doc).Last());
     }
 
     [Fact]

@@ -183,8 +183,9 @@ namespace TELSAZO.Grade.Commands
 			WorldAlignedLeader = null;
 			Point2PointDimension = null;
 
-			// Options are asked for whether the command is typed or scripted; Enter keeps the
-			// static values from the last run as they stand.
+			// Options are only asked for on the command line in scripted mode. Otherwise the
+			// static values kept from the last run are used as they stand.
+			if (mode == RunMode.Scripted)
 			{
 				while (true)
 				{
