@@ -300,7 +300,7 @@ namespace TELSAZO.Grade.Commands
                 Curve gradeCurve = geometry.ToNurbsCurve();
                 // Sample the line every 100 model units from the start. The end point is added
                 // when the length is no multiple of 100, or the line is shorter than 100.
-                double[] resampleParameters = gradeCurve.DivideByLengthToEnd(100, doc.ModelAbsoluteTolerance);
+                double[] resampleParameters = gradeCurve.WithEndParameter(gradeCurve.DivideByLength(100, true), doc.ModelAbsoluteTolerance);
 
                 List<Point3d> polyline1 = new List<Point3d>();
                 List<Point3d> polyline2 = new List<Point3d>();

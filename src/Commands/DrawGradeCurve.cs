@@ -306,7 +306,7 @@ namespace TELSAZO.Grade.Commands
                 // Divides the graded centreline at the shortest segment length, with the end added
                 // when the length is no multiple of it or the curve is shorter; the edge
                 // lines are then built one vertex per division point.
-                double[] division = crv.DivideByLengthToEnd(polyline_convert_min, doc.ModelAbsoluteTolerance);
+                double[] division = crv.WithEndParameter(crv.DivideByLength(polyline_convert_min, true), doc.ModelAbsoluteTolerance);
                 Polyline polyline_1 = new Polyline();
                 Polyline polyline_2 = new Polyline();
                 if (division != null)
@@ -427,7 +427,7 @@ namespace TELSAZO.Grade.Commands
             if (Width > 0)
             {
                 Rhino.Geometry.Curve crv = path_centreline_graded.ToNurbsCurve();
-                double[] division = crv.DivideByLengthToEnd(polyline_convert_min, _doc.ModelAbsoluteTolerance);
+                double[] division = crv.WithEndParameter(crv.DivideByLength(polyline_convert_min, true), _doc.ModelAbsoluteTolerance);
                 Polyline polyline_1 = new Polyline();
                 Polyline polyline_2 = new Polyline();
                 if (division != null)

@@ -10,15 +10,16 @@ namespace TELSAZO.Grade.Extensions
     internal static class Curve_ExtensionMethods
     {
         /// <summary>
-        /// Parameters every segment length from the curve's start, as DivideByLength gives them, with
-        /// the end added when the length is no multiple of the segment or the curve is shorter than one.
+        /// DivideByLength's parameters with the curve's end added when the last one falls short of
+        /// it, as when the length is no multiple of the segment; null, for a curve shorter than one
+        /// segment, gives its start and end.
         /// </summary>
-        public static double[] DivideByLengthToEnd(this Curve curve, double segment, double tolerance)
+        public static double[] WithEndParameter(this Curve curve, double[] parameters, double tolerance)
         {
-            var parameters = new List<double>(curve.DivideByLength(segment, true) ?? new[] { curve.Domain.Min });
-            if (curve.PointAt(parameters[^1]).DistanceTo(curve.PointAtEnd) > tolerance)
-                parameters.Add(curve.Domain.Max);
-            return parameters.ToArray();
+            var result = new List<double>(parameters ?? new[] { curve.Domain.Min });
+            if (curve.PointAt(result[^1]).DistanceTo(curve.PointAtEnd) > tolerance)
+                result.Add(curve.Domain.Max);
+            return result.ToArray();
         }
 
         /// <summary>
@@ -399,7 +400,7 @@ namespace TELSAZO.Grade.Extensions
             if (divppts == null)
                 return false;
             // The end is added when the length is no multiple of the segment.
-            divppts = flipped.DivideByLengthToEnd(segment, Rhino.RhinoMath.ZeroTolerance);
+            divppts = flipped.WithEndParameter(divppts, Rhino.RhinoMath.ZeroTolerance);
 
             List<Polyline> cutList = new List<Polyline>();
             List<Polyline> fillList = new List<Polyline>();
