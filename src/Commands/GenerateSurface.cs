@@ -141,7 +141,7 @@ namespace TELSAZO.Grade.Commands
 
             double min_convert_length = document_settings.GetPolylineConvertMinLength();
             double max_convert_length = document_settings.GetPolylineConvertMaxLength();
-            double polyline_convert_tolaerance = 1.5;
+            double polyline_convert_tolerance = 1.5;
 
             doc.Layers.PopulateDefaultLayers();
             var generated_tin_layer = doc.Layers.GetGeneratedTINLayer();
@@ -340,19 +340,19 @@ namespace TELSAZO.Grade.Commands
                             {
                                 always_use_these_points_to_generate_points.Add(polyline_point);
                             }
-                            foreach (var polyine_line_segment in curve_polyline.GetSegments())
+                            foreach (var polyline_line_segment in curve_polyline.GetSegments())
                             {
-                                if (polyine_line_segment.Length > max_convert_length)
+                                if (polyline_line_segment.Length > max_convert_length)
                                 {
-                                    var first_extract = polyine_line_segment.ToNurbsCurve();
+                                    var first_extract = polyline_line_segment.ToNurbsCurve();
                                     // Adds evenly spaced points along segments longer than the
                                     // maximum length so the patch has enough vertices on long
                                     // straight runs. The count is the whole-number part of length
                                     // / max, and the ends are left out because the vertices are
                                     // already added. For example, a segment of 25 with a max of 10
                                     // gives 2 spans and one point at 12.5.
-                                    var first_extract_parameteric = first_extract.DivideByCount((int)(polyine_line_segment.Length / max_convert_length), false);
-                                    foreach (var first_extract_parameter in first_extract_parameteric)
+                                    var first_extract_parameters = first_extract.DivideByCount((int)(polyline_line_segment.Length / max_convert_length), false);
+                                    foreach (var first_extract_parameter in first_extract_parameters)
                                     {
                                         always_use_these_points_to_generate_points.Add(
                                             first_extract.PointAt(first_extract_parameter));
@@ -362,13 +362,13 @@ namespace TELSAZO.Grade.Commands
                         }
                         else
                         {
-                            var coverted_polyline = curve_rhino_curve.ToPolyline(
+                            var converted_polyline = curve_rhino_curve.ToPolyline(
                                 doc.ModelAbsoluteTolerance,
                                 doc.ModelAngleToleranceRadians,
                                 min_convert_length,
                                 max_convert_length).ToPolyline();
 
-                            foreach (var converted_polyline_point in coverted_polyline)
+                            foreach (var converted_polyline_point in converted_polyline)
                             {
                                 always_use_these_points_to_generate_points.Add(converted_polyline_point);
                             }
@@ -674,7 +674,7 @@ namespace TELSAZO.Grade.Commands
                                 existing_curvatures = new Point3dList(
                                     project_boundary_object_to_extract.ExtractRationalPointsOptimised(
                                         doc.ModelAbsoluteTolerance, doc.ModelAngleToleranceDegrees,
-                                        min_convert_length, max_convert_length, polyline_convert_tolaerance));
+                                        min_convert_length, max_convert_length, polyline_convert_tolerance));
 
                                 existing_curvatures.RemoveNulls();
 
@@ -844,7 +844,7 @@ namespace TELSAZO.Grade.Commands
                                     (decimal)scaling_factor_model_to_target *
                                     (decimal)intersectionEvent.PointA.Z;
 
-                                var contour_value_4_roudned =
+                                var contour_value_4_rounded =
                                     contour_value_4_truncated.TruncateDecimal(
                                         document_settings.GetTargetUnitsLinearResolution());
 
@@ -852,7 +852,7 @@ namespace TELSAZO.Grade.Commands
 
                                 var text = new TextEntity()
                                 {
-                                    PlainText = contour_value_4_roudned.ToString(),
+                                    PlainText = contour_value_4_rounded.ToString(),
                                     Plane = contour_text_plane,
                                     ParentDimensionStyle = doc.DimStyles.GetContourStyle()
                                 };
@@ -906,7 +906,7 @@ namespace TELSAZO.Grade.Commands
                         foreach (var split_curve in split_curves)
                         {
 
-                            bool is_candicate = true;
+                            bool is_candidate = true;
 
                             foreach (var split_event in contour_cutter_intersections)
                             {
@@ -914,17 +914,17 @@ namespace TELSAZO.Grade.Commands
                                 var brep = sphere.ToBrep();
                                 // A piece whose midpoint lies inside any label sphere runs under
                                 // the text and is dropped.
-                                var pont_inside = brep.IsPointInside(split_curve.PointAtNormalizedLength(0.5),doc.ModelAbsoluteTolerance, true);
+                                var point_inside = brep.IsPointInside(split_curve.PointAtNormalizedLength(0.5),doc.ModelAbsoluteTolerance, true);
 
 
-                                if (pont_inside)
+                                if (point_inside)
                                 {
-                                    is_candicate = false;
+                                    is_candidate = false;
                                     break;
                                 }
                             }
 
-                            if (is_candicate)
+                            if (is_candidate)
                                 final.Add(split_curve);
                         }
 
