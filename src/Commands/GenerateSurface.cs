@@ -145,12 +145,12 @@ namespace TELSAZO.Grade.Commands
 
             doc.Layers.PopulateDefaultLayers();
             var generated_tin_layer = doc.Layers.GetGeneratedTINLayer();
-            var generated_contourn_minor_layer = doc.Layers.GetGeneratedContourMinorLayer();
-            var generated_contourn_minor_2d_layer = doc.Layers.GetGeneratedContourMinor2dLayer();
-            var generated_contourn_minor_2d_label_layer = doc.Layers.GetGeneratedContourMinor2dLabelLayer();
-            var generated_contourn_major_layer = doc.Layers.GetGeneratedContourMajorLayer();
-            var generated_contourn_major_2d_layer = doc.Layers.GetGeneratedContourMajor2dLayer();
-            var generated_contourn_major_2d_label_layer = doc.Layers.GetGeneratedContourMajor2dLabelLayer();
+            var generated_contour_minor_layer = doc.Layers.GetGeneratedContourMinorLayer();
+            var generated_contour_minor_2d_layer = doc.Layers.GetGeneratedContourMinor2dLayer();
+            var generated_contour_minor_2d_label_layer = doc.Layers.GetGeneratedContourMinor2dLabelLayer();
+            var generated_contour_major_layer = doc.Layers.GetGeneratedContourMajorLayer();
+            var generated_contour_major_2d_layer = doc.Layers.GetGeneratedContourMajor2dLayer();
+            var generated_contour_major_2d_label_layer = doc.Layers.GetGeneratedContourMajor2dLabelLayer();
             var generated_batter_top_2d_layer = doc.Layers.GetGeneratedBatterTop2dLayer();
             var generated_batter_toe_2d_layer = doc.Layers.GetGeneratedBatterToe2dLayer();
 
@@ -174,12 +174,12 @@ namespace TELSAZO.Grade.Commands
             var contour_label_style = doc.DimStyles.GetContourStyle();
 
             var generated_tin_layer_attributes = doc.CreateDefaultAttributes(generated_tin_layer, set_generated: true);
-            var generated_contourn_minor_layer_attributes = doc.CreateDefaultAttributes(generated_contourn_minor_layer, set_generated: true);
-            var generated_contourn_minor_2d_layer_attributes = doc.CreateDefaultAttributes(generated_contourn_minor_2d_layer, set_generated: true);
-            var generated_contourn_minor_2d_label_layer_attributes = doc.CreateDefaultAttributes(generated_contourn_minor_2d_label_layer, set_generated: true);
-            var generated_contourn_major_layer_attributes = doc.CreateDefaultAttributes(generated_contourn_major_layer, set_generated: true);
-            var generated_contourn_major_2d_layer_attributes = doc.CreateDefaultAttributes(generated_contourn_major_2d_layer, set_generated: true);
-            var generated_contourn_major_2d_label_layer_attributes = doc.CreateDefaultAttributes(generated_contourn_major_2d_label_layer, set_generated: true);
+            var generated_contour_minor_layer_attributes = doc.CreateDefaultAttributes(generated_contour_minor_layer, set_generated: true);
+            var generated_contour_minor_2d_layer_attributes = doc.CreateDefaultAttributes(generated_contour_minor_2d_layer, set_generated: true);
+            var generated_contour_minor_2d_label_layer_attributes = doc.CreateDefaultAttributes(generated_contour_minor_2d_label_layer, set_generated: true);
+            var generated_contour_major_layer_attributes = doc.CreateDefaultAttributes(generated_contour_major_layer, set_generated: true);
+            var generated_contour_major_2d_layer_attributes = doc.CreateDefaultAttributes(generated_contour_major_2d_layer, set_generated: true);
+            var generated_contour_major_2d_label_layer_attributes = doc.CreateDefaultAttributes(generated_contour_major_2d_label_layer, set_generated: true);
             var generated_batter_top_2d_layer_attributes = doc.CreateDefaultAttributes(generated_batter_top_2d_layer, set_generated: true);
             var generated_batter_toe_2d_layer_attributes = doc.CreateDefaultAttributes(generated_batter_toe_2d_layer, set_generated: true);
 
@@ -586,12 +586,12 @@ namespace TELSAZO.Grade.Commands
             // Earlier generated output is removed only after every check has passed, so a run that
             // is rejected leaves the previous surface and contours untouched.
             doc.Objects.DeleteObjectsByLayer(generated_tin_layer, true);
-            doc.Objects.DeleteObjectsByLayer(generated_contourn_minor_layer, true);
-            doc.Objects.DeleteObjectsByLayer(generated_contourn_minor_2d_layer, true);
-            doc.Objects.DeleteObjectsByLayer(generated_contourn_minor_2d_label_layer, true);
-            doc.Objects.DeleteObjectsByLayer(generated_contourn_major_layer, true);
-            doc.Objects.DeleteObjectsByLayer(generated_contourn_major_2d_layer, true);
-            doc.Objects.DeleteObjectsByLayer(generated_contourn_major_2d_label_layer, true);
+            doc.Objects.DeleteObjectsByLayer(generated_contour_minor_layer, true);
+            doc.Objects.DeleteObjectsByLayer(generated_contour_minor_2d_layer, true);
+            doc.Objects.DeleteObjectsByLayer(generated_contour_minor_2d_label_layer, true);
+            doc.Objects.DeleteObjectsByLayer(generated_contour_major_layer, true);
+            doc.Objects.DeleteObjectsByLayer(generated_contour_major_2d_layer, true);
+            doc.Objects.DeleteObjectsByLayer(generated_contour_major_2d_label_layer, true);
             doc.Objects.DeleteObjectsByLayer(generated_batter_top_2d_layer, true);
             doc.Objects.DeleteObjectsByLayer(generated_batter_toe_2d_layer, true);
 
@@ -872,11 +872,11 @@ namespace TELSAZO.Grade.Commands
                                 // remainder at all, even a tiny one, sends it to the minor layer.
                                 if ((decimal)main.PointAtStart.Z % (decimal)contour_increment_major == 0)
                                 {
-                                    doc.Objects.Add(text, generated_contourn_major_2d_label_layer_attributes);
+                                    doc.Objects.Add(text, generated_contour_major_2d_label_layer_attributes);
                                 }
                                 else
                                 {
-                                    doc.Objects.Add(text, generated_contourn_minor_2d_label_layer_attributes);
+                                    doc.Objects.Add(text, generated_contour_minor_2d_label_layer_attributes);
                                 }
                             }
                         }
@@ -947,17 +947,17 @@ namespace TELSAZO.Grade.Commands
 
                 // Same exact-multiple test as for the labels. A zero remainder switches both the
                 // 3D contour and its flat copies to the major layers.
-                var contour_mod_5 = new decimal(base_curve.PointAtStart.Z) %
+                var contour_mod_major = new decimal(base_curve.PointAtStart.Z) %
                                                 (decimal)contour_increment_major;
 
 
-                var minor_properties_contour = generated_contourn_minor_layer_attributes;
-                var minor_properties_string = generated_contourn_minor_2d_layer_attributes;
+                var minor_properties_contour = generated_contour_minor_layer_attributes;
+                var minor_properties_string = generated_contour_minor_2d_layer_attributes;
 
-                if (contour_mod_5 == 0)
+                if (contour_mod_major == 0)
                 {
-                    minor_properties_contour = generated_contourn_major_layer_attributes;
-                    minor_properties_string = generated_contourn_major_2d_layer_attributes;
+                    minor_properties_contour = generated_contour_major_layer_attributes;
+                    minor_properties_string = generated_contour_major_2d_layer_attributes;
                 }
 
                 // The unsmoothed, unsplit 3D contour is always added. Only the flat copies are
