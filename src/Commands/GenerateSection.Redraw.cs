@@ -67,7 +67,7 @@ namespace TELSAZO.Grade.Commands
                     vx = vx,
                     GUIDE_LABEL_VERTICAL_OFFSET = (double)LABEL_VERTICAL_OFFSET * drawing_scale,
                     GUIDE_LABEL_HORIZONTAL_OFFSET = (double)TICK_TEXT_OFFSET * drawing_scale,
-                    VERTICAL_LABEL_MILTIPLIER = drawing_scale,
+                    VERTICAL_LABEL_MULTIPLIER = drawing_scale,
                 };
 
                 // the section line, as placed by Add

@@ -461,7 +461,7 @@ namespace TELSAZO.Grade.Commands
 
                                                         // Label height is the style height times the
                                                         // multiplier; for example, 1.0 times 1.5 gives 1.5.
-                                                        tE.TextHeight = tE.TextHeight * section_data.VERTICAL_LABEL_MILTIPLIER; // extra spacing
+                                                        tE.TextHeight = tE.TextHeight * section_data.VERTICAL_LABEL_MULTIPLIER; // extra spacing
 
                                                         LocalAddToSection(tE, attributes, ref section_data);
                                                     }
@@ -508,7 +508,7 @@ namespace TELSAZO.Grade.Commands
             public double GUIDE_LABEL_VERTICAL_OFFSET;
             public Vector3d vx;
             public double GUIDE_LABEL_HORIZONTAL_OFFSET;
-            public double VERTICAL_LABEL_MILTIPLIER;
+            public double VERTICAL_LABEL_MULTIPLIER;
         }
 
         }
