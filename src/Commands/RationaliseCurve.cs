@@ -56,13 +56,10 @@ namespace TELSAZO.Grade.Commands
             var min_length = CalviViaPlugIn.Instance.DocumentSettings.GetPolylineConvertMinLength();
             var max_length = CalviViaPlugIn.Instance.DocumentSettings.GetPolylineConvertMaxLength();
 
-            // deleteSourceObject controls whether output goes on the current layer, and
-            // targetOutputLayer controls whether the picked curve is deleted; each toggle writes
-            // to the variable of the opposite name.
-            bool deleteSourceObject = _sticky_target_output;
-            bool targetOutputLayer = _sticky_delete_input;
-            Rhino.Input.Custom.OptionToggle inputOptions = new Rhino.Input.Custom.OptionToggle(deleteSourceObject, Strings.Input, Strings.Current);
-            Rhino.Input.Custom.OptionToggle outputOptions = new Rhino.Input.Custom.OptionToggle(targetOutputLayer, Strings.No, Strings.Yes);
+            bool useCurrentLayer = _sticky_target_output;
+            bool deleteInput = _sticky_delete_input;
+            Rhino.Input.Custom.OptionToggle outputTargetOption = new Rhino.Input.Custom.OptionToggle(useCurrentLayer, Strings.Input, Strings.Current);
+            Rhino.Input.Custom.OptionToggle deleteInputOption = new Rhino.Input.Custom.OptionToggle(deleteInput, Strings.No, Strings.Yes);
 
             var go = new Rhino.Input.Custom.GetObject();
             go.GeometryFilter = Rhino.DocObjects.ObjectType.Curve;
@@ -78,8 +75,8 @@ namespace TELSAZO.Grade.Commands
                 // Options are cleared and added again on every pass so the toggle labels show the
                 // current values.
                 go.ClearCommandOptions();
-                var optOutputOption = go.AddOptionToggle(Strings.DeleteInputOption, ref outputOptions);
-                var optStickyDocument = go.AddOptionToggle(Strings.OutputTarget, ref inputOptions);
+                var optDeleteInput = go.AddOptionToggle(Strings.DeleteInputOption, ref deleteInputOption);
+                var optOutputTarget = go.AddOptionToggle(Strings.OutputTarget, ref outputTargetOption);
                 // Counts of 0 and 0 allow any number of curves, and AcceptNothing lets Enter
                 // finish with none picked.
                 var res = go.GetMultiple(0, 0);
@@ -88,11 +85,11 @@ namespace TELSAZO.Grade.Commands
                     var o = go.Option();
                     if (o != null)
                     {
-                        if (o.Index == optStickyDocument)
-                            deleteSourceObject = inputOptions.CurrentValue;
+                        if (o.Index == optOutputTarget)
+                            useCurrentLayer = outputTargetOption.CurrentValue;
 
-                        if (o.Index == optOutputOption)
-                            targetOutputLayer = outputOptions.CurrentValue;
+                        if (o.Index == optDeleteInput)
+                            deleteInput = deleteInputOption.CurrentValue;
                     }
 
                     continue;
@@ -126,7 +123,7 @@ namespace TELSAZO.Grade.Commands
                     var attributes = obj.Object().Attributes.Duplicate();
                     var geometry = obj.Curve();
 
-                    if (deleteSourceObject)
+                    if (useCurrentLayer)
                     {
                         attributes.LayerIndex = doc.Layers.CurrentLayerIndex;
                     }
@@ -134,7 +131,7 @@ namespace TELSAZO.Grade.Commands
                     var polyline = new Rhino.Geometry.Polyline(points);
                     doc.Objects.AddPolyline(polyline, attributes);
 
-                    if (targetOutputLayer)
+                    if (deleteInput)
                     {
                         doc.Objects.Delete(obj, quiet: true);
                     }
@@ -151,8 +148,8 @@ namespace TELSAZO.Grade.Commands
 
             // Toggle states are kept in static fields only after a successful run, so they act as
             // defaults for the next run in this session.
-            _sticky_delete_input = targetOutputLayer;
-            _sticky_target_output = deleteSourceObject;
+            _sticky_delete_input = deleteInput;
+            _sticky_target_output = useCurrentLayer;
             return Rhino.Commands.Result.Success;
         }
 
