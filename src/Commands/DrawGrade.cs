@@ -105,8 +105,8 @@ namespace TELSAZO.Grade.Commands
             gp.DynamicDraw += (sender, e) =>
             {
                 // set base things
-                float ui_text_x_offset = (float)(mask_offset) * e.Display.DpiScale;
-                float ui_text_y_offset = (float)(mask_corner_radius) * e.Display.DpiScale;
+                float ui_text_x_offset = mask_offset * e.Display.DpiScale;
+                float ui_text_y_offset = mask_corner_radius * e.Display.DpiScale;
                 double markerSize = 20 * e.Display.DpiScale;
                 var font_height = Fonts.SmallFont.Height;
                 int line_width = (int)(2 * e.Display.DpiScale);
@@ -355,10 +355,10 @@ namespace TELSAZO.Grade.Commands
             float scale = e.Display.DpiScale;
             var font_height = Fonts.SmallFont.Height;
             int line_width = (int)(2 * scale);
-            var titleTransform = new Point2d((double)font_height, (double)font_height);
+            var titleTransform = new Point2d(font_height, font_height);
             // Content text is indented 2.3 font heights to leave room for the status swatch on its
             // left.
-            var contentTransform = new Point2d(font_height * 2.3, (double)font_height);
+            var contentTransform = new Point2d(font_height * 2.3, font_height);
             foreach (var advice in advice_list)
             {
                 e.Display.Draw2dText(advice.Title, Color.Black, titleTransform, false,
