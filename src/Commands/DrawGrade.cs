@@ -105,8 +105,8 @@ namespace TELSAZO.Grade.Commands
             gp.DynamicDraw += (sender, e) =>
             {
                 // set base things
-                float ui_text_x_offset = mask_offset * e.Display.DpiScale;
-                float ui_text_y_offset = mask_corner_radius * e.Display.DpiScale;
+                float ui_mask_offset = mask_offset * e.Display.DpiScale;
+                float ui_mask_corner_radius = mask_corner_radius * e.Display.DpiScale;
                 double markerSize = 20 * e.Display.DpiScale;
                 var font_height = Fonts.SmallFont.Height;
                 int line_width = (int)(2 * e.Display.DpiScale);
@@ -214,40 +214,40 @@ namespace TELSAZO.Grade.Commands
                     true,
                     Fonts.SmallFont,
                     Color.White,
-                    ui_text_x_offset,
-                    ui_text_y_offset);
+                    ui_mask_offset,
+                    ui_mask_corner_radius);
                 e.Display.Draw2dText(grade_calc.RiseRounded.ToString(),
                     Color.Blue,
                     high_level_marker_vector,
                     true,
                     Fonts.SmallFont,
                     Color.White,
-                    ui_text_x_offset,
-                    ui_text_y_offset);
+                    ui_mask_offset,
+                    ui_mask_corner_radius);
                 e.Display.Draw2dText(grade_calc.RLStartString,
                     Color.Black,
                     grade_marker_vector,
                     true,
                     Fonts.SmallFont,
                     Color.White,
-                    ui_text_x_offset,
-                    ui_text_y_offset);
+                    ui_mask_offset,
+                    ui_mask_corner_radius);
                 e.Display.Draw2dText(grade_calc.RLEndString,
                     Color.Black,
                     length_marker_vector,
                     true,
                     Fonts.SmallFont,
                     Color.White,
-                    ui_text_x_offset,
-                    ui_text_y_offset);
+                    ui_mask_offset,
+                    ui_mask_corner_radius);
                 e.Display.Draw2dText(grade_calc.GradeString,
                     Color.Black,
                     rise_marker_vector,
                     true,
                     Fonts.SmallFont,
                     Color.Yellow,
-                    ui_text_x_offset,
-                    ui_text_y_offset);
+                    ui_mask_offset,
+                    ui_mask_corner_radius);
 
                 // This only works when the active viewport is the target of the command
                 if (e.Viewport.Id == e.RhinoDoc.Views.ActiveView.ActiveViewportID)
