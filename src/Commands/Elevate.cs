@@ -221,7 +221,7 @@ namespace TELSAZO.Grade.Commands
 
             var q2 = new System.Drawing.PointF(q0.X + (float)dx, q0.Y - (float)dy);
 
-            e.Display.Draw2dLine(new System.Drawing.PointF((float)t_pt.X, (float)t_pt.Y), q2, FEEDBACK_REFERENCE_LINE_COLOUR, (float)lineWidth);
+            e.Display.Draw2dLine(new System.Drawing.PointF((float)t_pt.X, (float)t_pt.Y), q2, FEEDBACK_REFERENCE_LINE_COLOUR, lineWidth);
 
             e.Display.Draw2dText("RL " + cpt.Z, FEEDBACK_TEXT_COLOUR, pt0, false, FONT_SMALL, FEEDBACK_MASK_COLOUR, MASK_OFFSET, MASK_CORNER_RADIUS);
         }
