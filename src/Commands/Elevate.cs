@@ -96,19 +96,19 @@ namespace TELSAZO.Grade.Commands
             #region Input Objects
 
             // Make a general object picker so we can get as many objects as we'd like...
-            GetObject curve_selection_getter = new GetObject()
+            GetObject object_selection_getter = new GetObject()
             {
                 GeometryFilter = ObjectType.Point | ObjectType.PointSet | ObjectType.Curve | ObjectType.Surface | ObjectType.Brep | ObjectType.Mesh
                     | ObjectType.Light | ObjectType.Annotation | ObjectType.InstanceReference | ObjectType.TextDot | ObjectType.Hatch
                     | ObjectType.SubD | ObjectType.BrepLoop | ObjectType.BrepVertex | ObjectType.Extrusion
             };
-            curve_selection_getter.SetCommandPrompt(Strings.GTElevate_01);
-            curve_selection_getter.EnablePreSelect(true, true);
-            curve_selection_getter.EnableClearObjectsOnEntry(false);
+            object_selection_getter.SetCommandPrompt(Strings.GTElevate_01);
+            object_selection_getter.EnablePreSelect(true, true);
+            object_selection_getter.EnableClearObjectsOnEntry(false);
             // A maximum of 0 places no upper limit on how many objects can be selected.
-            curve_selection_getter.GetMultiple(1, 0);
+            object_selection_getter.GetMultiple(1, 0);
 
-            if (curve_selection_getter.ObjectCount < 1) { return Result.Cancel; }
+            if (object_selection_getter.ObjectCount < 1) { return Result.Cancel; }
 
             #endregion
 
@@ -177,7 +177,7 @@ namespace TELSAZO.Grade.Commands
             // 12.5 move every object up by 2.5.
             Transform transformation = Transform.Translation(new Vector3d(0, 0, desired_elevation - current_elevation));
 
-            foreach (ObjRef geometry in curve_selection_getter.Objects())
+            foreach (ObjRef geometry in object_selection_getter.Objects())
             {
                 // This works with both curves and points
                 doc.Objects.Transform(geometry.ObjectId, transformation, true);
