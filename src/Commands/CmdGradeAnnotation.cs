@@ -96,9 +96,7 @@ namespace TELSAZO.Grade.Commands
 				if(!LicenceManagement.EnsureUserHasAcceptedEULA(PlugIn))
 					return Result.Failure;
 				
-				Result logic_result = this.CommandLogic(doc, mode);
-
-				return logic_result;
+				return this.CommandLogic(doc, mode);
 			}
 			catch(Exception ex)
 			{
