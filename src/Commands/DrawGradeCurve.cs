@@ -216,7 +216,7 @@ namespace TELSAZO.Grade.Commands
 
                 int opt_delete_index = gp_ele2.AddOptionToggle(Strings.DeleteInputOption, ref opt_delete);
                 int opt_width_index = gp_ele2.AddOptionDouble(Strings.Width, ref opt_width);
-                int opt_fill_type_index = gp_ele2.AddOptionEnumList(Strings.GradeMode, GradeInputMode);
+                int opt_grade_mode_index = gp_ele2.AddOptionEnumList(Strings.GradeMode, GradeInputMode);
 
                 int opt_set_surface_index;
                 int opt_set_batter_index;
@@ -240,7 +240,7 @@ namespace TELSAZO.Grade.Commands
                     if (option != null)
                     {
                         if (option.Index == opt_width_index) Width = opt_width.CurrentValue;
-                        if (option.Index == opt_fill_type_index)
+                        if (option.Index == opt_grade_mode_index)
                         {
                             GradeInputMode = gp_ele2.GetSelectedEnumValue<CalviViaInputMode>();
                             string txt = GradeInputMode == CalviViaInputMode.Elevation ? Strings.InputElevation : Strings.InputGrade;
