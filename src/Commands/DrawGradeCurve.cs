@@ -402,8 +402,7 @@ namespace TELSAZO.Grade.Commands
             e.Display.DrawDirectionArrow(path_centreline_flat.PointAtEnd, path_centreline.TangentAtEnd, marker_colour);
             e.Display.DrawDirectionArrow(path_centreline_flat.PointAtStart, path_centreline.TangentAtStart, marker_colour);
 
-            string ss = e.CurrentPoint.Z.ToString("0.##");
-            e.Display.DrawDot(path_centreline_flat.PointAtStart, ss);
+            e.Display.DrawDot(path_centreline_flat.PointAtStart, e.CurrentPoint.Z.ToString("0.##"));
         }
 
         private void SelectEndElevation_DynamicDraw(object sender, GetPointDrawEventArgs e)
@@ -477,8 +476,7 @@ namespace TELSAZO.Grade.Commands
 
             e.Display.DrawDot(path_centreline_graded.PointAtStart, path_start_elevation_string);
             e.Display.DrawDot(path_centreline_graded.PointAt(0.5), grade.GradeString);
-            string ss = e.CurrentPoint.Z.ToString("0.##");
-            e.Display.DrawDot(path_centreline_graded.PointAtEnd, ss);
+            e.Display.DrawDot(path_centreline_graded.PointAtEnd, e.CurrentPoint.Z.ToString("0.##"));
         }
     }
 }
