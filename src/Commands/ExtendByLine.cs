@@ -112,12 +112,12 @@ namespace TELSAZO.Grade.Commands
 
             // We can assume that the curve will always be flat in the Z axis so we can always calculate using the XY WorldPlane
             // Get the frame, and find out if this is at the start or end of the line (i.e. ->Y connection)
-            int is_start = Math.Abs(extend_curve.Domain[0] - T_select) > Math.Abs(extend_curve.Domain[1] - T_select) ? 1 : 0;
-            extend_curve.FrameAt(extend_curve.Domain[is_start], out Plane original_plane);
+            int nearer_end_index = Math.Abs(extend_curve.Domain[0] - T_select) > Math.Abs(extend_curve.Domain[1] - T_select) ? 1 : 0;
+            extend_curve.FrameAt(extend_curve.Domain[nearer_end_index], out Plane original_plane);
             // A plane built from the tangent and the world Z axis stands vertical and faces along
             // the curve, so only crossings in plan are found.
             Plane construct_plane = new Plane(original_plane.Origin, original_plane.XAxis, Plane.WorldXY.ZAxis);
-            extend_curve.PerpendicularFrameAt(extend_curve.Domain[is_start], out Plane projected_plane);
+            extend_curve.PerpendicularFrameAt(extend_curve.Domain[nearer_end_index], out Plane projected_plane);
 
             var intersection_events = Intersection.CurvePlane(construction_curve, construct_plane, doc.ModelAbsoluteTolerance);
 
