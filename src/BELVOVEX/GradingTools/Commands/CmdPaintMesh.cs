@@ -65,24 +65,24 @@ namespace BELVOVEX.GradingTools.Commands {
             }
             var meshLayer = doc.Layers.GetGeneratedTINLayer();
             var objectsSettings = new ObjectEnumeratorSettings() { ObjectTypeFilter = ObjectType.Mesh, LayerIndexFilter = meshLayer.Index};
-            var hobjs = doc.Objects.FindByFilter(objectsSettings);
+            var meshobjs = doc.Objects.FindByFilter(objectsSettings);
 
             var objectsSettings2 = new ObjectEnumeratorSettings() { ObjectTypeFilter = ObjectType.Hatch};
-            var hobjs2 = doc.Objects.FindByFilter(objectsSettings2);
+            var hatchobjs = doc.Objects.FindByFilter(objectsSettings2);
             // With no mesh on the generated layer there is nothing to split.
-            if (hobjs.Length == 0) {
+            if (meshobjs.Length == 0) {
                 return Result.Failure;
             }
-            for(var i=0;i<hobjs.Length;++i) {
+            for(var i=0;i<meshobjs.Length;++i) {
                 // Groups are per mesh; each mesh yields its own set of pieces.
                 map.Clear();
-                var meshobj = hobjs[i] as MeshObject;
+                var meshobj = meshobjs[i] as MeshObject;
                 var mesh = meshobj.MeshGeometry;
                 for(int j=0;j<mesh.Faces.Count();++j) {
                     var meshface = mesh.Faces[j];
                     // search hatch
                     Point3d tpt = mesh.Faces.GetFaceCenter(j);
-                    Guid mid = FindMatchMaterialId(doc, hobjs2, tpt);
+                    Guid mid = FindMatchMaterialId(doc, hatchobjs, tpt);
                     if (!map.ContainsKey(mid)) {
                         map.Add(mid, new List<int>());
                     }
