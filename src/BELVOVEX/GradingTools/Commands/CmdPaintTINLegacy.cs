@@ -92,8 +92,8 @@ namespace BELVOVEX.GradingTools.Commands
             });
             // The descending-area order sets which hatch wins for overlapping regions; see the
             // face loop below.
-            var hatchObjsAsc = hatchObjs.OrderByDescending(o => AreaMassProperties.Compute(((HatchObject)o).HatchGeometry).Area).ToArray();
-            var hatchObjectsToPaintWith = Array.ConvertAll(hatchObjsAsc, item => (HatchObject)item);
+            var hatchObjsDesc = hatchObjs.OrderByDescending(o => AreaMassProperties.Compute(((HatchObject)o).HatchGeometry).Area).ToArray();
+            var hatchObjectsToPaintWith = Array.ConvertAll(hatchObjsDesc, item => (HatchObject)item);
 
             // Check there are TINs to paint
             if (meshObjectsToPaint.Length == 0) return Result.Nothing;
