@@ -222,7 +222,7 @@ namespace TELSAZO.Grade.Commands
                     break;
             }
             var meshes = new List<Mesh>();
-            var use_vis_odo = new Dictionary<Guid, bool>();
+            var was_hidden = new Dictionary<Guid, bool>();
             if (_object_source == TELSAZOObjectSource.Layer)
             {
                 if (doc.Layers.GetGeneratedTINLayerExists())
@@ -234,7 +234,7 @@ namespace TELSAZO.Grade.Commands
                         meshes.AddRange(ro.GetMeshes(MeshType.Default));
                         // Stores whether the object was hidden before, so only objects that were
                         // visible are shown again afterwards.
-                        use_vis_odo[ro.Id] = ro.IsHidden;
+                        was_hidden[ro.Id] = ro.IsHidden;
                     }
                 }
             }
@@ -262,7 +262,7 @@ namespace TELSAZO.Grade.Commands
                     // hidden nor restored.
                     if (ro.IsMeshable(MeshType.Default))
                     {
-                        use_vis_odo[ro.Id] = ro.IsHidden;
+                        was_hidden[ro.Id] = ro.IsHidden;
                         if (ro.ObjectType == ObjectType.Mesh)
                         {
                             meshes.Add((ro as MeshObject).MeshGeometry);
@@ -282,7 +282,7 @@ namespace TELSAZO.Grade.Commands
             {
                 return Result.Failure;
             }
-            foreach (var id_vis in use_vis_odo)
+            foreach (var id_vis in was_hidden)
             {
                 // Hides the originals so that only the coloured copies from the conduit are
                 // visible.
@@ -296,7 +296,7 @@ namespace TELSAZO.Grade.Commands
             // is ignored.
             RhinoGet.GetString(Language.Strings.EnterToContinue, true, ref s);
 
-            foreach (var id_vis in use_vis_odo)
+            foreach (var id_vis in was_hidden)
             {
                 // Objects that were already hidden stay hidden.
                 if (id_vis.Value == false)
