@@ -75,18 +75,18 @@ namespace BELVOVEX.GradingTools.Commands
             // Each entry's Materialindex is read by position, so the array is taken to hold one
             // mapping per face of the compacted mesh, in face order. A null or empty result adds
             // nothing and leaves the input meshes in place.
-            MeshFaceMaterialMapping[] FaceMaterialColors = mesh.PaintTINMeshByHatchLayer(hatchObjects, tolerance: 10);
-            if (FaceMaterialColors == null)
+            MeshFaceMaterialMapping[] faceMaterialMappings = mesh.PaintTINMeshByHatchLayer(hatchObjects, tolerance: 10);
+            if (faceMaterialMappings == null)
             {
                 return Result.Nothing;
             }
-            if (FaceMaterialColors.Length == 0)
+            if (faceMaterialMappings.Length == 0)
                 return Result.Nothing;
             Dictionary<int, List<int>> materialIndicesUsed = new Dictionary<int, List<int>>();
             List<int> faceIndicesWithoutAMaterial = new List<int>();
-            for (int i = 0; i < FaceMaterialColors.Length; i++)
+            for (int i = 0; i < faceMaterialMappings.Length; i++)
             {
-                int materialIndex = FaceMaterialColors[i].Materialindex;
+                int materialIndex = faceMaterialMappings[i].Materialindex;
                 // -1 marks a face that no hatch covers. Such faces go into one mesh with the
                 // layer's default material and no material index set.
                 if (materialIndex == -1)
