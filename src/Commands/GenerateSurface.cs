@@ -884,7 +884,7 @@ namespace TELSAZO.Grade.Commands
 
                     if (contour_cutter_intersections.Count > 0)
                     {
-                        var split_breps = new List<double>();
+                        var split_parameters = new List<double>();
 
                         foreach (var split_event in contour_cutter_intersections)
                         {
@@ -895,11 +895,11 @@ namespace TELSAZO.Grade.Commands
                             // sphere become the split points.
                             if (Intersection.CurveBrep(main, breps, doc.ModelAbsoluteTolerance, doc.ModelAngleToleranceRadians, out double[] res))
                             {
-                                split_breps.AddRange(res);
+                                split_parameters.AddRange(res);
                             }
                         }
 
-                        var split_curves = main.Split(split_breps);
+                        var split_curves = main.Split(split_parameters);
 
                         var final = new List<Curve>();
 
