@@ -216,7 +216,7 @@ namespace TELSAZO.Grade.Commands
 
                 int opt_delete_index = gp_ele2.AddOptionToggle(Strings.DeleteInputOption, ref opt_delete);
                 int opt_width_index = gp_ele2.AddOptionDouble(Strings.Width, ref opt_width);
-                int opt_fill_type_index = gp_ele2.AddOptionEnumList(Strings.GradeMode, GradeInputMode);
+                int opt_grade_mode_index = gp_ele2.AddOptionEnumList(Strings.GradeMode, GradeInputMode);
 
                 int opt_set_surface_index;
                 int opt_set_batter_index;
@@ -240,7 +240,7 @@ namespace TELSAZO.Grade.Commands
                     if (option != null)
                     {
                         if (option.Index == opt_width_index) Width = opt_width.CurrentValue;
-                        if (option.Index == opt_fill_type_index)
+                        if (option.Index == opt_grade_mode_index)
                         {
                             GradeInputMode = gp_ele2.GetSelectedEnumValue<CalviViaInputMode>();
                             string txt = GradeInputMode == CalviViaInputMode.Elevation ? Strings.InputElevation : Strings.InputGrade;
@@ -402,8 +402,7 @@ namespace TELSAZO.Grade.Commands
             e.Display.DrawDirectionArrow(path_centreline_flat.PointAtEnd, path_centreline.TangentAtEnd, marker_colour);
             e.Display.DrawDirectionArrow(path_centreline_flat.PointAtStart, path_centreline.TangentAtStart, marker_colour);
 
-            string ss = e.CurrentPoint.Z.ToString("0.##");
-            e.Display.DrawDot(path_centreline_flat.PointAtStart, ss);
+            e.Display.DrawDot(path_centreline_flat.PointAtStart, e.CurrentPoint.Z.ToString("0.##"));
         }
 
         private void SelectEndElevation_DynamicDraw(object sender, GetPointDrawEventArgs e)
@@ -477,8 +476,7 @@ namespace TELSAZO.Grade.Commands
 
             e.Display.DrawDot(path_centreline_graded.PointAtStart, path_start_elevation_string);
             e.Display.DrawDot(path_centreline_graded.PointAt(0.5), grade.GradeString);
-            string ss = e.CurrentPoint.Z.ToString("0.##");
-            e.Display.DrawDot(path_centreline_graded.PointAtEnd, ss);
+            e.Display.DrawDot(path_centreline_graded.PointAtEnd, e.CurrentPoint.Z.ToString("0.##"));
         }
     }
 }
