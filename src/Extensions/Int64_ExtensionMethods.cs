@@ -12,7 +12,7 @@ namespace TELSAZO.Grade.Extensions
         {
             // The enum's ordinal is the power of 1024; for example 1572864 with MB gives "1.50
             // MB".
-            return (value / (double)Math.Pow(1024, (Int64)unit)).ToString("0.00") + " " + unit.ToString();   
+            return (value / Math.Pow(1024, (Int64)unit)).ToString("0.00") + " " + unit.ToString();   
         }
 
         public enum SizeUnits
