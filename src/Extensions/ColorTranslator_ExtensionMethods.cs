@@ -23,12 +23,12 @@ namespace TELSAZO.Grade.Extensions
                 float v1; float v2;
                 // Hue is normalised to 0 to 1 so the one-third offsets below shift it by 120
                 // degrees per channel.
-                float hf = ((float)hsl.H) / 360f;
+                float hf = hsl.H / 360f;
                 v2 = hsl.L < 0.5 ? hsl.L * (1 + hsl.S) : hsl.L + hsl.S - hsl.L * hsl.S;
                 v1 = 2 * hsl.L - v2;
-                r = (byte)(255 * HueToRGB(v1, v2, hf + ((float)1 / (float)3)));
+                r = (byte)(255 * HueToRGB(v1, v2, hf + (1f / 3f)));
                 g = (byte)(255 * HueToRGB(v1, v2, hf));
-                b = (byte)(255 * HueToRGB(v1, v2, hf - ((float)1 / (float)3)));
+                b = (byte)(255 * HueToRGB(v1, v2, hf - (1f / 3f)));
             }
             return new RGB(r, g, b);
         }
@@ -52,7 +52,7 @@ namespace TELSAZO.Grade.Extensions
                 return v2;
 
             if ((3 * vH) < 2)
-                return (v1 + (v2 - v1) * ((float)(2f / 3f) - vH) * 6);
+                return (v1 + (v2 - v1) * (2f / 3f - vH) * 6);
 
             return v1;
         }
