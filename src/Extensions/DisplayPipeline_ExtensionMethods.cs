@@ -38,7 +38,7 @@ namespace TELSAZO.Grade.Extensions
             {
                 // Centred text gets the mask centred on the measured box, with the offset added
                 // once to the total size.
-                dp.DrawRoundedRectangle(new System.Drawing.PointF(dashed.X + (float)(dashed.Width * 0.5), dashed.Y + (float)(dashed.Height * 0.5)), dashed.Width + (float)maskOffset, Math.Abs(dashed.Height) + (float)maskOffset, cornerRadius,
+                dp.DrawRoundedRectangle(new System.Drawing.PointF(dashed.X + (float)(dashed.Width * 0.5), dashed.Y + (float)(dashed.Height * 0.5)), dashed.Width + maskOffset, Math.Abs(dashed.Height) + maskOffset, cornerRadius,
                     maskColour, 0, maskColour);
             }
             else
