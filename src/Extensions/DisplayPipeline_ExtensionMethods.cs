@@ -32,20 +32,20 @@ namespace TELSAZO.Grade.Extensions
         {
             // Text is measured with the same height and face used to draw it, so the mask fits the
             // glyphs.
-            Rectangle dashed = dp.Measure2dText(text, point, true, 0, font.Height, font.FontFamily.Name);
+            Rectangle textBounds = dp.Measure2dText(text, point, true, 0, font.Height, font.FontFamily.Name);
 
             if (middleJustified)
             {
                 // Centred text gets the mask centred on the measured box, with the offset added
                 // once to the total size.
-                dp.DrawRoundedRectangle(new System.Drawing.PointF(dashed.X + (float)(dashed.Width * 0.5), dashed.Y + (float)(dashed.Height * 0.5)), dashed.Width + maskOffset, Math.Abs(dashed.Height) + maskOffset, cornerRadius,
+                dp.DrawRoundedRectangle(new System.Drawing.PointF(textBounds.X + (float)(textBounds.Width * 0.5), textBounds.Y + (float)(textBounds.Height * 0.5)), textBounds.Width + maskOffset, Math.Abs(textBounds.Height) + maskOffset, cornerRadius,
                     maskColour, 0, maskColour);
             }
             else
             {
                 // Otherwise the mask is anchored at the box's right edge and padded by the offset
                 // on both sides.
-                dp.DrawRoundedRectangle(new System.Drawing.PointF((float)dashed.X + (float)dashed.Width, (float)dashed.Y), dashed.Width + (maskOffset * 2), Math.Abs(dashed.Height) + (maskOffset * 2), cornerRadius,
+                dp.DrawRoundedRectangle(new System.Drawing.PointF((float)textBounds.X + (float)textBounds.Width, (float)textBounds.Y), textBounds.Width + (maskOffset * 2), Math.Abs(textBounds.Height) + (maskOffset * 2), cornerRadius,
                     maskColour, 0, maskColour);
             }
             // Drawn after the mask so the text sits on top of it.
