@@ -309,7 +309,7 @@ namespace TELSAZO.Grade.Common
                 // Run divided by rise, rounded to two places. Rise 0.5 over length 10 gives 20, so
                 // "1:20". A downhill pair, with origin higher, is given a negative sign that the
                 // string drops through Math.Abs.
-                temp_grade_gradient = (double)Decimal.Round(1 / (decimal)temp_rise * length.ToDecimal(out _), 2);
+                temp_grade_gradient = (double)Decimal.Round(1 / temp_rise * length.ToDecimal(out _), 2);
                 if (temp_grade_gradient == 0)
                 {
                     // A rise so large against the run that the ratio rounds to 0.00 is reported as
@@ -329,7 +329,7 @@ namespace TELSAZO.Grade.Common
                 }
             }
 
-            GradeCalculationResult temp_calculation = new GradeCalculationResult
+            return new GradeCalculationResult
             {
                 Grade = temp_grade_gradient,
                 GradeRounded = temp_grade_rounded,
@@ -340,7 +340,6 @@ namespace TELSAZO.Grade.Common
                 RLStartString = temp_rl_start_string,
                 RLEndString = temp_rl_end_string,
             };
-            return temp_calculation;
         }
 
         internal static double CalculateGradeAngleDegree(double run, double rise)
