@@ -9,8 +9,7 @@ namespace TELSAZO.Grade.Extensions
         public static decimal TruncateDecimal(this decimal value, int precision)
         {
             decimal step = (decimal)System.Math.Pow(10, precision);
-            decimal tmp = System.Math.Truncate(step * value);
-            return tmp / step;
+            return System.Math.Truncate(step * value) / step;
         }
     }
 }
