@@ -114,9 +114,7 @@ namespace TELSAZO.Grade.Utilities
 			}
 			
 			// If there are multiple meshes, combine them and return a single mesh
-			var combinedMesh = CombineMeshes(mesh);
-			
-			return combinedMesh;
+			return CombineMeshes(mesh);
 		}
 	}
 }
