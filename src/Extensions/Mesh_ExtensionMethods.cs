@@ -249,13 +249,13 @@ namespace TELSAZO.Grade.Extensions
 
             // Iterate through the objects once (as this seems faster than doing a single iteration of 
             // each face for each hatch below)
-            for (var ignore = 0; ignore < hatches.Length; ignore++)
+            for (var i = 0; i < hatches.Length; i++)
             {
-                var hatchObject = hatches[ignore];
+                var hatchObject = hatches[i];
 
                 if (progress != null)
                 {
-                    progress(1, $"Processing ({ignore} of {hatches.Length}):{hatchObject.Id}");
+                    progress(1, $"Processing ({i} of {hatches.Length}):{hatchObject.Id}");
                 }
 
                 var rm = doc.Layers[hatchObject.Attributes.LayerIndex].RenderMaterial;
