@@ -36,12 +36,12 @@ namespace TELSAZO.Grade.Extensions
     {
         public MeshFaceMaterialMapping(Point3d face_centre, int material_index = -1)
         {
-            this.Materialindex = material_index;
+            this.MaterialIndex = material_index;
             this.FaceCentre = face_centre;
 
         }
 
-        public int Materialindex { get; set; }
+        public int MaterialIndex { get; set; }
         public Point3d FaceCentre { get; set; }
     }
 }

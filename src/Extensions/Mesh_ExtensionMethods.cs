@@ -277,7 +277,7 @@ namespace TELSAZO.Grade.Extensions
                         .Where(p =>
                             (p.o.FaceCentre.X >= bbx.Min.X) && (p.o.FaceCentre.X <= bbx.Max.X) &&
                             (p.o.FaceCentre.Y >= bbx.Min.Y) && (p.o.FaceCentre.Y <= bbx.Max.Y) &&
-                            (p.o.Materialindex == -1)
+                            (p.o.MaterialIndex == -1)
                         )
                         .Select(p => p.index)
                         .ToArray();
@@ -326,11 +326,11 @@ namespace TELSAZO.Grade.Extensions
 
                             if (material is not null)
                             {
-                                meshFaceMaterialMapping[faceIndex].Materialindex = material.Index;
+                                meshFaceMaterialMapping[faceIndex].MaterialIndex = material.Index;
                             }
                             else
                             {
-                                meshFaceMaterialMapping[faceIndex].Materialindex = -1;
+                                meshFaceMaterialMapping[faceIndex].MaterialIndex = -1;
                             }
                         }
                     }

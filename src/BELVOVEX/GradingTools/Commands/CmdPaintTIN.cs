@@ -72,7 +72,7 @@ namespace BELVOVEX.GradingTools.Commands
             mesh.Vertices.CullUnused();
             mesh.Compact();
             mesh.VertexColors.CreateMonotoneMesh(Color.White);
-            // Each entry's Materialindex is read by position, so the array is taken to hold one
+            // Each entry's MaterialIndex is read by position, so the array is taken to hold one
             // mapping per face of the compacted mesh, in face order. A null or empty result adds
             // nothing and leaves the input meshes in place.
             MeshFaceMaterialMapping[] FaceMaterialColors = mesh.PaintTINMeshByHatchLayer(hatchObjects, tolerance: 10);
@@ -86,7 +86,7 @@ namespace BELVOVEX.GradingTools.Commands
             List<int> faceIndicesWithoutAMaterial = new List<int>();
             for (int i = 0; i < FaceMaterialColors.Length; i++)
             {
-                int materialIndex = FaceMaterialColors[i].Materialindex;
+                int materialIndex = FaceMaterialColors[i].MaterialIndex;
                 // -1 marks a face that no hatch covers. Such faces go into one mesh with the
                 // layer's default material and no material index set.
                 if (materialIndex == -1)
