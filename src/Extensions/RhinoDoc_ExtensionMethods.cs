@@ -74,12 +74,12 @@ namespace TELSAZO.Grade.Extensions
                     linear = (LinearDimensionObject)annotation;
                 }
                 
-                TELSAZOObjectSource souce_type = udict.GetTELSAZOObjectSource();
+                TELSAZOObjectSource source_type = udict.GetTELSAZOObjectSource();
 
 
                 // For a source type that is neither Layer nor Object, source_objects keeps
                 // whatever the previous annotation used.
-                switch(souce_type)
+                switch(source_type)
                 {
                     case TELSAZOObjectSource.Layer:
                         source_objects = generated_tins;
