@@ -385,9 +385,9 @@ namespace TELSAZO.Grade.Extensions
 
         public static Layer GetGeneratedBatterToe2dLayer(this LayerTable table)
         {
-            var batter_top_2d_name = CalviViaPlugIn.Instance.DocumentSettings.GetGeneratedBatterToe2dLayerName();
+            var batter_toe_2d_name = CalviViaPlugIn.Instance.DocumentSettings.GetGeneratedBatterToe2dLayerName();
 
-            return table.FindOrCreateWithDefaults(batter_top_2d_name);
+            return table.FindOrCreateWithDefaults(batter_toe_2d_name);
         }
 
         public static Layer GetContourLableGuideLayer(this LayerTable table)
