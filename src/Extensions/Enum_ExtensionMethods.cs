@@ -23,11 +23,11 @@ namespace TELSAZO.Grade.Extensions
         public static List<KeyValuePair<string, int>> GetEnumArray(Enum enumeration)
         {
             var list = new List<KeyValuePair<string, int>>();
-            var enum_types = Enum.GetNames(enumeration.GetType());
+            var enum_names = Enum.GetNames(enumeration.GetType());
             var enum_values = Enum.GetValues(enumeration.GetType());
-            for (int cnt = 0; cnt < enum_types.Length - 1; cnt++)
+            for (int cnt = 0; cnt < enum_names.Length - 1; cnt++)
             {
-                list.Add(new KeyValuePair<string, int>(enum_types[cnt], (int)enum_values.GetValue(cnt)));
+                list.Add(new KeyValuePair<string, int>(enum_names[cnt], (int)enum_values.GetValue(cnt)));
             }
 
             return list;
