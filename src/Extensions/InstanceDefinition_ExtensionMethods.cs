@@ -16,9 +16,9 @@ namespace TELSAZO.Grade.Extensions
             // Definitions that were never marked read as not being a section.
             return idef.UserDictionary.GetBool("telsazo.grade.issection", false);
         }
-        public static void SetIsSection(this InstanceDefinition idef, bool dynamic)
+        public static void SetIsSection(this InstanceDefinition idef, bool is_section)
         {
-            idef.UserDictionary.Set("telsazo.grade.issection", dynamic);
+            idef.UserDictionary.Set("telsazo.grade.issection", is_section);
         }
 
         public static int GetTargetScale(this InstanceDefinition idef)
