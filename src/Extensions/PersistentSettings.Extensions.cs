@@ -42,16 +42,16 @@ internal static class PersistentSettings_ExtensionMethods
     /// Multipliers for positioning feedback text relative to the text size: 0.8 horizontally and
     /// 0.5 vertically.
     /// </summary>
-    public static double GetUITextXOffsetMultiplier(this PersistentSettings settings) => 0.8;
+    public static double GetUITextXOffsetMultiplier(this PersistentSettings settings) => SettingDefaultValues.UI_TEXT_OFFSET_X_MULTIPLIER_DEFAULT;
 
-    public static double GetUITextYOffsetMultiplier(this PersistentSettings settings) => 0.5;
+    public static double GetUITextYOffsetMultiplier(this PersistentSettings settings) => SettingDefaultValues.UI_TEXT_OFFSET_Y_MULTIPLIER_DEFAULT;
 
     /// <summary>
     /// Mask padding and corner radius, in the units used by the drawing code that consumes them.
     /// </summary>
-    public static float GetUIMaskOffset(this PersistentSettings settings) => 7.0f;
+    public static float GetUIMaskOffset(this PersistentSettings settings) => SettingDefaultValues.UI_MASK_OFFSET_DEFAULT;
     
-    public static float GetUIMaskCornerRadius(this PersistentSettings settings) => 8.0f;
+    public static float GetUIMaskCornerRadius(this PersistentSettings settings) => SettingDefaultValues.UI_MASK_CORNER_RADIUS_DEFAULT;
 
     public static Color GetUIFeedbackTextColour(this PersistentSettings settings) => SettingDefaultValues.UI_FEEDBACK_TEXT_COLOUR_DEFAULT;
 
@@ -94,14 +94,14 @@ internal static class PersistentSettings_ExtensionMethods
     /// Falls back to 1000 when the key is missing or is not an integer. This matches the seeded
     /// default.
     /// </summary>
-    public static int GetContourIncrementMajor(this PersistentSettings settings) => settings.TryGetInteger("ContourIncrementMajor", out int result) ? result : 1000;
+    public static int GetContourIncrementMajor(this PersistentSettings settings) => settings.TryGetInteger("ContourIncrementMajor", out int result) ? result : SettingDefaultValues.CONTOUR_INCREMENT_MAJOR_DEFAULT;
 
     public static void SetContourIncrementMajor(this PersistentSettings settings, int value) => settings.SetInteger("ContourIncrementMajor", value);
 
     /// <summary>
     /// Falls back to 100, one tenth of the major increment's fallback.
     /// </summary>
-    public static int GetContourIncrementMinor(this PersistentSettings settings) => settings.TryGetInteger("ContourIncrementMinor", out int result) ? result : 100;
+    public static int GetContourIncrementMinor(this PersistentSettings settings) => settings.TryGetInteger("ContourIncrementMinor", out int result) ? result : SettingDefaultValues.CONTOUR_INCREMENT_MINOR_DEFAULT;
 
     public static void SetContourIncrementMinor(this PersistentSettings settings, int value) => settings.SetInteger("ContourIncrementMinor", value);
 
@@ -131,21 +131,21 @@ internal static class PersistentSettings_ExtensionMethods
     /// </summary>
     /// <param name="settings"></param>
     /// <returns></returns>
-    public static int GetTargetUnitsLinearResolution(this PersistentSettings settings) => settings.TryGetInteger("TargetUnitsLinearResolution", out int result) ? result : 2;
+    public static int GetTargetUnitsLinearResolution(this PersistentSettings settings) => settings.TryGetInteger("TargetUnitsLinearResolution", out int result) ? result : SettingDefaultValues.TARGET_UNITS_LINEAR_RESOLUTION_DEFAULT;
 
     public static void SetTargetUnitsLinearResolution(this PersistentSettings settings, int value) => settings.SetInteger("TargetUnitsLinearResolution", value);
 
     /// <summary>
     /// Falls back to 1. The office preset sets it to 3.
     /// </summary>
-    public static int GetContourSmoothingSteps(this PersistentSettings settings) => settings.TryGetInteger("ContourSmoothingSteps", out int result) ? result : 1;
+    public static int GetContourSmoothingSteps(this PersistentSettings settings) => settings.TryGetInteger("ContourSmoothingSteps", out int result) ? result : SettingDefaultValues.CONTOUR_SMOOTHING_STEPS_DEFAULT;
 
     public static void SetContourSmoothingSteps(this PersistentSettings settings, int value) => settings.SetInteger("ContourSmoothingSteps", value);
 
     /// <summary>
     /// Falls back to 50, the same value the preset and the seeded default use.
     /// </summary>
-    public static int GetDefaultSectionScale(this PersistentSettings settings) => settings.TryGetInteger("DefaultSectionScale", out int result) ? result : 50;
+    public static int GetDefaultSectionScale(this PersistentSettings settings) => settings.TryGetInteger("DefaultSectionScale", out int result) ? result : SettingDefaultValues.DEFAULT_SECTION_SCALE_DEFAULT;
 
     public static void SetDefaultSectionScale(this PersistentSettings settings, int value) => settings.SetInteger("DefaultSectionScale", value);
 
@@ -174,7 +174,7 @@ internal static class PersistentSettings_ExtensionMethods
     /// </summary>
     /// <param name="settings"></param>
     /// <returns></returns>
-    public static double GetPolylineConvertMinLength(this PersistentSettings settings) => settings.TryGetDouble("PolylineConvertMinLength", out double result) ? result : 200.0;
+    public static double GetPolylineConvertMinLength(this PersistentSettings settings) => settings.TryGetDouble("PolylineConvertMinLength", out double result) ? result : SettingDefaultValues.POLYLINE_CONVERT_MIN_LENGTH_DEFAULT;
 
     public static void SetPolylineConvertMinLength(this PersistentSettings settings, double value) => settings.SetDouble("PolylineConvertMinLength", value);
 
@@ -183,7 +183,7 @@ internal static class PersistentSettings_ExtensionMethods
     /// </summary>
     /// <param name="settings"></param>
     /// <returns></returns>
-    public static double GetPolylineConvertMaxLength(this PersistentSettings settings) => settings.TryGetDouble("PolylineConvertMaxLength", out double result) ? result : 1000.0;
+    public static double GetPolylineConvertMaxLength(this PersistentSettings settings) => settings.TryGetDouble("PolylineConvertMaxLength", out double result) ? result : SettingDefaultValues.POLYLINE_CONVERT_MAX_LENGTH_DEFAULT;
 
     public static void SetPolylineConvertMaxLength(this PersistentSettings settings, double value) => settings.SetDouble("PolylineConvertMaxLength", value);
 
@@ -573,25 +573,25 @@ internal static class PersistentSettings_ExtensionMethods
         settings.SetWithDefault("UILineColourTertiary", SettingDefaultValues.UI_LINE_COLOUR_TERTIARY_DEFAULT, force);
         settings.SetWithDefault("UIMarkerColour", SettingDefaultValues.UI_MARKER_COLOR_DEFAULT, force);
         // Widths step down from primary to tertiary: 3, 2, 1.
-        settings.SetWithDefault("UILineWidthPrimary", 3, force);
-        settings.SetWithDefault("UILineWidthSecondary", 2, force);
-        settings.SetWithDefault("UILineWidthTertiary", 1, force);
+        settings.SetWithDefault("UILineWidthPrimary", SettingDefaultValues.UI_LINE_WIDTH_PRIMARY_DEFAULT, force);
+        settings.SetWithDefault("UILineWidthSecondary", SettingDefaultValues.UI_LINE_WIDTH_SECONDARY_DEFAULT, force);
+        settings.SetWithDefault("UILineWidthTertiary", SettingDefaultValues.UI_LINE_WIDTH_TERTIARY_DEFAULT, force);
 
         // document specific settings
-        settings.SetWithDefault("ContourIncrementMajor", 1000, force);
-        settings.SetWithDefault("ContourIncrementMinor", 100, force);
+        settings.SetWithDefault("ContourIncrementMajor", SettingDefaultValues.CONTOUR_INCREMENT_MAJOR_DEFAULT, force);
+        settings.SetWithDefault("ContourIncrementMinor", SettingDefaultValues.CONTOUR_INCREMENT_MINOR_DEFAULT, force);
         settings.SetWithDefault("ContourStyleName", "Contour Label", force);
         // The units are stored as the enum's integer value, so GetTargetUnits reads them back
         // through TryGetEnumValue under the same key.
         settings.SetWithDefault("TargetUnits", (int)UnitSystem.Meters, force);
-        settings.SetWithDefault("TargetUnitsLinearResolution", 2, force);
-        settings.SetWithDefault("ContourSmoothingSteps", 1, force);
-        settings.SetWithDefault("DefaultSectionScale", 50, force);
+        settings.SetWithDefault("TargetUnitsLinearResolution", SettingDefaultValues.TARGET_UNITS_LINEAR_RESOLUTION_DEFAULT, force);
+        settings.SetWithDefault("ContourSmoothingSteps", SettingDefaultValues.CONTOUR_SMOOTHING_STEPS_DEFAULT, force);
+        settings.SetWithDefault("DefaultSectionScale", SettingDefaultValues.DEFAULT_SECTION_SCALE_DEFAULT, force);
         // An empty template path is stored as the starting value, so GetTemplateFilePath returns
         // an empty string rather than a missing key after seeding.
         settings.SetWithDefault("TemplateFilePath", string.Empty, force);
-        settings.SetWithDefault("PolylineConvertMaxLength", 1000.0, force);
-        settings.SetWithDefault("PolylineConvertMinLength", 200.0, force);
+        settings.SetWithDefault("PolylineConvertMaxLength", SettingDefaultValues.POLYLINE_CONVERT_MAX_LENGTH_DEFAULT, force);
+        settings.SetWithDefault("PolylineConvertMinLength", SettingDefaultValues.POLYLINE_CONVERT_MIN_LENGTH_DEFAULT, force);
         settings.SetWithDefault("SectionTextStyleName", "Section Text", force);
         settings.SetWithDefault("P2PGradeStyleName", "P2P Grade", force);
         settings.SetWithDefault("SpotGradeStyleName", "Spot Grade", force);
