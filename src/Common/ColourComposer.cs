@@ -207,7 +207,7 @@ namespace TELSAZO.Grade.Common
             private Interval _source_domain;
             private List<HSLColorStop> _stops;
 
-            private bool _initilised;
+            private bool _initialised;
 
 
             public HSLGradientDefinition(string label, HSL hsl_start, string label_start, HSL hsl_end, string label_end, Interval source_domain)
@@ -221,7 +221,7 @@ namespace TELSAZO.Grade.Common
                     new HSLColorStop(hsl_start, _domain.T0, label_start),
                     new HSLColorStop(hsl_end, _domain.T1, label_end)
                 };
-                _initilised = true;
+                _initialised = true;
             }
 
             public HSLGradientDefinition(string label, HSL hsl_start, HSL hsl_end, Interval source_domain)
@@ -236,7 +236,7 @@ namespace TELSAZO.Grade.Common
                     new HSLColorStop(hsl_end, _domain.T1, "Vertical"),
                 };
 
-                _initilised = true;
+                _initialised = true;
             }
 
             public HSLColorStop[] ColourStops
@@ -244,7 +244,7 @@ namespace TELSAZO.Grade.Common
                 get { return _stops.ToArray(); }
             }
 
-            public bool Initialised { get { return _initilised; } }
+            public bool Initialised { get { return _initialised; } }
 
             public string Label { get { return _label; } }
 
