@@ -165,7 +165,7 @@ namespace TELSAZO.Grade.Common
 
         /// <summary>
         /// Maps linearly from source to target, then rounds to decimalPrecision places. For
-        /// example, pi/4 from 0..pi/2 into 0..1 at precision 2 gives 0.79 / 1... wait, gives 0.5. A
+        /// example, pi/4 from 0..pi/2 into 0..1 at precision 2 gives 0.5. A
         /// source interval of zero length divides by zero.
         /// </summary>
         public static double MapNumberDomain(double sourceNumber, Interval source, Interval target, int decimalPrecision)
