@@ -152,7 +152,7 @@ namespace TELSAZO.Grade.Common
                 plantingAdvice.Garden = false;
                 plantingAdvice.Mowable = false;
                 plantingAdvice.BatterPlanting = false;
-                plantingAdvice.RequiresStabalisation = false;
+                plantingAdvice.RequiresStabilisation = false;
                 plantingAdvice.VerticalPlanting = true;
             }
 
@@ -161,7 +161,7 @@ namespace TELSAZO.Grade.Common
                 plantingAdvice.Garden = true;
                 plantingAdvice.Mowable = true;
                 plantingAdvice.BatterPlanting = false;
-                plantingAdvice.RequiresStabalisation = false;
+                plantingAdvice.RequiresStabilisation = false;
                 plantingAdvice.VerticalPlanting = false;
             }
 
@@ -170,8 +170,8 @@ namespace TELSAZO.Grade.Common
             plantingAdvice.Garden = val > 3.0;
             plantingAdvice.Mowable = val >= 6.0;
             plantingAdvice.BatterPlanting = val <= 3.0 && val > 0.2;
-            // Values from 0.2 to 2 set both BatterPlanting and RequiresStabalisation.
-            plantingAdvice.RequiresStabalisation = val <= 2.0 && val >= 0.2;
+            // Values from 0.2 to 2 set both BatterPlanting and RequiresStabilisation.
+            plantingAdvice.RequiresStabilisation = val <= 2.0 && val >= 0.2;
             plantingAdvice.VerticalPlanting = val <= 0.2;
 
             return plantingAdvice;
@@ -190,7 +190,7 @@ namespace TELSAZO.Grade.Common
                 Garden = angle >= slope_domain.Min && angle < 0.3217505449723202,
                 Mowable = angle > 0.16514865781674065,
                 BatterPlanting = angle >= 0.3217505449723202,
-                RequiresStabalisation = angle >= 1.3258176636680326 && angle < 1.5,
+                RequiresStabilisation = angle >= 1.3258176636680326 && angle < 1.5,
                 VerticalPlanting = angle >= 1.5 && angle <= slope_domain.Max
             };
 

@@ -9,7 +9,7 @@ namespace TELSAZO.Grade.Common
         public string Title => Strings.PlantingAnalysis;
 
         internal bool Mowable { get; set; }
-        internal bool RequiresStabalisation { get; set; }
+        internal bool RequiresStabilisation { get; set; }
         internal bool Garden { get; set; }
         internal bool VerticalPlanting { get; set; }
         internal bool BatterPlanting { get; set; }
@@ -24,7 +24,7 @@ namespace TELSAZO.Grade.Common
             get
             {
                 List<(CalviViaAdviceType, string)> temp_advice = new List<(CalviViaAdviceType, string)>();
-                if (RequiresStabalisation == true)
+                if (RequiresStabilisation == true)
                 {
                     temp_advice.Add((CalviViaAdviceType.Warning, Strings.AdviceStabalisationRequired));
                 }
