@@ -162,7 +162,7 @@ namespace TELSAZO.Grade.Commands
             var boundary_layer = doc.Layers.GetBoundaryLayer();
             var inner_boundary_layer = doc.Layers.GetInnerBoundaryLayer();
             var inner_surface_layer = doc.Layers.GetInnerSurfaceLayer();
-            var contour_label_guide_layer = doc.Layers.GetContourLableGuideLayer();
+            var contour_label_guide_layer = doc.Layers.GetContourLabelGuideLayer();
             var mass_layer = doc.Layers.GetMassLayer();
             var paint_layer = doc.Layers.GetPaintLayer();
             var existing_tin_layer = doc.Layers.GetExistingTINLayer();

@@ -436,7 +436,7 @@ namespace TELSAZO.Grade.Extensions
                 { GetInnerSurfaceLayerName(dict), new DefaultLayerSettings() {        Color = Color.MediumVioletRed,PlotWeight = 0.18,  Visible = true, Locked = false } },
                 { GetBatterTopLayerName(dict), new DefaultLayerSettings() {           Color = Color.Green,          PlotWeight = 0.22,  Visible = true, Locked = false } },
                 { GetBatterToeLayerName(dict), new DefaultLayerSettings() {           Color = Color.Teal,           PlotWeight = 0.22,  Visible = true, Locked = false } },
-                { GetContourLableGuideLayerName(dict), new DefaultLayerSettings() {   Color = Color.DarkTurquoise,  PlotWeight = -1,    Visible = true, Locked = false } },
+                { GetContourLabelGuideLayerName(dict), new DefaultLayerSettings() {   Color = Color.DarkTurquoise,  PlotWeight = -1,    Visible = true, Locked = false } },
                 { GetControlLayerName(dict), new DefaultLayerSettings() {             Color = Color.Cyan,           PlotWeight = -1,    Visible = true, Locked = false } },
                 { GetSeamLayerName(dict), new DefaultLayerSettings() {                Color = Color.YellowGreen,    PlotWeight = -1,    Visible = true, Locked = false } },
                 { GetTrimLayerName(dict), new DefaultLayerSettings() {                Color = Color.Turquoise,      PlotWeight = -1,    Visible = true, Locked = false } },
@@ -888,17 +888,17 @@ namespace TELSAZO.Grade.Extensions
         /// The stored key is "LabelGuideLayer", not the method name. Keep it unchanged so existing
         /// files keep their label guide layer.
         /// </summary>
-        public static string GetContourLableGuideLayerName(this ArchivableDictionary dict)
+        public static string GetContourLabelGuideLayerName(this ArchivableDictionary dict)
         {
             if (!dict.ContainsKey("LabelGuideLayer"))
             {
                 dict.Set("LabelGuideLayer",
-                    CalviViaPlugIn.Instance.Settings.GetContourLableGuideLayerName());
+                    CalviViaPlugIn.Instance.Settings.GetContourLabelGuideLayerName());
             }
             return dict.GetString("LabelGuideLayer");
         }
 
-        public static void SetContourLableGuideLayerName(this ArchivableDictionary dict, string value)
+        public static void SetContourLabelGuideLayerName(this ArchivableDictionary dict, string value)
         {
             dict.Set("LabelGuideLayer", value);
         }

@@ -390,9 +390,9 @@ namespace TELSAZO.Grade.Extensions
             return table.FindOrCreateWithDefaults(batter_toe_2d_name);
         }
 
-        public static Layer GetContourLableGuideLayer(this LayerTable table)
+        public static Layer GetContourLabelGuideLayer(this LayerTable table)
         {
-            var contour_label_guide_name = CalviViaPlugIn.Instance.DocumentSettings.GetContourLableGuideLayerName();
+            var contour_label_guide_name = CalviViaPlugIn.Instance.DocumentSettings.GetContourLabelGuideLayerName();
 
             return table.FindOrCreateWithDefaults(contour_label_guide_name);
         }
@@ -483,7 +483,7 @@ namespace TELSAZO.Grade.Extensions
             //create batter layers
             table.GetBatterTopLayer();
             table.GetBatterToeLayer();
-            table.GetContourLableGuideLayer();
+            table.GetContourLabelGuideLayer();
             
             //create generated 3d contour layers
             table.GetGeneratedTINLayer();

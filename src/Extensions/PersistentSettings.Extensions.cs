@@ -231,9 +231,9 @@ internal static class PersistentSettings_ExtensionMethods
     /// The key name differs from the method name ("LabelGuideLayer"). Always read and write it
     /// through this pair so both sides use the same key.
     /// </summary>
-    public static string GetContourLableGuideLayerName(this PersistentSettings settings) => settings.GetString("LabelGuideLayer");
+    public static string GetContourLabelGuideLayerName(this PersistentSettings settings) => settings.GetString("LabelGuideLayer");
 
-    public static void SetContourLableGuideLayerName(this PersistentSettings settings, string value) => settings.SetString("LabelGuideLayer", value);
+    public static void SetContourLabelGuideLayerName(this PersistentSettings settings, string value) => settings.SetString("LabelGuideLayer", value);
 
     public static string GetGeneratedContourMinorLayerName(this PersistentSettings settings) => settings.GetString("GeneratedContourMinorLayer");
 

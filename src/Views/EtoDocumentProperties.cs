@@ -643,7 +643,7 @@ namespace TELSAZO.Grade.Views
         cbxTrimLayer.Text = doc_settings.GetTrimLayerName();
         cbxBatterTopLayer.Text = doc_settings.GetBatterTopLayerName();
         cbxBatterToeLayer.Text = doc_settings.GetBatterToeLayerName();
-        cbxLabelGuideLayer.Text = doc_settings.GetContourLableGuideLayerName();
+        cbxLabelGuideLayer.Text = doc_settings.GetContourLabelGuideLayerName();
         cbxGeneratedTinLayer.Text = doc_settings.GetGeneratedTINLayerName();
         cbxGeneratedContourMinorLayer.Text = doc_settings.GetGeneratedContourMinorLayerName();
         cbxGeneratedContourMinor2dLayer.Text = doc_settings.GetGeneratedContourMinor2dLayerName();
@@ -699,7 +699,7 @@ namespace TELSAZO.Grade.Views
           doc_settings.SetTrimLayerName(cbxTrimLayer.Text);
           doc_settings.SetBatterTopLayerName(cbxBatterTopLayer.Text);
           doc_settings.SetBatterToeLayerName(cbxBatterToeLayer.Text);
-          doc_settings.SetContourLableGuideLayerName(cbxLabelGuideLayer.Text);
+          doc_settings.SetContourLabelGuideLayerName(cbxLabelGuideLayer.Text);
           doc_settings.SetGeneratedTINLayerName(cbxGeneratedTinLayer.Text);
           doc_settings.SetGeneratedContourMinorLayerName(cbxGeneratedContourMinorLayer.Text);
           doc_settings.SetGeneratedContourMinor2dLayerName(cbxGeneratedContourMinor2dLayer.Text);

@@ -623,7 +623,7 @@ namespace TELSAZO.Grade.Views
                 this.cbxTrimLayer.Text = ps.GetTrimLayerName();
                 this.cbxBatterTopLayer.Text = ps.GetBatterTopLayerName();
                 this.cbxBatterToeLayer.Text = ps.GetBatterToeLayerName();
-                this.cbxLabelGuideLayer.Text = ps.GetContourLableGuideLayerName();
+                this.cbxLabelGuideLayer.Text = ps.GetContourLabelGuideLayerName();
                 this.cbxGeneratedTinLayer.Text = ps.GetGeneratedTINLayerName();
                 this.cbxGeneratedContourMinorLayer.Text = ps.GetGeneratedContourMinorLayerName();
                 this.cbxGeneratedContourMinor2dLayer.Text = ps.GetGeneratedContourMinor2dLayerName();
@@ -678,7 +678,7 @@ namespace TELSAZO.Grade.Views
                     ps.SetTrimLayerName(this.cbxTrimLayer.Text);
                     ps.SetBatterTopLayerName(this.cbxBatterTopLayer.Text);
                     ps.SetBatterToeLayerName(this.cbxBatterToeLayer.Text);
-                    ps.SetContourLableGuideLayerName(this.cbxLabelGuideLayer.Text);
+                    ps.SetContourLabelGuideLayerName(this.cbxLabelGuideLayer.Text);
                     ps.SetGeneratedTINLayerName(this.cbxGeneratedTinLayer.Text);
                     ps.SetGeneratedContourMinorLayerName(this.cbxGeneratedContourMinorLayer.Text);
                     ps.SetGeneratedContourMinor2dLayerName(this.cbxGeneratedContourMinor2dLayer.Text);
