@@ -165,7 +165,7 @@ namespace TELSAZO.Grade.Common
 
         /// <summary>
         /// Maps linearly from source to target, then rounds to decimalPrecision places. For
-        /// example, pi/4 from 0..pi/2 into 0..1 at precision 2 gives 0.79 / 1... wait, gives 0.5. A
+        /// example, pi/4 from 0..pi/2 into 0..1 at precision 2 gives 0.5. A
         /// source interval of zero length divides by zero.
         /// </summary>
         public static double MapNumberDomain(double sourceNumber, Interval source, Interval target, int decimalPrecision)
@@ -207,7 +207,7 @@ namespace TELSAZO.Grade.Common
             private Interval _source_domain;
             private List<HSLColorStop> _stops;
 
-            private bool _initilised;
+            private bool _initialised;
 
 
             public HSLGradientDefinition(string label, HSL hsl_start, string label_start, HSL hsl_end, string label_end, Interval source_domain)
@@ -221,7 +221,7 @@ namespace TELSAZO.Grade.Common
                     new HSLColorStop(hsl_start, _domain.T0, label_start),
                     new HSLColorStop(hsl_end, _domain.T1, label_end)
                 };
-                _initilised = true;
+                _initialised = true;
             }
 
             public HSLGradientDefinition(string label, HSL hsl_start, HSL hsl_end, Interval source_domain)
@@ -236,7 +236,7 @@ namespace TELSAZO.Grade.Common
                     new HSLColorStop(hsl_end, _domain.T1, "Vertical"),
                 };
 
-                _initilised = true;
+                _initialised = true;
             }
 
             public HSLColorStop[] ColourStops
@@ -244,7 +244,7 @@ namespace TELSAZO.Grade.Common
                 get { return _stops.ToArray(); }
             }
 
-            public bool Initialised { get { return _initilised; } }
+            public bool Initialised { get { return _initialised; } }
 
             public string Label { get { return _label; } }
 

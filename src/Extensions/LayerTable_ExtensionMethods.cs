@@ -385,14 +385,14 @@ namespace TELSAZO.Grade.Extensions
 
         public static Layer GetGeneratedBatterToe2dLayer(this LayerTable table)
         {
-            var batter_top_2d_name = CalviViaPlugIn.Instance.DocumentSettings.GetGeneratedBatterToe2dLayerName();
+            var batter_toe_2d_name = CalviViaPlugIn.Instance.DocumentSettings.GetGeneratedBatterToe2dLayerName();
 
-            return table.FindOrCreateWithDefaults(batter_top_2d_name);
+            return table.FindOrCreateWithDefaults(batter_toe_2d_name);
         }
 
-        public static Layer GetContourLableGuideLayer(this LayerTable table)
+        public static Layer GetContourLabelGuideLayer(this LayerTable table)
         {
-            var contour_label_guide_name = CalviViaPlugIn.Instance.DocumentSettings.GetContourLableGuideLayerName();
+            var contour_label_guide_name = CalviViaPlugIn.Instance.DocumentSettings.GetContourLabelGuideLayerName();
 
             return table.FindOrCreateWithDefaults(contour_label_guide_name);
         }
@@ -483,7 +483,7 @@ namespace TELSAZO.Grade.Extensions
             //create batter layers
             table.GetBatterTopLayer();
             table.GetBatterToeLayer();
-            table.GetContourLableGuideLayer();
+            table.GetContourLabelGuideLayer();
             
             //create generated 3d contour layers
             table.GetGeneratedTINLayer();

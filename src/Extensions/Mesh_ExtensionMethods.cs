@@ -249,13 +249,13 @@ namespace TELSAZO.Grade.Extensions
 
             // Iterate through the objects once (as this seems faster than doing a single iteration of 
             // each face for each hatch below)
-            for (var ignore = 0; ignore < hatches.Length; ignore++)
+            for (var i = 0; i < hatches.Length; i++)
             {
-                var hatchObject = hatches[ignore];
+                var hatchObject = hatches[i];
 
                 if (progress != null)
                 {
-                    progress(1, $"Processing ({ignore} of {hatches.Length}):{hatchObject.Id}");
+                    progress(1, $"Processing ({i} of {hatches.Length}):{hatchObject.Id}");
                 }
 
                 var rm = doc.Layers[hatchObject.Attributes.LayerIndex].RenderMaterial;
@@ -277,7 +277,7 @@ namespace TELSAZO.Grade.Extensions
                         .Where(p =>
                             (p.o.FaceCentre.X >= bbx.Min.X) && (p.o.FaceCentre.X <= bbx.Max.X) &&
                             (p.o.FaceCentre.Y >= bbx.Min.Y) && (p.o.FaceCentre.Y <= bbx.Max.Y) &&
-                            (p.o.Materialindex == -1)
+                            (p.o.MaterialIndex == -1)
                         )
                         .Select(p => p.index)
                         .ToArray();
@@ -326,11 +326,11 @@ namespace TELSAZO.Grade.Extensions
 
                             if (material is not null)
                             {
-                                meshFaceMaterialMapping[faceIndex].Materialindex = material.Index;
+                                meshFaceMaterialMapping[faceIndex].MaterialIndex = material.Index;
                             }
                             else
                             {
-                                meshFaceMaterialMapping[faceIndex].Materialindex = -1;
+                                meshFaceMaterialMapping[faceIndex].MaterialIndex = -1;
                             }
                         }
                     }
