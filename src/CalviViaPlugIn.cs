@@ -59,7 +59,7 @@ namespace TELSAZO.Grade
         /// Rebuilds the four template lists from the cached template file. If no template could be
         /// read the lists keep their previous contents rather than being emptied.
         /// </summary>
-        public void UpdatetemplateCache()
+        public void UpdateTemplateCache()
         {
             var templateCache = GetDocumentTemplateCache();
 

@@ -145,7 +145,7 @@ namespace TELSAZO.Grade.Commands
 
 		private Result CommandLogic(RhinoDoc doc, RunMode mode)
 		{
-			CalviViaPlugIn.Instance.UpdatetemplateCache();
+			CalviViaPlugIn.Instance.UpdateTemplateCache();
 
 
 			this.doc = doc;

@@ -128,7 +128,7 @@ namespace TELSAZO.Grade.Commands
             #endregion
 
 
-            CalviViaPlugIn.Instance.UpdatetemplateCache();
+            CalviViaPlugIn.Instance.UpdateTemplateCache();
 
             var document_settings = CalviViaPlugIn.Instance.DocumentSettings;
 
