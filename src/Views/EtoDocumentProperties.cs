@@ -132,8 +132,8 @@ namespace TELSAZO.Grade.Views
 
       Eto.Forms.FilePicker fpTemplateFilePath;
       Eto.Forms.NumericStepper nstContourIncrementMajor, nstContourIncrementMinor;
-      Eto.Forms.EnumDropDown<Rhino.UnitSystem> ddlContorLableTargetUnit;
-      Eto.Forms.NumericStepper nstContorLableTargetUnitLinearResolution;
+      Eto.Forms.EnumDropDown<Rhino.UnitSystem> ddlContourLabelTargetUnit;
+      Eto.Forms.NumericStepper nstContourLabelTargetUnitLinearResolution;
       Eto.Forms.NumericStepper nstContourSmoothingSteps;
       Eto.Forms.NumericStepper nstPolylineConvertMinLength, nstPolylineConvertMaxLength;
       Eto.Forms.ComboBox cbxGeneratedCutLayer;
@@ -193,13 +193,13 @@ namespace TELSAZO.Grade.Views
           MaxValue = 10000,
           DecimalPlaces = 0,
         };
-        ddlContorLableTargetUnit = new Eto.Forms.EnumDropDown<Rhino.UnitSystem>
+        ddlContourLabelTargetUnit = new Eto.Forms.EnumDropDown<Rhino.UnitSystem>
         {
           Width = STD_TBX_WIDTH
         };
         // This is the number of decimal places for contour labels, from 0 to 5, stored as an
         // integer.
-        nstContorLableTargetUnitLinearResolution = new Eto.Forms.NumericStepper
+        nstContourLabelTargetUnitLinearResolution = new Eto.Forms.NumericStepper
         {
           Value = 0,
           Width = 100,
@@ -410,10 +410,10 @@ namespace TELSAZO.Grade.Views
         layout.BeginVertical(Padding = SEC_PADDING);
         layout.AddRow(
           new Eto.Forms.Label { Width = LBL_WIDTH, Text = Language.Strings.LabelUnit },
-          ddlContorLableTargetUnit);
+          ddlContourLabelTargetUnit);
         layout.AddRow(
           new Eto.Forms.Label { Width = LBL_WIDTH, Text = Language.Strings.LabelLinearResolution },
-          nstContorLableTargetUnitLinearResolution);
+          nstContourLabelTargetUnitLinearResolution);
 
         layout.AddRow(
           new Eto.Forms.Label { Width = LBL_WIDTH, Text = Language.Strings.IncrementMajor, ToolTip = $"{Language.Strings.ModelUnits} ({doc.ModelUnitSystem})" },
@@ -627,7 +627,7 @@ namespace TELSAZO.Grade.Views
         cbxSpotLevelStyleName.DataStore = document_dimension_styles;
 
         // Update the display values
-        ddlContorLableTargetUnit.SelectedValue = doc_settings.GetTargetUnits();
+        ddlContourLabelTargetUnit.SelectedValue = doc_settings.GetTargetUnits();
         // The text is set after the data store. The stored layer name is shown even if no layer
         // with that full path exists any more, and OnApply saves whatever text the box holds,
         // typed or picked.
@@ -667,7 +667,7 @@ namespace TELSAZO.Grade.Views
         // with the old minor.
         nstContourIncrementMajor.Value = doc_settings.GetContourIncrementMajor();
         nstContourIncrementMinor.Value = doc_settings.GetContourIncrementMinor();
-        nstContorLableTargetUnitLinearResolution.Value = doc_settings.GetTargetUnitsLinearResolution();
+        nstContourLabelTargetUnitLinearResolution.Value = doc_settings.GetTargetUnitsLinearResolution();
         nstContourSmoothingSteps.Value = doc_settings.GetContourSmoothingSteps();
         nstPolylineConvertMinLength.Value = doc_settings.GetPolylineConvertMinLength();
         nstPolylineConvertMaxLength.Value = doc_settings.GetPolylineConvertMaxLength();
@@ -725,8 +725,8 @@ namespace TELSAZO.Grade.Views
           // The unit is read back through SelectedKey and parsed by name into UnitSystem. If no
           // entry is selected, the key has no valid name and the parse throws before the remaining
           // settings are written.
-          doc_settings.SetTargetUnits((UnitSystem)System.Enum.Parse(typeof(UnitSystem), ddlContorLableTargetUnit.SelectedKey));
-          doc_settings.SetTargetUnitsLinearResolution((int)nstContorLableTargetUnitLinearResolution.Value);
+          doc_settings.SetTargetUnits((UnitSystem)System.Enum.Parse(typeof(UnitSystem), ddlContourLabelTargetUnit.SelectedKey));
+          doc_settings.SetTargetUnitsLinearResolution((int)nstContourLabelTargetUnitLinearResolution.Value);
           doc_settings.SetContourSmoothingSteps((int)nstContourSmoothingSteps.Value);
           doc_settings.SetPolylineConvertMinLength((int) nstPolylineConvertMinLength.Value);
           doc_settings.SetPolylineConvertMaxLength((int) nstPolylineConvertMaxLength.Value);

@@ -169,8 +169,8 @@ namespace TELSAZO.Grade.Views
             // target unit settings
             NumericStepper nstContourIncrementMajor;
             NumericStepper nstContourIncrementMinor;
-            EnumDropDown<UnitSystem> ddlContorLableTargetUnit;
-            NumericStepper nstContorLableTargetUnitLinearResolution;
+            EnumDropDown<UnitSystem> ddlContourLabelTargetUnit;
+            NumericStepper nstContourLabelTargetUnitLinearResolution;
 
             // tin settings
             NumericStepper nstContourSmoothingSteps;
@@ -223,8 +223,8 @@ namespace TELSAZO.Grade.Views
                 // The stored values overwrite them on every activation.
                 nstContourIncrementMajor = new NumericStepper() { Value = 1000, Width = 100, MinValue = -10000, MaxValue = 10000, DecimalPlaces = 0 };
                 nstContourIncrementMinor = new NumericStepper() { Value = 100, Width = 100, MinValue = -10000, MaxValue = 10000, DecimalPlaces = 0 };
-                ddlContorLableTargetUnit = new EnumDropDown<UnitSystem>() { Width = STD_TBX_WIDTH };
-                nstContorLableTargetUnitLinearResolution = new NumericStepper() { Value = 0, Width = 100, MinValue = 0, MaxValue = 5 };
+                ddlContourLabelTargetUnit = new EnumDropDown<UnitSystem>() { Width = STD_TBX_WIDTH };
+                nstContourLabelTargetUnitLinearResolution = new NumericStepper() { Value = 0, Width = 100, MinValue = 0, MaxValue = 5 };
                 nstContourSmoothingSteps = new NumericStepper() { Value = 0, Width = 100, MinValue = 0, MaxValue = 200 };
                 nstPolylineConvertMinLength = new NumericStepper() { Value = 0, Width = 100, MinValue = 1, MaxValue = 10000 };
                 nstPolylineConvertMaxLength = new NumericStepper() { Value = 0, Width = 100, MinValue = 1, MaxValue = 10000 };
@@ -320,12 +320,12 @@ namespace TELSAZO.Grade.Views
                 layout.AddRow
                 (
                     new Label { Width = LBL_WIDTH, Text = Strings.LabelUnit },
-                    ddlContorLableTargetUnit
+                    ddlContourLabelTargetUnit
                 );
                 layout.AddRow
                 (
                     new Label { Width = LBL_WIDTH, Text = Strings.LabelLinearResolution },
-                    nstContorLableTargetUnitLinearResolution
+                    nstContourLabelTargetUnitLinearResolution
                 );
 
                 // The tooltip shows the model unit system because the increments are entered in
@@ -610,7 +610,7 @@ namespace TELSAZO.Grade.Views
 
                 // The stored target unit is selected by value. If it is not one of the enum's
                 // members, nothing is selected.
-                this.ddlContorLableTargetUnit.SelectedValue = ps.GetTargetUnits();
+                this.ddlContourLabelTargetUnit.SelectedValue = ps.GetTargetUnits();
                 this.cbxGeneratedCutLayer.Text = ps.GetGeneratedCutVolumeLayerName();
                 this.cbxGeneratedFillLayer.Text = ps.GetGeneratedFillVolumeLayerName();
                 this.cbxInnerSurfaceLayer.Text = ps.GetInnerSurfaceLayerName();
@@ -648,7 +648,7 @@ namespace TELSAZO.Grade.Views
                 this.fpTemplateFilePath.FilePath = ps.GetTemplateFilePath();
                 this.nstContourIncrementMajor.Value = (double)ps.GetContourIncrementMajor();
                 this.nstContourIncrementMinor.Value = (double)ps.GetContourIncrementMinor();
-                this.nstContorLableTargetUnitLinearResolution.Value = (double)ps.GetTargetUnitsLinearResolution();
+                this.nstContourLabelTargetUnitLinearResolution.Value = (double)ps.GetTargetUnitsLinearResolution();
                 this.nstContourSmoothingSteps.Value = (double)ps.GetContourSmoothingSteps();
                 this.nstPolylineConvertMinLength.Value = ps.GetPolylineConvertMinLength();
                 this.nstPolylineConvertMaxLength.Value = ps.GetPolylineConvertMaxLength();
@@ -703,8 +703,8 @@ namespace TELSAZO.Grade.Views
                     // SelectedKey holds the name of the chosen enum member, and Enum.Parse turns
                     // it back into a UnitSystem. This needs a unit to be selected, because
                     // Enum.Parse throws on a null or unknown name.
-                    ps.SetTargetUnits((UnitSystem) Enum.Parse(typeof(UnitSystem), this.ddlContorLableTargetUnit.SelectedKey));
-                    ps.SetTargetUnitsLinearResolution((int)this.nstContorLableTargetUnitLinearResolution.Value);
+                    ps.SetTargetUnits((UnitSystem) Enum.Parse(typeof(UnitSystem), this.ddlContourLabelTargetUnit.SelectedKey));
+                    ps.SetTargetUnitsLinearResolution((int)this.nstContourLabelTargetUnitLinearResolution.Value);
                     ps.SetContourSmoothingSteps((int)this.nstContourSmoothingSteps.Value);
                     ps.SetPolylineConvertMinLength((int)this.nstPolylineConvertMinLength.Value);
                     ps.SetPolylineConvertMaxLength((int)this.nstPolylineConvertMaxLength.Value);
