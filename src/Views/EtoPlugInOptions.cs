@@ -646,10 +646,10 @@ namespace TELSAZO.Grade.Views
                 // The numeric settings are loaded last, after the lists and names have been filled
                 // in.
                 this.fpTemplateFilePath.FilePath = ps.GetTemplateFilePath();
-                this.nstContourIncrementMajor.Value = (double)ps.GetContourIncrementMajor();
-                this.nstContourIncrementMinor.Value = (double)ps.GetContourIncrementMinor();
-                this.nstContourLabelTargetUnitLinearResolution.Value = (double)ps.GetTargetUnitsLinearResolution();
-                this.nstContourSmoothingSteps.Value = (double)ps.GetContourSmoothingSteps();
+                this.nstContourIncrementMajor.Value = ps.GetContourIncrementMajor();
+                this.nstContourIncrementMinor.Value = ps.GetContourIncrementMinor();
+                this.nstContourLabelTargetUnitLinearResolution.Value = ps.GetTargetUnitsLinearResolution();
+                this.nstContourSmoothingSteps.Value = ps.GetContourSmoothingSteps();
                 this.nstPolylineConvertMinLength.Value = ps.GetPolylineConvertMinLength();
                 this.nstPolylineConvertMaxLength.Value = ps.GetPolylineConvertMaxLength();
                 
