@@ -179,7 +179,7 @@ namespace TELSAZO.Grade.Views
         // stays below major, enforced in IsValid.
         nstContourIncrementMajor = new Eto.Forms.NumericStepper
         {
-          Value = 1000,
+          Value = SettingDefaultValues.CONTOUR_INCREMENT_MAJOR_DEFAULT,
           Width = 100,
           MinValue = -10000,
           MaxValue = 10000,
@@ -187,7 +187,7 @@ namespace TELSAZO.Grade.Views
         };
         nstContourIncrementMinor = new Eto.Forms.NumericStepper
         {
-          Value = 100,
+          Value = SettingDefaultValues.CONTOUR_INCREMENT_MINOR_DEFAULT,
           Width = 100,
           MinValue = -10000,
           MaxValue = 10000,

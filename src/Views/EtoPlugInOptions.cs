@@ -221,8 +221,8 @@ namespace TELSAZO.Grade.Views
                 fpTemplateFilePath = new FilePicker() { Width = STD_TBX_WIDTH };
                 // These starting values are only shown until OnActivate loads the stored settings.
                 // The stored values overwrite them on every activation.
-                nstContourIncrementMajor = new NumericStepper() { Value = 1000, Width = 100, MinValue = -10000, MaxValue = 10000, DecimalPlaces = 0 };
-                nstContourIncrementMinor = new NumericStepper() { Value = 100, Width = 100, MinValue = -10000, MaxValue = 10000, DecimalPlaces = 0 };
+                nstContourIncrementMajor = new NumericStepper() { Value = SettingDefaultValues.CONTOUR_INCREMENT_MAJOR_DEFAULT, Width = 100, MinValue = -10000, MaxValue = 10000, DecimalPlaces = 0 };
+                nstContourIncrementMinor = new NumericStepper() { Value = SettingDefaultValues.CONTOUR_INCREMENT_MINOR_DEFAULT, Width = 100, MinValue = -10000, MaxValue = 10000, DecimalPlaces = 0 };
                 ddlContourLabelTargetUnit = new EnumDropDown<UnitSystem>() { Width = STD_TBX_WIDTH };
                 nstContourLabelTargetUnitLinearResolution = new NumericStepper() { Value = 0, Width = 100, MinValue = 0, MaxValue = 5 };
                 nstContourSmoothingSteps = new NumericStepper() { Value = 0, Width = 100, MinValue = 0, MaxValue = 200 };
