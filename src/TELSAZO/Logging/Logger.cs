@@ -55,8 +55,8 @@ namespace TELSAZO.Logging
         {
             // Opens the support dialog modally over the main window, holding the exception, rather
             // than sending it straight to Rollbar.
-            Grade.Views.EtoSupport specificEula = new Grade.Views.EtoSupport(doc, ex);
-            specificEula.ShowModal(RhinoEtoApp.MainWindow);
+            Grade.Views.EtoSupport supportDialog = new Grade.Views.EtoSupport(doc, ex);
+            supportDialog.ShowModal(RhinoEtoApp.MainWindow);
         }
     }
 }
