@@ -75,8 +75,8 @@ namespace TELSAZO.Grade
         internal static readonly string GENERATED_CONTOUR_MINOR_2D_LABEL_LAYER_DEFAULT = Language.Strings.GENERATED_CONTOUR_MINOR_2D_LABEL_LAYER_DEFAULT;
         internal static readonly string GENERATED_CONTOUR_MAJOR_2D_LAYER_DEFAULT = Language.Strings.GENERATED_CONTOUR_MAJOR_2D_LAYER_DEFAULT;
         internal static readonly string GENERATED_CONTOUR_MAJOR_2D_LABEL_LAYER_DEFAULT = Language.Strings.GENERATED_CONTOUR_MAJOR_2D_LABEL_LAYER_DEFAULT;
-        internal static readonly string GENERATED_BATTER_TOP_2D_KEY = Language.Strings.GENERATED_BATTER_TOP_2D_KEY;
-        internal static readonly string GENERATED_BATTER_TOE_2D_KEY = Language.Strings.GENERATED_BATTER_TOE_2D_KEY;
+        internal static readonly string GENERATED_BATTER_TOP_2D_DEFAULT = Language.Strings.GENERATED_BATTER_TOP_2D_KEY;
+        internal static readonly string GENERATED_BATTER_TOE_2D_DEFAULT = Language.Strings.GENERATED_BATTER_TOE_2D_KEY;
 
         internal static readonly string SURVEY_TIN_LAYER_DEFAULT = Language.Strings.SURVEY_TIN_LAYER_DEFAULT;
         internal static readonly string SURVEY_TIN_OFF_LAYER_DEFAULT = Language.Strings.SURVEY_TIN_OFF_LAYER_DEFAULT;

@@ -644,8 +644,8 @@ internal static class PersistentSettings_ExtensionMethods
 
         // These two keys take their values from the constants named here and are read back by
         // GetGeneratedBatterTop2dLayerName and GetGeneratedBatterToe2dLayerName.
-        settings.SetWithDefault("GeneratedBatterTop2dLayer", SettingDefaultValues.GENERATED_BATTER_TOP_2D_KEY, force);
-        settings.SetWithDefault("GeneratedBatterToe2dLayer", SettingDefaultValues.GENERATED_BATTER_TOE_2D_KEY, force);
+        settings.SetWithDefault("GeneratedBatterTop2dLayer", SettingDefaultValues.GENERATED_BATTER_TOP_2D_DEFAULT, force);
+        settings.SetWithDefault("GeneratedBatterToe2dLayer", SettingDefaultValues.GENERATED_BATTER_TOE_2D_DEFAULT, force);
 
     }
 
