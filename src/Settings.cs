@@ -203,7 +203,7 @@ namespace TELSAZO.Grade
     /// </summary>
     public static class UserDictionaryKey
     {
-        public const string IS_DEFENITION_SECTION = "telsazo.grade.issection";
+        public const string IS_DEFINITION_SECTION = "telsazo.grade.issection";
         public const string SECTION_START_POINT = "telsazo.grade.section.start.point";
         public const string SECTION_END_POINT = "telsazo.grade.section.end.point";
         public const string SECTION_NAME = "telsazo.grade.section.name";
