@@ -202,7 +202,7 @@ namespace TELSAZO.Grade.Views
 			vm.Export2DFilePath = CalviViaPlugIn.Instance.DocumentSettings.GetExport2dFilePath();
 		}
 		
-		//Handled called when RhinoView is chagned
+		//Handler called when RhinoView is changed
 		private void RhinoPageView_SetActive(object sender, ViewEventArgs e)
 		{
 			RefreshData(true);

@@ -217,7 +217,7 @@ namespace TELSAZO.Grade.Views
                 // tooltips below is fixed at construction and does not follow later unit changes.
                 RhinoDoc doc = RhinoDoc.ActiveDoc;
 
-                // docuemnt settings
+                // document settings
                 fpTemplateFilePath = new FilePicker() { Width = STD_TBX_WIDTH };
                 // These starting values are only shown until OnActivate loads the stored settings.
                 // The stored values overwrite them on every activation.
@@ -272,7 +272,7 @@ namespace TELSAZO.Grade.Views
                 // The size sets 0 horizontal and 10 vertical spacing between rows.
                 var layout = new DynamicLayout { DefaultSpacing = new Eto.Drawing.Size(0, 10) };
 
-                #region DOCUMENT TEMPLAE FILE - section
+                #region DOCUMENT TEMPLATE FILE - section
                 // The first section sets its own separator padding of 10 above and below. Later
                 // sections use STD_SPC_PADDING, which adds 20 above to divide them from the
                 // section before.
