@@ -31,8 +31,7 @@ namespace TELSAZO.Grade.Views
             // handlers the default icon is kept.
             if (Handler is ThemedAboutDialogHandler handler)
             {
-                Icon icon = TELSAZO.Grade.Data.AssemblyResource.appicon_eto;
-                handler.Control.Icon = icon;
+                handler.Control.Icon = TELSAZO.Grade.Data.AssemblyResource.appicon_eto;
             }
         }
 
