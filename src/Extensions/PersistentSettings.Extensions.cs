@@ -558,9 +558,9 @@ internal static class PersistentSettings_ExtensionMethods
     /// <summary>
     /// Seeds every known key with its starting value. With force false, only missing keys are
     /// filled, so it can run at every load without overwriting user changes. With force true, every
-    /// listed key is reset to the value given here. The literal values match the fallbacks in the
-    /// typed getters, such as 1000, 100, 2, 50, 200.0 and 1000.0, so a stored default and a getter
-    /// fallback agree. Keep both in step when one of them changes.
+    /// listed key is reset to the value given here. The numbers are the SettingDefaultValues
+    /// constants that the typed getters also fall back to, so a stored default and a getter
+    /// fallback agree.
     /// </summary>
     public static void ApplyDefaultSettings(this PersistentSettings settings, bool force)
     {
