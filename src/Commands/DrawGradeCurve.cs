@@ -138,7 +138,7 @@ namespace TELSAZO.Grade.Commands
             double _scale_wrk2doc = RhinoMath.UnitScale(target_units, doc.ModelUnitSystem);
             #endregion
 
-            #region nput 3D centreline
+            #region input 3D centreline
             GetObject go = new GetObject();
             go.GeometryFilter = Rhino.DocObjects.ObjectType.Curve;
             go.SetCommandPrompt(Strings.GTDrawGradeCurve_01);
